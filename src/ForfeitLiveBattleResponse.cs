@@ -1,0 +1,9 @@
+using DorvaDex.Data;
+
+/// <summary>
+/// Has only the empty constructor, so no reply fields are parsed and no manager updates run.
+/// </summary>
+public class ForfeitLiveBattleResponse : GameServiceResponse {
+  public ForfeitLiveBattleResponse() {
+  }
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using Tyrant.Dungeon;
+using DorvaDex.Data;
+
+public class ServiceMatchmakingData : ServiceData
+{
+    public ServiceMatchmakingData()
+    {
+    }
+
+    public ServiceMatchmakingData(JSONObject json)
+    {
+        Map(json);
+    }
+
+    public string UserID
+    {
+        get; set;
+    }
+
+    public int UserRating
+    {
+        get; set;
+    }
+
+    public int StartTime
+    {
+        get; set;
+    }
+
+    public int HostID
+    {
+        get; set;
+    }
+
+    public long BattleID
+    {
+        get; set;
+    }
+
+    public override void Map(JSONObject json)
+    {
+        base.Map(json);
+
+        UserID = JSONUtils.ToJSONString(json, "user_id");
+        UserRating = JSONUtils.ToJSONInt(json, "user_rating");
+        StartTime = JSONUtils.ToJSONInt(json, "time");
+        HostID = JSONUtils.ToJSONInt(json, "host_id");
+        BattleID = JSONUtils.ToJSONLong(json, "battle_id");
+    }
+
+    /// <summary>
+    /// A match needs both a host and a battle; either being zero or below means still waiting.
+    /// </summary>
+    public bool MatchFound
+    {
+        get
+        {
+            return HostID > 0 && BattleID > 0;
+        }
+    }
+
+    public override string ToString()
+    {
+        return string.Format("[ServiceMatchmakingData: UserID={0}, UserRating={1}, StartTime={2}, HostID={3}, BattleID={4}, MatchFound={5}]", UserID, UserRating, StartTime, HostID, BattleID, MatchFound);
+    }
+}
