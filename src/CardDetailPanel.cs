@@ -3,7 +3,6 @@ using System.Linq;
 
 using UnityEngine;
 using Tyrant.Data;
-using Tyrant.Tower;
 
 public class CardDetailPanel : MonoBehaviour
 {

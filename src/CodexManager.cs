@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorvaDex;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 using Tyrant.Data;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Tyrant.Skills;
 using UnityEngine;
 
 [AddComponentMenu("Tyrant/Combat/Enemy Panel")]

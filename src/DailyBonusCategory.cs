@@ -1,7 +1,5 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
-using P2PServer;
 
 [AddComponentMenu("Tyrant/Daily Bonus/Daily Bonus Category")]
 public class DailyBonusCategory : MonoBehaviour {

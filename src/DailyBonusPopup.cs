@@ -2,8 +2,6 @@ using UnityEngine;
 
 using System.Linq;
 
-using P2PServer;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 [AddComponentMenu ("Tyrant/Daily Bonus/Daily Bonus Popup")]
 public class DailyBonusPopup : Popup

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Audio;
 
 [AddComponentMenu("Tyrant/Deck Editor/Filter Display")]
 public class FilterDisplay : MonoBehaviour

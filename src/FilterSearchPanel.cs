@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Audio;
 
 public class FilterSearchPanel : MonoBehaviour {
     [SerializeField] tk2dTextMesh searchSlot;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Tyrant;
-using Tyrant.Storybook;
 using Tyrant.Utils;
-using DorvaDex.Service.Coordinator;
 
 /// <summary>
 /// Popup for one fortress slot: shows the current card, a candidate card and the guild point price,

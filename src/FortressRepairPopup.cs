@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorvaDex.Service.Coordinator;
 using Tyrant;
 using Tyrant.Utils;
 
@@ -60,7 +59,7 @@ public class FortressRepairPopup : Popup {
 			itemIcon.gameObject.SetActive(false);
 			itemCount.gameObject.SetActive(false);
 		} else {
-			itemIcon.SetSprite(Tyrant.TSprite.UI, item.picture, item.webPicture, true);
+			itemIcon.SetSprite(TSprite.UI, item.picture, item.webPicture, true);
 			itemCount.text = _numItems.ToString();
 		}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Tyrant;
 using Tyrant.Utils;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// One fortress slot on the board: card image, health bar, repair button and, on slot 1, the active
@@ -99,7 +99,7 @@ public class FortressSlot : MonoBehaviour {
             if (_slotID == 1 && _bge > 0 && GameTime.seconds < _bgeEnd)
             {
                 var bgeData = Managers.Guild.GetBGEData(_bge);
-                bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/" + bgeData.webPicture, true);
+                bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/" + bgeData.webPicture, true);
                 timeBar.gameObject.SetActive(true);
 
                 _timer.StartTimer();
@@ -112,16 +112,16 @@ public class FortressSlot : MonoBehaviour {
                 {
                     if (bgeAlert)
                     {
-                        bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/bge_exclamation.png", true);
+                        bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/bge_exclamation.png", true);
                     }
                     else
                     {
-                        bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/bge_blank.png", true);
+                        bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/bge_blank.png", true);
                     }
                 }
                 else
                 {
-                    bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", null, true);
+                    bgePicture.SetSprite(TSprite.UI, "blank_pixel", null, true);
                 }
                 timeBar.gameObject.SetActive(false);
 
@@ -171,7 +171,7 @@ public class FortressSlot : MonoBehaviour {
 
         if(_bgeEnd < cur) {
             // reset
-            bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/bge_blank.png", true);
+            bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/bge_blank.png", true);
             timeBar.gameObject.SetActive(false);
             _timer.StopTimer();
         }

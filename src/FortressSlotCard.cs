@@ -1,12 +1,7 @@
 using UnityEngine;
 using DorvaDex.Data;
 using Tyrant;
-using Tyrant.Data.Battle;
-using DorvaDex.CoreService;
-using DorvaDex.Service.Coordinator;
-using DorvaDex.Network;
 using Tyrant.Utils;
-using RAIN.Serialization;
 
 /// <summary>
 /// Card view that only records the card data and skips reloading when the ID is unchanged.

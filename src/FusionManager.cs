@@ -6,7 +6,6 @@ using DorvaDex.Data;
 using Tyrant.Data;
 
 using DorvaDex;
-using DorvaDex.AbstractManagers;
 
 //! \ingroup GameManager
 [AddComponentMenu("Tyrant/Managers/Fusion Manager")]

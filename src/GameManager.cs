@@ -1,5 +1,4 @@
 using DorvaDex;
-using DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 
 using UnityEngine;

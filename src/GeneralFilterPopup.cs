@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Audio;
 using System.Collections.Generic;
 using Tyrant.Data;
 

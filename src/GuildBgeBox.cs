@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorvaDex.Data;
-using DorvaDex.Service.Coordinator;
 
 /// <summary>
 /// List entry for one battleground effect; tapping it selects that effect in the main panel.
@@ -25,7 +24,7 @@ public class GuildBgeBox : SwipeElement {
 		// Assumes the data is ServiceGuildBattlegroundData; any other type leaves _bge null and
 		// the next line throws.
 		_bge = data as ServiceGuildBattlegroundData;
-		bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/" + _bge.webPicture, true);
+		bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/" + _bge.webPicture, true);
 
 		nameLabel.text = _bge.name;
 		itemCost.text = _bge.costAmount.ToString("#,##0");

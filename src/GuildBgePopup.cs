@@ -1,8 +1,7 @@
 using UnityEngine;
 using Tyrant;
 using DorvaDex.Data;
-using DorvaDex.Service.Coordinator;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Popup to view, pick and buy a battleground effect, with a timer for active and cooldown periods.
@@ -117,7 +116,7 @@ public class GuildBgePopup : Popup {
 
             var data = Managers.Guild.GetBGEData(_selectedBGE);
 
-            bgePicture.SetSprite(Tyrant.TSprite.UI, "blank_pixel", "icons/" + data.webPicture, true);
+            bgePicture.SetSprite(TSprite.UI, "blank_pixel", "icons/" + data.webPicture, true);
             nameLabel.text = data.name;
             descLabel.text = data.desc;
             durationLabel.text = "Duration: " + FormatUtils.TimeConcise(data.duration);
@@ -150,9 +149,9 @@ public class GuildBgePopup : Popup {
             }
 
             var iconName = Managers.Item.GetItemByID(_supplyItem).picture;
-            Managers.Sprite.SwapSprite(iconTotal, Tyrant.TSprite.UI, iconName, 0);
+            Managers.Sprite.SwapSprite(iconTotal, TSprite.UI, iconName, 0);
             iconName = Managers.Item.GetItemByID(data.costItem).picture;
-            Managers.Sprite.SwapSprite(iconCost, Tyrant.TSprite.UI, iconName, 0);
+            Managers.Sprite.SwapSprite(iconCost, TSprite.UI, iconName, 0);
         }
 
 		effectsGrid.RefreshData(DataObject.convertDataList<ServiceGuildBattlegroundData>(Managers.Guild.myGuildData.battlegrounds));

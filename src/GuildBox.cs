@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorvaDex.Data;
-using DorvaDex.Service.Coordinator;
 
 /// <summary>
 /// Row in the guild list, showing rank, rating, leader and ranking icon, with join and

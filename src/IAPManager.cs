@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using fastJSON;
 
 /// <summary>
 /// Shared purchase flow: subclasses fetch identifiers, build _items and verify receipts;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using fastJSON;
 
 /// <summary>
 /// Test manager: purchases skip the platform store and go straight to server verification with an

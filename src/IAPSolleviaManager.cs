@@ -1,7 +1,6 @@
 #if USE_KONGREGATE
 using System.Collections.Generic;
 using UnityEngine;
-using fastJSON;
 
 [AddComponentMenu("Tyrant/Managers/IAP Sollevia Manager")]
 public class IAPSolleviaManager : IAPManager, IPurchaseManager

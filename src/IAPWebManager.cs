@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using fastJSON;
 
 /// <summary>
 /// Web manager: same flow as the mock, verifying the product identifier directly against the

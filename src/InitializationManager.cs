@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections;
 using Prime31;
 using System;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using System.Collections.Generic;
-using Facebook;
 using UnityEngine.SceneManagement;
 
 [AddComponentMenu("Tyrant/Managers/Initialization Manager")]

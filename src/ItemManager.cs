@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Prime31;
 using System;
-using DorvaDex.AbstractManagers;
 using System.Xml;
 using DorvaDex.Data;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using DorvaDex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tyrant.Combat;
 using Tyrant.Data;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using DorvaDex.Data;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Holds canned test responses read from JSON files under the persistent data folder.

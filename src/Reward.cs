@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using P2PServer;
 
 [AddComponentMenu("Tyrant/Daily Bonus/Reward")]
 public class Reward : MonoBehaviour

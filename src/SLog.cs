@@ -5,7 +5,9 @@ using DorvaDex;
 /// Each nested class is a log category, tagged by its own type as the generic argument.
 /// </summary>
 public class SLog {
-	public class Assets : _Log <Assets> { }
+	public class Assets : _Log <Assets> {
+		public const int err_bundle_id_not_in_map = ErrorReporting.Code.ASSET_BUNDLE_ERROR;
+	}
 	public class Build : _Log <Assets> { }
 	public class Default : _Log <Default> { }
 	public class Manager : _Log <Manager> { }

@@ -1,6 +1,6 @@
 using DorvaDex.Data;
 using Tyrant.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 public class ServiceBuybackData : ServiceData {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant;
-using Tyrant.Dungeon;
 using DorvaDex.Data;
 
 // **role: Store the X/Y hand positions in the dungeon

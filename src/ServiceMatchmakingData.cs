@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Dungeon;
 using DorvaDex.Data;
 
 public class ServiceMatchmakingData : ServiceData

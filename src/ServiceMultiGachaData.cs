@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tyrant.Dungeon;
 using DorvaDex.Data;
 
 /// <summary>

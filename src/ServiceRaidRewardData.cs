@@ -1,9 +1,8 @@
 using UnityEngine;
-using P31RestKit;
 
 using Tyrant;
+using DorvaDex.Data;
 using System;
-using Meldavan;
 using Tyrant.Utils;
 
 /// <summary>

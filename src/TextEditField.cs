@@ -1,6 +1,7 @@
 using UnityEngine;
 
-public delegate void CallbackKeyboard(string text);
+public delegate void CallbackCompleteKeyboard(string text);
+public delegate void CallbackUpdateKeyboard(string text, string cursor);
 
 public class TextEditField : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant.Utils;
-using Tyrant.UI;
 
 [AddComponentMenu("Tyrant/UI/UI Container")]
 public class UIContainer : MonoBehaviour 

@@ -25,7 +25,7 @@ namespace DorvaDex
 		public static void SetAllChannelLogLevel(LogLevel level)
 		{
 			// Every nested type of SLog is treated as a channel.
-			foreach(Type nested in typeof(SLog).GetNestedTypes())
+			foreach(Type nested in typeof(global::SLog).GetNestedTypes())
 			{
 				ChannelLogLevel(nested, level);
 			}
@@ -78,8 +78,8 @@ namespace DorvaDex
 				}			
 				// message() runs a second time here, so the string is formatted again for the
 				// file.
-				if(SLog.LogFilePath != null && level <= SLog.LogFileLevel)
-					System.IO.File.AppendAllText(SLog.LogFilePath, message() + "\n");
+				if(global::SLog.LogFilePath != null && level <= global::SLog.LogFileLevel)
+					System.IO.File.AppendAllText(global::SLog.LogFilePath, message() + "\n");
 			}
 		}
 	}
@@ -153,7 +153,7 @@ namespace DorvaDex
 				Error(msg, context);
 		}
 		/* Error with a code allows reporting to be filtered.*/
-		public static void Error(int code, int intData, string stringData)
+		public static void Error(int code, int intData, string stringData = null)
 		{
 			ErrorReporting.ReportError(code, intData, stringData);
 		}

@@ -9,7 +9,7 @@ namespace DorvaDex.Data
     /// A field counts as true when its bool flag is set, its number is 1 or more (so 2 is true), or
     /// its string is exactly "1"; a missing field gives defaultValue.
     /// </summary>
-    public static bool ToJSONBool(this JSONObject json, string fieldName, bool defaultValue)
+    public static bool ToJSONBool(this JSONObject json, string fieldName, bool defaultValue = false)
     {
       JSONObject jsonObject = json.GetField(fieldName);
       if (jsonObject == null) return defaultValue;
@@ -18,7 +18,7 @@ namespace DorvaDex.Data
       return jsonObject.str == "1";
     }
 
-    public static float ToJSONFloat(this JSONObject json, string fieldName, float defaultValue)
+    public static float ToJSONFloat(this JSONObject json, string fieldName, float defaultValue = 0)
     {
       if (json == null) return defaultValue;
       JSONObject jsonObject = json.GetField(fieldName);
@@ -29,7 +29,7 @@ namespace DorvaDex.Data
       return (float) Convert.ToDouble(jsonObject.n);
     }
 
-    public static double ToJSONDouble(this JSONObject json, string fieldName, double defaultValue)
+    public static double ToJSONDouble(this JSONObject json, string fieldName, double defaultValue = 0)
     {
       if (json == null) return defaultValue;
       JSONObject jsonObject = json.GetField(fieldName);
@@ -38,7 +38,7 @@ namespace DorvaDex.Data
       return Convert.ToDouble(jsonObject.n);
     }
 
-    public static int ToJSONInt(this JSONObject json, string fieldName, int defaultValue)
+    public static int ToJSONInt(this JSONObject json, string fieldName, int defaultValue = 0)
     {
       if (json == null) return defaultValue;
       JSONObject jsonObject = json.GetField(fieldName);
@@ -49,7 +49,7 @@ namespace DorvaDex.Data
       return Convert.ToInt32(jsonObject.n);
     }
 
-    public static long ToJSONLong(this JSONObject json, string fieldName, long defaultValue)
+    public static long ToJSONLong(this JSONObject json, string fieldName, long defaultValue = 0)
     {
       if (json == null) return defaultValue;
       JSONObject jsonObject = json.GetField(fieldName);
@@ -58,7 +58,7 @@ namespace DorvaDex.Data
       return Convert.ToInt64(jsonObject.n);
     }
 
-    public static string ToJSONString(this JSONObject json, string fieldName, string defaultValue)
+    public static string ToJSONString(this JSONObject json, string fieldName, string defaultValue = "")
     {
       JSONObject jsonObject = json.GetField(fieldName);
       if (jsonObject == null) return defaultValue;
@@ -67,7 +67,7 @@ namespace DorvaDex.Data
       return jsonObject.n.ToString();
     }
 
-    public static string ToJSONStringFromStr(this JSONObject json, string fieldName, string defaultValue)
+    public static string ToJSONStringFromStr(this JSONObject json, string fieldName, string defaultValue = "")
     {
       JSONObject jsonObject = json.GetField(fieldName);
       if (jsonObject == null) return defaultValue;
@@ -76,7 +76,7 @@ namespace DorvaDex.Data
       return jsonObject.str;
     }
 
-    public static bool OwnToJSONBool(this JSONObject json, bool defaultValue)
+    public static bool OwnToJSONBool(this JSONObject json, bool defaultValue = false)
     {
       if (json == null) return defaultValue;
       // Unlike ToJSONBool, only exactly 1 counts, so 2 is false unless the bool flag is set.
@@ -85,21 +85,21 @@ namespace DorvaDex.Data
       return json.b;
     }
 
-    public static int OwnToJSONInt(this JSONObject json, int defaultValue)
+    public static int OwnToJSONInt(this JSONObject json, int defaultValue = 0)
     {
       if (json == null) return defaultValue;
       if (!string.IsNullOrEmpty(json.str)) return Convert.ToInt32(json.str);
       return Convert.ToInt32(json.n);
     }
 
-    public static long OwnToJSONLong(this JSONObject json, long defaultValue)
+    public static long OwnToJSONLong(this JSONObject json, long defaultValue = 0)
     {
       if (json == null) return defaultValue;
       if (!string.IsNullOrEmpty(json.str)) return Convert.ToInt64(json.str);
       return Convert.ToInt64(json.n);
     }
 
-    public static string OwnToJSONString(this JSONObject json, string defaultValue)
+    public static string OwnToJSONString(this JSONObject json, string defaultValue = "")
     {
       if (json == null) return defaultValue;
       // Returns str as stored, which can be null for non-string values.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Managers;
+using static Managers;
 
 namespace Tyrant.Utils
 {

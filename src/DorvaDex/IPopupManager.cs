@@ -1,0 +1,5 @@
+namespace DorvaDex {
+	public interface IPopupManager {
+		void ClosePopup(SynapsePopup popup);
+	}
+}

@@ -1,0 +1,31 @@
+using DorvaDex.Data;
+using Xunit;
+
+public class JSONUtilsTests
+{
+	private static readonly JSONObject Reply = new JSONObject(
+		"{\"user_data\":{\"gold\":\"150\",\"energy\":12,\"name\":\"Ace\",\"flag\":2,\"time\":1700000000123,\"count\":3}}");
+
+	[Fact]
+	public void NumberAndStringFormsReadAlike()
+	{
+		JSONObject user = Reply.GetField("user_data");
+		Assert.Equal(150, user.ToJSONInt("gold"));
+		Assert.Equal(12, user.ToJSONInt("energy"));
+		Assert.Equal("Ace", user.ToJSONString("name"));
+		Assert.Equal("3", user.ToJSONString("count"));
+		Assert.Equal(1700000000123L, user.ToJSONLong("time"));
+		Assert.True(user.ToJSONBool("flag"));
+	}
+
+	[Fact]
+	public void MissingFieldGivesTheDefault()
+	{
+		JSONObject user = Reply.GetField("user_data");
+		Assert.Equal(0, user.ToJSONInt("missing"));
+		Assert.Equal(7, user.ToJSONInt("missing", 7));
+		Assert.Equal("", user.ToJSONString("missing"));
+		Assert.False(user.ToJSONBool("missing"));
+		Assert.Equal(-1L, user.ToJSONLong("missing", -1L));
+	}
+}
