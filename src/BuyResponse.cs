@@ -129,7 +129,7 @@ public class BuyResponse : APIResponse {
     StaminaRechargeTime = JSONUtils.ToJSONInt(json, "stamina_recharge_time");
     BattleRechargeTime = JSONUtils.ToJSONInt(json, "battle_energy_recharge_time");
 
-    WBEnergyCost = JSONUtils.ToJSONInt(json, "wb_energ_cost");
+    WBEnergyCost = JSONUtils.ToJSONInt(json, "wb_energy_cost");
     WBStaminaCost = JSONUtils.ToJSONInt(json, "wb_stamina_cost");
     WBBattleEnergyCost = JSONUtils.ToJSONInt(json, "wb_battle_energy_cost");
     WBFortressRepairCost = JSONUtils.ToJSONInt(json, "wb_fortress_repair_cost");

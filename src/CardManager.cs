@@ -56,6 +56,63 @@ public partial class CardManager : GameManager
         _status = TManagerStatus.Shutdown;
     }
 
+    /// <summary>
+    /// The cards document holds the card sets, skill types, unit types and cards; the levels
+    /// document the card levels. The cards of each extra card file the server listed are added
+    /// after the main ones, the first card of an ID winning. With LoadFromJSON the cards come from
+    /// getCardData through onCardData instead, and OnDataLoaded waits for both halves.
+    /// </summary>
+    private IEnumerator LoadData(string cardsXml, string levelsXml, Callback callback)
+    {
+        Debug.Log("card data starting to load...");
+
+        if (LoadFromJSON)
+        {
+            StartCoroutine(_service.GetCardData(onCardData));
+        }
+
+        var doc = XMLParser.ToXmlDoc(cardsXml);
+
+        yield return null;
+
+        _CardSetDS = new StaticDataProvider<CardSet, CardSetMapper>(doc);
+        _CardSets = _CardSetDS.SelectAll() ?? new List<CardSet>();
+        _SkillTypeDS = new StaticDataProvider<SkillType, SkillTypeMapper>(doc);
+        _SkillTypes = _SkillTypeDS.SelectAll() ?? new List<SkillType>();
+        _UnitTypeDS = new StaticDataProvider<UnitType, UnitTypeMapper>(doc);
+        _UnitTypes = _UnitTypeDS.SelectAll() ?? new List<UnitType>();
+
+        yield return null;
+
+        if (!LoadFromJSON)
+        {
+            _CardDS = new StaticDataProvider<Card, CardMapper>(doc);
+            _Cards = new List<Card>();
+            cardLookup = new Dictionary<int, Card>();
+            addCardData(_CardDS.SelectAll());
+
+            if (Managers.Data.cardFileKeys != null)
+            {
+                foreach (string key in Managers.Data.cardFileKeys)
+                {
+                    yield return null;
+                    addCardData(new StaticDataProvider<Card, CardMapper>(Managers.Data.GetOptionalData(key)).SelectAll());
+                }
+            }
+
+            Debug.Log(_Cards.Count + " cards loaded");
+            _isCardLoaded = true;
+
+            yield return null;
+        }
+
+        _CardLevelDS = new StaticDataProvider<CardLevel, CardLevelMapper>(levelsXml);
+        _CardLevels = _CardLevelDS.SelectAll() ?? new List<CardLevel>();
+
+        _isDataLoaded = true;
+        callback();
+    }
+
 
     public void addCardData(List<Card> cards)
     {

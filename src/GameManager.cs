@@ -35,7 +35,7 @@ public abstract class GameManager : MonoBehaviour, IManager
 		if (_service == null)
 		{
 			// Created lazily by whichever manager gets here first; later calls reuse it.
-			_service = new TyrantMobileService(AppInfo.ZaldatraServerUrl);
+			_service = new TyrantMobileService(AppInfo.SynapseServerUrl);
 		}
 	}
 	

@@ -208,7 +208,7 @@ public class IAPAmazonManager : IAPManager, IPurchaseManager
         Messenger.Broadcast("IAP_ITEMS_UPDATED");
     }
 
-    private void onGetUserData(GetUserDataResponse response)
+    private void onGetUserData(com.amazon.device.iap.cpt.GetUserDataResponse response)
     {
         Debug.Log("getUserData " + response.Status);
         amazonUserID = response.AmazonUserData.UserId;

@@ -271,7 +271,7 @@ public class MissionManager : GameManager
 		return (flag ? hasStarted : false);
 	}
 
-	public bool IsViableMission(global::Tyrant.Data.Mission m, int locationID, bool includeMonsters)
+	public bool IsViableMission(global::Tyrant.Data.Mission m, int locationID, bool includeMonsters = false)
 	{
 		if (m == null || m.LocationID != locationID)
 		{

@@ -86,7 +86,7 @@ public class VerifyPurchaseResponse : GameServiceResponse {
         this.BattleRechargeTime = json.ToJSONInt("battle_energy_recharge_time");
         // The key is read exactly as spelled here; changing it without the server changing too
         // would make this value always 0.
-        this.WBEnergyCost = json.ToJSONInt("wb_energ_cost");
+        this.WBEnergyCost = json.ToJSONInt("wb_energy_cost");
         this.WBStaminaCost = json.ToJSONInt("wb_stamina_cost");
         this.WBBattleEnergyCost = json.ToJSONInt("wb_battle_energy_cost");
         this.WBFortressRepairCost = json.ToJSONInt("wb_fortress_repair_cost");

@@ -209,7 +209,7 @@ namespace DorvaDex
 					// acquire an instance of the component and store it into the property's value
 					IManager mgr = AcquireComponent(p, attr);
 					allManagers.Add(mgr);
-					p.SetValue(this, mgr, null);
+					p.DeclaringType.GetProperty(p.Name).SetValue(this, mgr, null);
 					
 					if( attr.InitStage != null )
 					{

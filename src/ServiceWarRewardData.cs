@@ -1,0 +1,19 @@
+using DorvaDex.Data;
+
+/// <summary>
+/// One reward tier of a guild war, for the guilds finishing at its rank.
+/// </summary>
+public class ServiceWarRewardData : ServiceData
+{
+	public ServiceWarRewardData()
+	{
+	}
+
+	public int rank { get; private set; }
+
+	public override void Map(JSONObject json)
+	{
+		base.Map(json);
+		rank = json.ToJSONInt("rank");
+	}
+}
