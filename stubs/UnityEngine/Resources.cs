@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Resources.Load from a folder of files, TextAsset, and
-// ScriptableObject (filled from a JSON file of its serialized fields). Not the engine's code; written
+// ScriptableObject (filled from a JSON file of its serialized fields), JsonUtility.FromJsonOverwrite. Not the engine's code; written
 // from what the game calls.
 using System;
 using System.Collections;
@@ -154,6 +154,15 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+    }
+
+    /// <summary>Writes the serialized fields named in a JSON text into an existing object.</summary>
+    public static class JsonUtility
+    {
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (var doc = JsonDocument.Parse(json)) Serialized.Fill(objectToOverwrite, doc.RootElement);
+        }
     }
 
     /// <summary>Fills serialized fields (public, or [SerializeField]) from JSON, by field name.</summary>
