@@ -147,6 +147,9 @@ public class ScreenManager : GameManager
         // Only sets _isLoading, which makes NavigateTo refuse until BecameReady or Shutdown clears
         // it.
         ShowLoading();
+        // The home screen is asked for now and opened once the managers are ready.
+        NavigateTo(TScreen.Home);
+        StartCoroutine(WaitForReady());
 
         _status = TManagerStatus.Started;
         keyboard = new KeyboardUtil();

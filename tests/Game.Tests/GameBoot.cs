@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -35,6 +36,8 @@ static class GameBoot
 		Resources.Root = resources;
 		Application.persistentDataPath = dataPath ?? NewDataPath();
 
+		SceneManager.LoadScene("BootLoader");
+		Engine.Step(0f);
 		new GameObject("Camera").AddComponent<tk2dCamera>();
 		GameObject managers = new GameObject("Managers");
 		managers.AddComponent<DontDestroyOnLoad>();

@@ -1,0 +1,155 @@
+// Stand-in for the game server: the answers to the api.php messages. Not the real server; written
+// from what the client sends and reads.
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using System.Xml;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		int _nextUserId = 1001;
+
+		/// <summary>
+		/// Message name to handler. A handler returns the reply's own fields; Api adds the common
+		/// part. A message not listed (recordEvent, setDeviceToken...) gets the common part alone;
+		/// every request is kept in Events.
+		/// </summary>
+		void RegisterMessages()
+		{
+			_messages["getUserAccount"] = GetUserAccount;
+			_messages["init"] = Init;
+			_messages["update"] = Init;
+			_messages["getCardData"] = GetCardData;
+			_messages["setUserFlag"] = SetUserFlag;
+		}
+
+		/// <summary>
+		/// The stored account when user_id and password match one, otherwise a new account whose
+		/// credentials go back as new_user/new_password.
+		/// </summary>
+		JsonObject GetUserAccount(Call call)
+		{
+			// new_syncode and platform_link are left out, as are new_user/new_password for a known
+			// account: the client reads an empty string field as "0" (JSONUtils.ToJSONString), and a
+			// non-empty platform_link opens the "use existing profile?" popup.
+			JsonObject reply = new JsonObject();
+			Player player;
+			if (!(call.UserId.Length > 0 && _players.TryGetValue(call.UserId, out player) && player.Password == call.Arg("password")))
+			{
+				player = NewPlayer();
+				reply["new_user"] = player.UserId;
+				reply["new_password"] = player.Password;
+			}
+			call.Player = player;
+			reply["tutorial_file"] = "tutorial1.xml";
+			reply["mission_file"] = "missions.xml";
+			reply["cards_file"] = "cards.xml";
+			reply["user_cards"] = player.UserCards();
+			reply["user_decks"] = player.UserDecks();
+			return reply;
+		}
+
+		Player NewPlayer()
+		{
+			string userId;
+			do
+			{
+				userId = (_nextUserId++).ToString();
+			}
+			while (_players.ContainsKey(userId));
+			Player player = new Player(userId, Guid.NewGuid().ToString("N").Substring(0, 16));
+			_players[userId] = player;
+			return player;
+		}
+
+		/// <summary>
+		/// init (and update): the player's cards, decks, items and limits.
+		/// </summary>
+		JsonObject Init(Call call)
+		{
+			Player player = call.Player ?? (call.Player = NewPlayer());
+			return new JsonObject
+			{
+				["is_banned"] = false,
+				["client_version"] = ClientVersion,
+				["user_cards"] = player.UserCards(),
+				["user_decks"] = player.UserDecks(),
+				["user_items"] = player.UserItems(),
+				["arena_battle_info"] = new JsonObject
+				{
+					["battles_fought"] = player.BattlesFought,
+					["battles_rewarded"] = player.BattlesRewarded
+				},
+				["max_energy"] = player.MaxEnergy,
+				["max_stamina"] = player.MaxStamina,
+				["max_battle_energy"] = player.MaxBattleEnergy,
+				["max_decks_available"] = 3,
+				["wb_energy_cost"] = 10,
+				["wb_stamina_cost"] = 10,
+				["wb_battle_energy_cost"] = 10,
+				["wb_shield_cost"] = 20,
+				["wb_fortress_repair_cost"] = 5,
+				["tutorial_file"] = "tutorial1.xml",
+				["mission_file"] = "missions.xml"
+			};
+		}
+
+		/// <summary>
+		/// card_data: each card of cards.xml keyed by id, its child elements as fields (integers as
+		/// numbers) and its skill elements as "skill":[{attributes}]. Empty values are left out: the
+		/// client would read "" as "0".
+		/// </summary>
+		JsonObject GetCardData(Call call)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(Path.Combine(DataRoot, "cards.xml"));
+			JsonObject cards = new JsonObject();
+			foreach (XmlElement card in doc.DocumentElement.SelectNodes("card"))
+			{
+				JsonObject fields = new JsonObject();
+				JsonArray skills = new JsonArray();
+				foreach (XmlNode child in card.ChildNodes)
+				{
+					XmlElement element = child as XmlElement;
+					if (element == null) continue;
+					if (element.Name == "skill")
+					{
+						JsonObject skill = new JsonObject();
+						foreach (XmlAttribute attribute in element.Attributes)
+						{
+							if (attribute.Value.Length > 0) skill[attribute.Name] = Value(attribute.Value);
+						}
+						skills.Add(skill);
+					}
+					else if (element.InnerText.Length > 0)
+					{
+						fields[element.Name] = Value(element.InnerText);
+					}
+				}
+				fields["skill"] = skills;
+				cards[card.SelectSingleNode("id").InnerText] = fields;
+			}
+			return new JsonObject { ["card_data"] = cards };
+		}
+
+		static JsonNode Value(string text)
+		{
+			int number;
+			return int.TryParse(text, out number) ? JsonValue.Create(number) : JsonValue.Create(text);
+		}
+
+		/// <summary>
+		/// setUserFlag (flag, value): kept in the player's Flags.
+		/// </summary>
+		JsonObject SetUserFlag(Call call)
+		{
+			if (call.Player != null)
+			{
+				call.Player.Flags[call.Arg("flag")] = call.Arg("value");
+			}
+			return new JsonObject();
+		}
+	}
+}
