@@ -1,14 +1,9 @@
-// The start, standing in for the engine's launch of the first scene: loads "BootLoader", puts up its
-// objects (a tk2dCamera and the "Managers" object with Managers and DontDestroyOnLoad; the scene's
-// serialized values come from BootLoader.json) and steps frames in real time until Application.Quit
-// or Ctrl-C.
+// The start, standing in for the engine's launch of the first scene: loads "BootLoader" (BootScene)
+// and steps frames in real time until Application.Quit or Ctrl-C.
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Text.Json;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 static class Program
 {
@@ -17,20 +12,7 @@ static class Program
 		bool stop = false;
 		Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
 
-		SceneManager.LoadScene("BootLoader");
-		Engine.Step(0f);
-		new GameObject("Camera").AddComponent<tk2dCamera>();
-		GameObject managers = new GameObject("Managers");
-		managers.AddComponent<DontDestroyOnLoad>();
-		managers.AddComponent<Managers>();
-		string scene = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "BootLoader.json"));
-		using (JsonDocument values = JsonDocument.Parse(scene))
-		{
-			foreach (JsonProperty component in values.RootElement.EnumerateObject())
-			{
-				JsonUtility.FromJsonOverwrite(component.Value.GetRawText(), managers.GetComponent(typeof(Managers).Assembly.GetType(component.Name)));
-			}
-		}
+		BootScene.Load();
 
 		Stopwatch clock = Stopwatch.StartNew();
 		double last = 0;
