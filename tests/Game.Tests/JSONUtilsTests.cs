@@ -29,3 +29,31 @@ public class JSONUtilsTests
 		Assert.Equal(-1L, user.ToJSONLong("missing", -1L));
 	}
 }
+
+public class JSONObjectTests
+{
+	[Fact]
+	public void ObjectsKeepKeysInOrderAndNullsAreNodes()
+	{
+		JSONObject json = new JSONObject("{\"user_cards\":{\"12\":{\"num_owned\":2},\"40\":null},\"list\":[1,\"2\"]}");
+		JSONObject cards = json.GetField("user_cards");
+		Assert.Equal(new[] { "12", "40" }, cards.keys);
+		Assert.Equal("12", cards.list[0].Key);
+		Assert.True(cards.list[0].IsNotNull());
+		Assert.True(cards.HasField("40"));
+		Assert.False(cards.GetField("40").IsNotNull());
+		Assert.Null(json.GetField("missing"));
+		Assert.False(json.GetField("missing").IsNotNull());
+		Assert.Equal(JSONObject.Type.NUMBER, json.GetField("list")[0].type);
+		Assert.Equal("2", json.GetField("list")[1].str);
+	}
+
+	[Fact]
+	public void TextThatIsNotJsonGivesAnEmptyNode()
+	{
+		JSONObject json = new JSONObject("<html>error</html>");
+		Assert.False(json.IsNotNull());
+		Assert.False(json.HasField("result"));
+		Assert.Empty(json.list);
+	}
+}
