@@ -23,6 +23,20 @@ namespace GameServer
 			_messages["update"] = Init;
 			_messages["getCardData"] = GetCardData;
 			_messages["setUserFlag"] = SetUserFlag;
+			_messages["verifyPurchase"] = VerifyPurchase;
+		}
+
+		/// <summary>
+		/// A real-money receipt is refused unless it carries the signature of the billing stand-ins,
+		/// which give it only when a test set them to pay.
+		/// </summary>
+		JsonObject VerifyPurchase(Call call)
+		{
+			if (call.Arg("signature") == "billing-stand-in")
+			{
+				return new JsonObject();
+			}
+			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray("Receipt refused") };
 		}
 
 		/// <summary>
