@@ -84,8 +84,6 @@ public class VerifyPurchaseResponse : GameServiceResponse {
         this.EnergyRechargeTime = json.ToJSONInt("energy_recharge_time");
         this.StaminaRechargeTime = json.ToJSONInt("stamina_recharge_time");
         this.BattleRechargeTime = json.ToJSONInt("battle_energy_recharge_time");
-        // The key is read exactly as spelled here; changing it without the server changing too
-        // would make this value always 0.
         this.WBEnergyCost = json.ToJSONInt("wb_energy_cost");
         this.WBStaminaCost = json.ToJSONInt("wb_stamina_cost");
         this.WBBattleEnergyCost = json.ToJSONInt("wb_battle_energy_cost");
