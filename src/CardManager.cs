@@ -76,11 +76,11 @@ public partial class CardManager : GameManager
         yield return null;
 
         _CardSetDS = new StaticDataProvider<CardSet, CardSetMapper>(doc);
-        _CardSets = _CardSetDS.SelectAll() ?? new List<CardSet>();
+        _CardSets = _CardSetDS.SelectAll();
         _SkillTypeDS = new StaticDataProvider<SkillType, SkillTypeMapper>(doc);
-        _SkillTypes = _SkillTypeDS.SelectAll() ?? new List<SkillType>();
+        _SkillTypes = _SkillTypeDS.SelectAll();
         _UnitTypeDS = new StaticDataProvider<UnitType, UnitTypeMapper>(doc);
-        _UnitTypes = _UnitTypeDS.SelectAll() ?? new List<UnitType>();
+        _UnitTypes = _UnitTypeDS.SelectAll();
 
         yield return null;
 
@@ -107,7 +107,7 @@ public partial class CardManager : GameManager
         }
 
         _CardLevelDS = new StaticDataProvider<CardLevel, CardLevelMapper>(levelsXml);
-        _CardLevels = _CardLevelDS.SelectAll() ?? new List<CardLevel>();
+        _CardLevels = _CardLevelDS.SelectAll();
 
         _isDataLoaded = true;
         callback();
