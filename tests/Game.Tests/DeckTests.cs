@@ -33,7 +33,7 @@ public class DeckTests
 			Managers.Deck.SetDeckCards(1, 1000, 0, cards, true);
 			Assert.Equal(2, Managers.Deck.GetNumInInventory(1));
 			Assert.Equal(0, Managers.Deck.GetNumInInventory(2));
-			Assert.True(Engine.RunUntil(() => server.Received.Contains("setDeckCards"), 10f));
+			Assert.True(Engine.RunUntil(() => server.Received("setDeckCards"), 10f));
 			Assert.Equal(2, Managers.Deck.GetDeckByID(1).Cards.Count);
 		}
 	}

@@ -15,7 +15,7 @@ sealed class Loopback : IDisposable
 	readonly HttpListener listener = new HttpListener();
 	public readonly string Url;
 	public readonly Dictionary<string, string> Replies = new Dictionary<string, string>();
-	public readonly List<string> Received = new List<string>();
+	readonly List<string> received = new List<string>();
 
 	/// <summary>A reply with the common part and the player's user data, plus the given fields.</summary>
 	public static string Reply(string message, string fields)
@@ -48,12 +48,21 @@ sealed class Loopback : IDisposable
 			string reply;
 			lock (Replies)
 			{
-				Received.Add(key);
+				received.Add(key);
 				Replies.TryGetValue(key, out reply);
 			}
 			byte[] body = Encoding.UTF8.GetBytes(reply ?? "");
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();
+		}
+	}
+
+	/// <summary>Whether the message (or asset path) has been asked for; safe while requests arrive.</summary>
+	public bool Received(string key)
+	{
+		lock (Replies)
+		{
+			return received.Contains(key);
 		}
 	}
 

@@ -69,7 +69,7 @@ public class ManagerReplyTests
 
 			Managers.Store.BuyPackGold(4);
 			Assert.True(Engine.RunUntil(() => bought != null, 10f));
-			Assert.Contains("buyPackGold", server.Received);
+			Assert.True(server.Received("buyPackGold"));
 			Assert.Equal(150, Managers.Player.Gold);
 		}
 	}

@@ -33,7 +33,7 @@ public class TutorialTests
 
 			Managers.Tutorial.SendEvent("nav", "home");
 			Assert.False(Managers.Tutorial.InTutorial);
-			Assert.True(Engine.RunUntil(() => server.Received.Contains("setUserFlag"), 10f));
+			Assert.True(Engine.RunUntil(() => server.Received("setUserFlag"), 10f));
 		}
 	}
 }
