@@ -18,7 +18,7 @@ namespace GameServer
 		public Dictionary<int, int> Cards = new Dictionary<int, int>();
 	}
 
-	public class Player
+	public partial class Player
 	{
 		/// <summary>
 		/// What a new player owns (ids of data/cards.xml): the commander 1000, the dominion 50001

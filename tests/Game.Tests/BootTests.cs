@@ -8,33 +8,12 @@ using Xunit;
 /// </summary>
 public class BootTests
 {
-	static void WithServer(Action<GameServer.Server> test)
-	{
-		GameServer.Server server = new GameServer.Server();
-		server.Start(0);
-		try
-		{
-			test(server);
-		}
-		finally
-		{
-			server.Stop();
-		}
-	}
-
-	static bool Reaches(string scene)
-	{
-		return Engine.RunUntil(() => Application.loadedLevelName == scene, 120f);
-	}
-
 	[Fact]
 	public void BootReachesHomeScreenWithThePlayersData()
 	{
-		WithServer(server =>
+		GameBoot.WithServer(server =>
 		{
-			GameBoot.Boot(server.Url);
-			Assert.True(Reaches("HomeScreen"));
-			GameServer.Player player = server.FindPlayer(PlayerPrefs.GetString("user_id"));
+			GameServer.Player player = GameBoot.BootHome(server);
 			Assert.Equal(player.Gold, Managers.Player.Gold);
 			Assert.Equal(player.Name, Managers.Player.PlayerName);
 			Assert.NotEmpty(Managers.Card.GetAllCards());
@@ -45,15 +24,15 @@ public class BootTests
 	[Fact]
 	public void SecondBootReusesTheCredentials()
 	{
-		WithServer(server =>
+		GameBoot.WithServer(server =>
 		{
 			string dataPath = GameBoot.NewDataPath();
 			GameBoot.Boot(server.Url, dataPath);
-			Assert.True(Reaches("HomeScreen"));
+			Assert.True(GameBoot.Reaches("HomeScreen"));
 			string userId = PlayerPrefs.GetString("user_id");
 
 			GameBoot.Boot(server.Url, dataPath);
-			Assert.True(Reaches("HomeScreen"));
+			Assert.True(GameBoot.Reaches("HomeScreen"));
 			Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
 			Assert.Equal(userId, server.Events.Last(e => e.Message == "getUserAccount").UserId);
 		});
@@ -62,24 +41,24 @@ public class BootTests
 	[Fact]
 	public void DeadServerLeadsToLostConnection()
 	{
-		WithServer(server =>
+		GameBoot.WithServer(server =>
 		{
 			GameBoot.Boot(server.Url);
 			Assert.True(Engine.RunUntil(() => Managers.Authentication.Status == TManagerStatus.Started, 60f));
 			server.Stop();
-			Assert.True(Reaches("LostConnection"));
+			Assert.True(GameBoot.Reaches("LostConnection"));
 		});
 	}
 
 	[Fact]
 	public void ChangedVersionLeadsToResetScreen()
 	{
-		WithServer(server =>
+		GameBoot.WithServer(server =>
 		{
 			GameBoot.Boot(server.Url);
 			Assert.True(Engine.RunUntil(() => Managers.Authentication.Status == TManagerStatus.Started, 60f));
 			server.Version = "2";
-			Assert.True(Reaches("ResetScreen"));
+			Assert.True(GameBoot.Reaches("ResetScreen"));
 		});
 	}
 }

@@ -35,4 +35,33 @@ static class GameBoot
 
 		return BootScene.Load();
 	}
+
+	/// <summary>Runs the test against the game server stand-in on a free loopback port.</summary>
+	public static void WithServer(Action<GameServer.Server> test)
+	{
+		GameServer.Server server = new GameServer.Server();
+		server.Start(0);
+		try
+		{
+			test(server);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	/// <summary>Steps frames until the scene is loaded, for two minutes of game time at most.</summary>
+	public static bool Reaches(string scene)
+	{
+		return Engine.RunUntil(() => Application.loadedLevelName == scene, 120f);
+	}
+
+	/// <summary>Boots on the server stand-in as the host does, up to the home screen; the server's player.</summary>
+	public static GameServer.Player BootHome(GameServer.Server server, string dataPath = null)
+	{
+		Boot(server.Url, dataPath);
+		Xunit.Assert.True(Reaches("HomeScreen"));
+		return server.FindPlayer(PlayerPrefs.GetString("user_id"));
+	}
 }
