@@ -103,7 +103,6 @@ public class AssetBundleManager : AbstractManager {
 		// the first entry wins.
 		if (json.TryGetField("bundle_index", out indexObj)) {
 			bundleIndexMap.Clear();
-            indexObj = indexObj.GetField(string.Empty);
 			foreach (JSONObject e in indexObj.list) {
                 string bundleKey = e.ToJSONString ("name", string.Empty);
                 // A missing "bundle" value becomes 0. That is the same value GetBundleIndex

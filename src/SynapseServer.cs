@@ -98,6 +98,7 @@ public class SynapseServer
             {
                 string logLines = DorvaDex.ErrorReporting.JSONString();
                 form.AddField( "client_errors", logLines );
+                DorvaDex.ErrorReporting.PopErrors();
             }
         }
         

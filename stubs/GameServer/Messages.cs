@@ -106,7 +106,9 @@ namespace GameServer
 				["wb_shield_cost"] = 20,
 				["wb_fortress_repair_cost"] = 5,
 				["tutorial_file"] = "tutorial1.xml",
-				["mission_file"] = "missions.xml"
+				["mission_file"] = "missions.xml",
+				["asset_bundles"] = AssetBundles(),
+				["bundle_index"] = BundleIndex()
 			};
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the Kongregate mobile SDK (KongregateAPI): nobody is signed in (a guest, user 0, no
-// token), the services do nothing, and the API is not ready. Its events reach the listener set with
-// SetEventListener only when a test raises them with FireEvent.
+// token), the services do nothing (opening the window is only recorded), and the API is not ready.
+// Its events reach the listener set with SetEventListener only when a test raises them with FireEvent.
 // Not the plug-in's code; written from what the game calls.
 using System;
 using System.Collections.Generic;
@@ -48,7 +48,8 @@ public class KongregateAPI
     {
         public void SetCommonPropsCallback(Func<Dictionary<string, object>> callback) { }
         public void ButtonSetNativeRendering(bool value) { }
-        public void OpenKongregateWindow() { }
+        public bool WindowOpened;
+        public void OpenKongregateWindow() { WindowOpened = true; }
         public bool IsGuest() { return true; }
         public long GetUserId() { return 0L; }
         public string GetGameAuthToken() { return null; }
@@ -79,6 +80,9 @@ public class KongregateAPI
     public IAnalytics Analytics { get { return _services; } }
     public IMobile Mobile { get { return _services; } }
     public IServices Services { get { return _services; } }
+
+    /// <summary>Test read: whether OpenKongregateWindow was called.</summary>
+    public bool WindowOpened { get { return _services.WindowOpened; } }
 
     public bool IsReady()
     {

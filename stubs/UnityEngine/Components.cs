@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the built-in components and assets the scripts touch
-// (Camera, Renderer, Material, Shader, Mesh, MeshFilter, Collider, audio, animation, particles,
-// AssetBundle). They hold their values and do nothing else. Not the engine's code; written from what the game calls.
+// (Camera, Renderer, Material, Shader, Mesh, MeshFilter, Collider, audio, animation, particles).
+// They hold their values and do nothing else. Not the engine's code; written from what the game calls.
 using System;
 
 namespace UnityEngine
@@ -104,13 +104,5 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public bool enabled { get; set; } = true;
-    }
-
-    /// <summary>There are no asset bundles in the stand-in: loads give nothing.</summary>
-    public class AssetBundle : Object
-    {
-        public Object LoadAsset(string name, Type type) { return null; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

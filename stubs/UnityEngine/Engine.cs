@@ -113,6 +113,8 @@ namespace UnityEngine
 
         internal static void RegisterGameObject(GameObject go) { gameObjects.Add(go); }
         internal static void RegisterBehaviour(MonoBehaviour mb) { behaviours.Add(mb); }
+        // An asset (a bundle's prefab) is no part of the scene.
+        internal static void Forget(GameObject go) { gameObjects.Remove(go); behaviours.RemoveAll(b => b.owner == go); }
         internal static void QueueDestroy(Object o) { destroyQueue.Add(o); }
         internal static void NextFrame(Action a) { lock (nextFrame) nextFrame.Add(a); }
         internal static void TrackRequest(Task t) { lock (pendingRequests) { pendingRequests.RemoveAll(p => p.IsCompleted); pendingRequests.Add(t); } }

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP with HttpClient, or a local file) and
-// WWWForm (url-encoded form). Not the engine's code; written from what the game calls.
+// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP with HttpClient, or a local file; the file
+// read as an asset bundle) and WWWForm (url-encoded form). Not the engine's code; written from what the
+// game calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,7 @@ namespace UnityEngine
         private byte[] data = new byte[0];
         private string errorValue;
         private Dictionary<string, string> headersValue = new Dictionary<string, string>();
+        private AssetBundle bundle;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -55,8 +57,16 @@ namespace UnityEngine
 
         public Dictionary<string, string> responseHeaders { get { return doneValue ? headersValue : new Dictionary<string, string>(); } }
 
-        /// <summary>There are no asset bundles in the stand-in.</summary>
-        public AssetBundle assetBundle { get { return null; } }
+        /// <summary>The downloaded file read as a bundle (see AssetBundle), the same one each time; null
+        /// before it is done or on an error.</summary>
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (!doneValue || errorValue != null) return null;
+                return bundle ?? (bundle = new AssetBundle(data));
+            }
+        }
 
         public void Dispose() { cancel.Cancel(); }
 

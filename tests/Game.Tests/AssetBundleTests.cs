@@ -1,0 +1,93 @@
+using System.Linq;
+using DorvaDex;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Asset bundles as the init reply of the server stand-in lists them (data/bundle1.unity3d), loaded
+/// by the widgets and managers that show their assets.
+/// </summary>
+public class AssetBundleTests
+{
+	[Fact]
+	public void AssetsComeFromTheBundlesTheInitReplyLists()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			AssetPrefab background = new GameObject("Background").AddComponent<AssetPrefab>();
+			background.LoadAsset("CombatBGSnow", 0);
+			tk2dSprite picture = new GameObject("Picture").AddComponent<tk2dSprite>();
+			Managers.Sprite.SwapSprite(picture, TSprite.Card, "warlord", 1);
+			Transform effect = null;
+			Managers.Effects.GetBundleInstance(TEffect.Skill, "Strike", 1, (name, instance) => effect = instance);
+
+			Assert.True(Engine.RunUntil(() => background.IsAssetLoaded("CombatBGSnow") && picture.Collection != null && effect != null, 30f));
+			Assert.Equal("CombatBGSnow(Clone)", background.transform.GetChild(0).name);
+			Assert.Equal("warlord", picture.Collection.name);
+			Assert.Equal("Strike(Clone)", effect.name);
+			Assert.True(effect.gameObject.activeInHierarchy);
+		});
+	}
+
+	[Fact]
+	public void AssetMissingFromTheBundleLeavesTheSpriteAsItWas()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			tk2dSprite picture = new GameObject("Picture").AddComponent<tk2dSprite>();
+			bool answered = false;
+			tk2dSpriteCollectionData found = null;
+			Managers.Sprite.SwapSprite(picture, TSprite.Card, "captain", 1);
+			AbstractManagers.AssetBundles.LoadAsset<tk2dSpriteCollectionData>("captain", 1, collection =>
+			{
+				answered = true;
+				found = collection;
+			});
+
+			Assert.True(Engine.RunUntil(() => answered, 30f));
+			Assert.Null(found);
+			Assert.Null(picture.Collection);
+			Assert.Equal("captain", picture.CurrentSprite.name);
+		});
+	}
+
+	[Fact]
+	public void LastSpriteShowingABundleUnloadsIt()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			tk2dSprite picture = new GameObject("Picture").AddComponent<tk2dSprite>();
+			AssetBundleSprite bundleSprite = picture.gameObject.AddComponent<AssetBundleSprite>();
+			bundleSprite.updateSprite("warlord", 1);
+			tk2dSpriteCollectionData loaded = null;
+			AbstractManagers.AssetBundles.loadBundle(1);
+			AbstractManagers.AssetBundles.LoadAsset<tk2dSpriteCollectionData>("warlord", 1, collection => loaded = collection);
+			Assert.True(Engine.RunUntil(() => loaded != null, 30f));
+
+			bundleSprite.handleSpriteLoaded("warlord", loaded);
+			Assert.Same(loaded, picture.Collection);
+			Object.Destroy(picture.gameObject);
+			Engine.Step(0.05f);
+			Assert.False(AbstractManagers.AssetBundles.isBundleLoaded(1));
+		});
+	}
+
+	[Fact]
+	public void UnknownBundleIsReportedOnTheNextRequestOnly()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			AbstractManagers.AssetBundles.loadBundle(99);
+			Managers.Analytics.logCortexEvent("first", "0", "0");
+			Managers.Analytics.logCortexEvent("second", "0", "0");
+			Assert.True(Engine.RunUntil(() => server.Events.Any(e => e["category"] == "second"), 30f));
+
+			Assert.Equal("[{\"code\":1,\"intData\":99,\"stringData\":\"\"}]", server.Events.Single(e => e["category"] == "first")["client_errors"]);
+			Assert.Equal("", server.Events.Single(e => e["category"] == "second")["client_errors"]);
+		});
+	}
+}
