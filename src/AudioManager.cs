@@ -213,12 +213,12 @@ public class AudioManager : GameManager
 	
 	public void StopMusic()
 	{
-		musicSource.Stop();
+		_activeMusicSource.Stop();
 	}
 	
 	public void PauseMusic()
 	{
-		musicSource.Pause();
+		_activeMusicSource.Pause();
 	}
 	
 	public void PlaySound(AudioClip clip)
