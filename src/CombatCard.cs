@@ -46,6 +46,14 @@ public class CombatCard : UICard
 		AttackLabel.text = (_CardData.Attack + _attackBuff).ToString();
 	}
 
+	/// <summary>
+	/// The card's button: a card of the hand shown to the player is played when tapped.
+	/// </summary>
+	public void OnTapped()
+	{
+		Messenger<CombatCard>.Broadcast("COMBAT_CARD_SELECTED", this);
+	}
+
 	public void DoEffect(CombatEffect effect)
 	{
 		StartCoroutine(PlayEffect(effect));

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Remembers which kind of battle the battle screen is to run, and drives arena matchmaking: each
-/// arena reply is passed on to the arena screen as a Messenger event.
+/// Remembers which kind of battle the battle screen is to run, drives arena matchmaking (each
+/// arena reply is passed on to the arena screen as a Messenger event), and fights the battle: it
+/// starts it, plays cards and abilities, fetches the results or forfeits, and passes each reply's
+/// battle data on to the battle screen (COMBAT_STARTED for the first, COMBAT_UPDATED for the rest).
 /// </summary>
 [AddComponentMenu("Tyrant/Managers/Combat Manager")]
 public class CombatManager : GameManager
@@ -16,6 +18,25 @@ public class CombatManager : GameManager
 	/// The id that goes with CombatType (campaign id, guild quest id).
 	/// </summary>
 	public int intID { get; set; }
+
+	/// <summary>
+	/// The battle as the last reply about it told; null until the first reply of a battle.
+	/// </summary>
+	public ServiceCombatData BattleData { get; private set; }
+
+	/// <summary>
+	/// The host and id of the battle, from the reply that started it; every later call about the
+	/// battle names them.
+	/// </summary>
+	public string HostID { get; private set; }
+
+	public long BattleID { get; private set; }
+
+	/// <summary>
+	/// True once the battle's results are in: with the last turns of a battle fought whole on the
+	/// server, or with the reply to GetBattleResults or ForfeitBattle.
+	/// </summary>
+	public bool HasResults { get; private set; }
 
 	public override void Startup()
 	{
@@ -58,6 +79,104 @@ public class CombatManager : GameManager
 	public void CancelArena()
 	{
 		StartCoroutine(Service.CancelArena(OnArenaCanceled));
+	}
+
+	/// <summary>
+	/// Starts the battle of CombatType that the previous screen chose: the player's CurrentMission,
+	/// or the campaign intID, whose battle the server fights whole.
+	/// </summary>
+	public void StartBattle()
+	{
+		BattleData = null;
+		HasResults = false;
+		switch (CombatType)
+		{
+			case TCombatType.Mission:
+				StartCoroutine(Service.StartMission(Managers.Player.CurrentMission.ID, OnBattleStarted));
+				break;
+			case TCombatType.Campaign:
+				StartCoroutine(Service.FightCampaignBattle(intID, OnBattleFought));
+				break;
+			default:
+				Debug.LogWarning("no battle to start for " + CombatType);
+				break;
+		}
+	}
+
+	public void PlayCard(int cardUID)
+	{
+		StartCoroutine(Service.PlayCard(HostID, BattleID, cardUID, false, OnCardPlayed));
+	}
+
+	public void PlayAbility(int abilityID)
+	{
+		StartCoroutine(Service.PlayAbility(HostID, BattleID, abilityID, false, OnCardPlayed));
+	}
+
+	public void GetBattleResults()
+	{
+		StartCoroutine(Service.GetBattleResults(HostID, BattleID, OnBattleResults));
+	}
+
+	public void ForfeitBattle()
+	{
+		StartCoroutine(Service.ForfeitBattle(HostID, BattleID, OnBattleForfeited));
+	}
+
+	/// <summary>
+	/// A start the server refused (e.g. for too little energy) goes to the screen as COMBAT_ERROR
+	/// with the server's message.
+	/// </summary>
+	private void OnBattleStarted(StartBattleResponse response)
+	{
+		if (!response.Response.Result)
+		{
+			Messenger<string>.Broadcast("COMBAT_ERROR", response.Response.ResultMessage);
+			return;
+		}
+		BeginBattle(response.BattleData);
+	}
+
+	private void OnBattleFought(GetBattleResultsResponse response)
+	{
+		if (!response.Response.Result)
+		{
+			Messenger<string>.Broadcast("COMBAT_ERROR", response.Response.ResultMessage);
+			return;
+		}
+		HasResults = true;
+		BeginBattle(response.BattleData);
+	}
+
+	private void BeginBattle(ServiceCombatData battle)
+	{
+		HostID = battle.HostID;
+		BattleID = battle.BattleID;
+		BattleData = battle;
+		Messenger<ServiceCombatData>.Broadcast("COMBAT_STARTED", battle);
+	}
+
+	private void OnCardPlayed(PlayCardResponse response)
+	{
+		ContinueBattle(response.BattleData);
+	}
+
+	private void OnBattleResults(GetBattleResultsResponse response)
+	{
+		HasResults = true;
+		ContinueBattle(response.BattleData);
+	}
+
+	private void OnBattleForfeited(ForfeitBattleResponse response)
+	{
+		HasResults = true;
+		ContinueBattle(response.BattleData);
+	}
+
+	private void ContinueBattle(ServiceCombatData battle)
+	{
+		BattleData = battle;
+		Messenger<ServiceCombatData>.Broadcast("COMBAT_UPDATED", battle);
 	}
 
 	private void OnArenaStarted(StartArenaResponse response)

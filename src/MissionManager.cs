@@ -237,8 +237,16 @@ public class MissionManager : GameManager
 		return mission;
 	}
 
+	/// <summary>
+	/// The reply's current_campaigns were applied as it was parsed (UpdateCampaigns); a start or
+	/// deck the server refused leaves the campaigns as they were, and its message is shown.
+	/// </summary>
 	private void OnCampaignUpdated(APIResponse response)
 	{
+		if (!response.Response.Result)
+		{
+			Managers.ScreenMgr.Say(response.Response.ResultMessage);
+		}
 	}
 
 	private void OnDataLoaded()

@@ -18,8 +18,12 @@ public class ProgressBar : MonoBehaviour
 	/// </summary>
 	public void SetValue(int value, int max)
 	{
-		float ratio = max > 0 ? Mathf.Clamp01((float)value / max) : 0f;
-		Fill.dimensions = new Vector2(FullWidth * ratio, Fill.dimensions.y);
+		SetRatio(max > 0 ? (float)value / max : 0f);
+	}
+
+	protected void SetRatio(float ratio)
+	{
+		Fill.dimensions = new Vector2(FullWidth * Mathf.Clamp01(ratio), Fill.dimensions.y);
 		Fill.Build();
 	}
 }

@@ -112,6 +112,7 @@ namespace UnityEngine
         private static bool Runs(MonoBehaviour mb) { return mb.enabled && mb.gameObject.activeInHierarchy; }
 
         internal static void RegisterGameObject(GameObject go) { gameObjects.Add(go); }
+        internal static void UnregisterGameObject(GameObject go) { gameObjects.Remove(go); }
         internal static void RegisterBehaviour(MonoBehaviour mb) { behaviours.Add(mb); }
         internal static void QueueDestroy(Object o) { destroyQueue.Add(o); }
         internal static void NextFrame(Action a) { lock (nextFrame) nextFrame.Add(a); }

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Resources.Load from a folder of files, TextAsset, and
-// ScriptableObject (filled from a JSON file of its serialized fields), JsonUtility.FromJsonOverwrite. Not the engine's code; written
-// from what the game calls.
+// Stand-in for the Unity engine (UnityEngine): Resources.Load from a folder of files, TextAsset,
+// ScriptableObject (filled from a JSON file of its serialized fields), a prefab from a blank placeholder
+// file, JsonUtility.FromJsonOverwrite. Not the engine's code; written from what the game calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,9 +59,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Loads from the folder Root: a TextAsset from a file of the asked name with any extension, or a
-    /// ScriptableObject subclass from such a file holding JSON of its serialized fields. Nothing else
-    /// (prefabs, audio, ...) exists: null. Loaded assets are cached, as the engine keeps them.
+    /// Loads from the folder Root: a TextAsset from a file of the asked name with any extension, a
+    /// ScriptableObject subclass from such a file holding JSON of its serialized fields, or a prefab
+    /// (asked as a GameObject or Transform) from such a file, a blank placeholder for art: an empty
+    /// object. Nothing else (audio, ...) exists: null. Loaded assets are cached, as the engine keeps them.
     /// </summary>
     public static class Resources
     {
@@ -102,8 +103,9 @@ namespace UnityEngine
         {
             var type = systemTypeInstance ?? typeof(Object);
             bool asset = typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && !type.IsAbstract;
-            if (!asset && !type.IsAssignableFrom(typeof(TextAsset))) return null;
-            string key = (asset ? type.FullName : "text") + "|" + path;
+            bool prefab = type == typeof(GameObject) || type == typeof(Transform);
+            if (!asset && !prefab && !type.IsAssignableFrom(typeof(TextAsset))) return null;
+            string key = (asset ? type.FullName : prefab ? "prefab" : "text") + "|" + path;
             lock (cache)
             {
                 Object cached;
@@ -125,6 +127,7 @@ namespace UnityEngine
                     ScriptableObject.Loaded(so);
                     result = so;
                 }
+                else if (prefab) result = Prefab(Path.GetFileName(path), type);
                 else result = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
             }
             catch (Exception e)
@@ -134,6 +137,15 @@ namespace UnityEngine
             }
             lock (cache) cache[key] = result;
             return result;
+        }
+
+        // An empty object outside the scene, as the engine keeps its assets: no Find sees it, no scene
+        // load or Reset destroys it; Instantiate copies it into the scene.
+        private static Object Prefab(string name, Type type)
+        {
+            var go = new GameObject(name);
+            Engine.UnregisterGameObject(go);
+            return type == typeof(GameObject) ? (Object)go : go.transform;
         }
 
         // A file in Root/<dir of path> whose name without its last extension is the last part of path.

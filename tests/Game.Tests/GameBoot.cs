@@ -27,7 +27,12 @@ static class GameBoot
 		typeof(GameManager).GetField("_service", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
 		string resources = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(resources);
+		foreach (string file in Directory.GetFiles(SourceResources, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(resources, Path.GetRelativePath(SourceResources, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
 		string appInfo = File.ReadAllText(Path.Combine(SourceResources, "AppInfo.json")).Replace("http://127.0.0.1:8642/", serverUrl);
 		File.WriteAllText(Path.Combine(resources, "AppInfo.json"), appInfo);
 		Resources.Root = resources;
