@@ -24,6 +24,8 @@ namespace GameServer
 			_messages["getCardData"] = GetCardData;
 			_messages["setUserFlag"] = SetUserFlag;
 			_messages["verifyPurchase"] = VerifyPurchase;
+			RegisterBattles();
+			RegisterCampaigns();
 		}
 
 		/// <summary>
@@ -106,7 +108,10 @@ namespace GameServer
 				["wb_shield_cost"] = 20,
 				["wb_fortress_repair_cost"] = 5,
 				["tutorial_file"] = "tutorial1.xml",
-				["mission_file"] = "missions.xml"
+				["mission_file"] = "missions.xml",
+				["mission_completions"] = player.MissionCompletions(),
+				["current_campaigns"] = CurrentCampaigns(player),
+				["abilities"] = Abilities()
 			};
 		}
 
