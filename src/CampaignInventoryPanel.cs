@@ -9,7 +9,6 @@ using UnityEngine;
 public class CampaignInventoryPanel : MonoBehaviour
 {
 	public UICard[] Slots;
-	public tk2dTextMesh ReservesLabel;
 	public GameObject Filters;
 
 	/// <summary>
@@ -24,7 +23,6 @@ public class CampaignInventoryPanel : MonoBehaviour
 			shown.AddRange(killed);
 		}
 
-		ReservesLabel.text = "Reserves: " + maxReserves;
 		for (int i = 0; i < Slots.Length; i++)
 		{
 			Slots[i].gameObject.SetActive(i < shown.Count);

@@ -90,6 +90,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void StartRefusedByTheServerShowsItsMessage()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			player.Energy = 0;
+			BattleUIController battle = StartMission(1);
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 10f));
+
+			Assert.Equal("Not enough energy", battle.OutcomeLabel.text);
+			Assert.Null(Managers.Combat.BattleData);
+			Assert.Null(player.Battle);
+		});
+	}
+
+	[Fact]
 	public void CardEffectIsPlacedOnTheCardUntilItsDurationEnds()
 	{
 		GameBoot.WithServer(server =>
