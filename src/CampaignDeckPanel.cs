@@ -46,7 +46,7 @@ public class CampaignDeckPanel : MonoBehaviour
 	/// <summary>
 	/// Fills the slots in order and hides those left over; cards beyond the slots are not shown.
 	/// </summary>
-	public static void Show(UICard[] slots, List<Card> cards)
+	private static void Show(UICard[] slots, List<Card> cards)
 	{
 		for (int i = 0; i < slots.Length; i++)
 		{
