@@ -24,6 +24,8 @@ namespace GameServer
 			_messages["getCardData"] = GetCardData;
 			_messages["setUserFlag"] = SetUserFlag;
 			_messages["verifyPurchase"] = VerifyPurchase;
+			RegisterBattles();
+			RegisterCampaigns();
 		}
 
 		/// <summary>
@@ -108,7 +110,10 @@ namespace GameServer
 				["tutorial_file"] = "tutorial1.xml",
 				["mission_file"] = "missions.xml",
 				["asset_bundles"] = AssetBundles(),
-				["bundle_index"] = BundleIndex()
+				["bundle_index"] = BundleIndex(),
+				["mission_completions"] = player.MissionCompletions(),
+				["current_campaigns"] = CurrentCampaigns(player),
+				["abilities"] = Abilities()
 			};
 		}
 
