@@ -61,4 +61,32 @@ public class BootTests
 			Assert.True(GameBoot.Reaches("ResetScreen"));
 		});
 	}
+
+	[Fact]
+	public void SayAndNotifyShowOnTheBootScenesPopups()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			bool closed = false;
+			Managers.ScreenMgr.Say("Title", "Some text", () => closed = true);
+			Popup info = (Popup)UnityEngine.Object.FindObjectsOfType(typeof(Popup)).Single();
+			Assert.True(Managers.ScreenMgr.IsPopupOpen);
+			Assert.Equal("Title", info.TitleTextSlot.text);
+			Assert.Equal("Some text", info.DetailTextSlot.text.Trim());
+			info.CloseButtonTapped();
+			Assert.True(closed);
+			Assert.False(Managers.ScreenMgr.IsPopupOpen);
+
+			Managers.ScreenMgr.Notify("Music Enabled");
+			NotificationDisplay note = (NotificationDisplay)UnityEngine.Object.FindObjectOfType(typeof(NotificationDisplay));
+			Assert.Equal("Music Enabled", note.Message.text);
+			Assert.True(Engine.RunUntil(() => note == null, 5f));
+			Managers.ScreenMgr.Notify("Sound Enabled");
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(NotificationDisplay)));
+
+			Messenger.Broadcast("NEW_REPORTS_AVAILABLE");
+			Assert.IsType<BattleReportsPopup>(UnityEngine.Object.FindObjectsOfType(typeof(Popup)).Single());
+		});
+	}
 }
