@@ -1,8 +1,10 @@
+using System.Collections.Generic;
+using DorvaDex.Data;
 using UnityEngine;
 
 /// <summary>
-/// Fills a grid slot with a card; only card data is shown, other data types leave the slot as it
-/// was.
+/// Fills a grid slot with a card, or with an item given as a ServiceCardData carrying its ItemID;
+/// other data types leave the slot as it was.
 /// </summary>
 public class GridCard : GridElement
 {
@@ -20,10 +22,22 @@ public class GridCard : GridElement
             // Card
             cardSlot.LoadCard(cardData);
             cardSlot.gameObject.SetActive(true);
+            itemSlot.gameObject.SetActive(false);
         } 
         else if (data is ServiceCardData)
         {
+            itemSlot.SetData(data);
+            itemSlot.gameObject.SetActive(true);
+            cardSlot.gameObject.SetActive(false);
         }
+    }
+
+    /// <summary>
+    /// The entries that show items in this slot, as ItemElement.SetData reads them.
+    /// </summary>
+    public static List<DataObject> ItemEntries(List<ServiceItemData> items)
+    {
+        return items.ConvertAll<DataObject>(item => new ServiceCardData { ItemID = item.itemID, Quantity = item.quantity });
     }
 
 }
