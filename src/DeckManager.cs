@@ -199,8 +199,15 @@ public class DeckManager : GameManager
 	/// </summary>
 	public void AddCardToDeck(int deckID, int cardID)
 	{
-		ServiceDeckData deck = GetDeckByID(deckID);
-		ServiceCardData card = GetInventoryForCard(cardID);
+		AddCard(GetDeckByID(deckID), cardID);
+	}
+
+	/// <summary>
+	/// Puts the card in the deck: as its commander, as its dominion, or as one more copy.
+	/// </summary>
+	public static void AddCard(ServiceDeckData deck, int cardID)
+	{
+		ServiceCardData card = new ServiceCardData { CardID = cardID };
 
 		if (card.IsCommander)
 		{
@@ -234,7 +241,7 @@ public class DeckManager : GameManager
 		}
 		deck.CommanderID = commanderID;
 		deck.DominionID = dominionID;
-		deck.Cards = cards.ConvertAll(c => new ServiceCardData { CardID = c.CardID, Quantity = c.Quantity });
+		deck.Cards = CopyCards(cards);
 
 		// The service takes one id per copy.
 		List<int> cardIDs = new List<int>();
@@ -246,6 +253,11 @@ public class DeckManager : GameManager
 
 		StartCoroutine(Service.SetDeckCards(deckID, commanderID, dominionID, cardIDs, makeActive,
 			delegate(SetDeckResponse response) { OnSetDeckCards(response, deckID, makeActive); }));
+	}
+
+	public static List<ServiceCardData> CopyCards(List<ServiceCardData> cards)
+	{
+		return cards.ConvertAll(c => new ServiceCardData { CardID = c.CardID, Quantity = c.Quantity });
 	}
 
 	private void OnSetDeckCards(SetDeckResponse response, int deckID, bool makeActive)

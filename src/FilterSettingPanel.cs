@@ -8,9 +8,6 @@ public class FilterSettingPanel : MonoBehaviour
 
     protected FilterSetting setting;
 
-    public FilterSettingPanel(string type){
-    }
-
     /// <summary>
     /// Emptying the grid before refreshing it keeps icons from a previous setting out of the new
     /// one.

@@ -24,6 +24,7 @@ namespace GameServer
 			_messages["getCardData"] = GetCardData;
 			_messages["setUserFlag"] = SetUserFlag;
 			_messages["verifyPurchase"] = VerifyPurchase;
+			RegisterHome();
 		}
 
 		/// <summary>
@@ -91,6 +92,7 @@ namespace GameServer
 				["user_cards"] = player.UserCards(),
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
+				["news"] = NewsJson(),
 				["arena_battle_info"] = new JsonObject
 				{
 					["battles_fought"] = player.BattlesFought,

@@ -62,7 +62,9 @@ namespace GameServer
 			{
 				DeckId = 1, Name = "Deck 1", CommanderId = 1000, DominionId = 50001,
 				Cards = new Dictionary<int, int> { { 1, 2 }, { 3, 1 }, { 4, 1 }, { 5, 1 } }
-			}
+			},
+			new Deck { DeckId = 2, Name = "Deck 2" },
+			new Deck { DeckId = 3, Name = "Deck 3" }
 		};
 		/// <summary>
 		/// Item id to number owned.

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the built-in components and assets the scripts touch
 // (Camera, Renderer, Material, Shader, Mesh, MeshFilter, Collider, audio, animation, particles,
-// AssetBundle). They hold their values and do nothing else. Not the engine's code; written from what the game calls.
+// AssetBundle). They hold their values and do nothing else, but for box colliders, which rays hit.
+// Not the engine's code; written from what the game calls.
 using System;
 
 namespace UnityEngine
@@ -68,7 +69,40 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
     }
 
-    public class Collider : Component { }
+    public class Collider : Component
+    {
+        /// <summary>The distance along the ray to where it enters the collider; false when it misses.</summary>
+        internal virtual bool Raycast(Ray ray, out float distance) { distance = 0f; return false; }
+    }
+
+    /// <summary>A box of size around center (both local, scaled with the object), axis-aligned in the world.</summary>
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override bool Raycast(Ray ray, out float distance)
+        {
+            var box = new Bounds(transform.PointToWorld(center), Vector3.Scale(size, transform.lossyScale));
+            float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z }, direction = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] lo = { box.min.x, box.min.y, box.min.z }, hi = { box.max.x, box.max.y, box.max.z };
+            float enter = 0f, exit = float.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float a = Math.Min(lo[axis], hi[axis]), b = Math.Max(lo[axis], hi[axis]);
+                if (direction[axis] == 0f)
+                {
+                    if (origin[axis] < a || origin[axis] > b) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = (a - origin[axis]) / direction[axis], t2 = (b - origin[axis]) / direction[axis];
+                enter = Math.Max(enter, Math.Min(t1, t2));
+                exit = Math.Min(exit, Math.Max(t1, t2));
+            }
+            distance = enter;
+            return enter <= exit;
+        }
+    }
 
     public class AudioClip : Object { }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): math types (Vector2, Vector3, Quaternion, Color, Rect,
-// Bounds, Mathf, Random) and the ray types (Ray, RaycastHit, Physics: nothing is ever hit).
+// Bounds, Mathf, Random) and the ray types (Ray, RaycastHit, Physics: rays hit the colliders).
 // Not the engine's code; written from what the game calls.
 using System;
 
@@ -278,7 +278,16 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>There are no colliders in the stand-in: nothing is ever hit.</summary>
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+        /// <summary>Every collider on an active object that the ray enters within maxDistance.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
+        {
+            var hits = new System.Collections.Generic.List<RaycastHit>();
+            foreach (Collider collider in Engine.FindLive(typeof(Collider), int.MaxValue))
+            {
+                float distance;
+                if (collider.Raycast(ray, out distance) && distance <= maxDistance) hits.Add(new RaycastHit { collider = collider, distance = distance });
+            }
+            return hits.ToArray();
+        }
     }
 }

@@ -1,0 +1,163 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The home screen's jobs, on the program booted as the host does, with the screen's objects placed
+/// as its scene would: the deck above the inventory (screen y 500-700 and 0-300), cards 100 apart.
+/// </summary>
+public class HomeTests
+{
+	static Transform Node(Transform parent, string name, Vector3 position)
+	{
+		Transform node = new GameObject(name).transform;
+		node.parent = parent;
+		node.localPosition = position;
+		return node;
+	}
+
+	static void Collider(Component target, Vector3 center, Vector3 size)
+	{
+		BoxCollider box = target.gameObject.AddComponent<BoxCollider>();
+		box.center = center;
+		box.size = size;
+	}
+
+	static PagedGrid Grid(Transform parent, string name, GridElement template)
+	{
+		PagedGrid grid = BootScene.Add<PagedGrid>(parent, name);
+		grid.ElementTemplate = template;
+		grid.gridCols = 4;
+		return grid;
+	}
+
+	/// <summary>A grid entry showing a card or an item.</summary>
+	static GridCard GridCardTemplate(Transform prefabs)
+	{
+		GridCard entry = BootScene.Add<GridCard>(prefabs, "GridCard");
+		BootScene.Set(entry, "cardSlot", BootScene.Card<InventoryCard>(entry.transform, "Card"));
+		ItemElement item = BootScene.Add<ItemElement>(entry.transform, "Item");
+		item.itemImage = BootScene.Add<tk2dSprite>(item.transform, "Image");
+		item.nameLabel = BootScene.Label(item.transform, "Name");
+		item.quantityLabel = BootScene.Label(item.transform, "Quantity");
+		BootScene.Set(entry, "itemSlot", item);
+		return entry;
+	}
+
+	static GeneralFilterPopup FilterPopupTemplate(Transform prefabs)
+	{
+		GeneralFilterPopup popup = BootScene.Add<GeneralFilterPopup>(prefabs, "FilterPopup");
+		GridElement icon = BootScene.Add<GridElement>(prefabs, "FilterIcon");
+		string[] settings = { "rarity", "type", "faction", "skill", "cost", "fusion" };
+		FilterSettingPanel[] panels = new FilterSettingPanel[settings.Length];
+		for (int i = 0; i < settings.Length; i++)
+		{
+			panels[i] = BootScene.Add<FilterSettingPanel>(popup.transform, settings[i]);
+			panels[i].setting_id = settings[i];
+			panels[i].settingName = BootScene.Label(panels[i].transform, "Name");
+			panels[i].iconGrid = Grid(panels[i].transform, "Icons", icon);
+		}
+		BootScene.Set(popup, "settingPanels", panels);
+		FilterSearchPanel search = BootScene.Add<FilterSearchPanel>(popup.transform, "Search");
+		search.setting_id = "search";
+		BootScene.Set(search, "searchSlot", BootScene.Label(search.transform, "Text"));
+		BootScene.Set(popup, "searchPanel", search);
+		return popup;
+	}
+
+	/// <summary>The home screen's objects, wired before they wake, as a loaded scene's are.</summary>
+	static HomeUIController BuildHome()
+	{
+		Transform prefabs = BootScene.Prefabs();
+		InventoryCard card = BootScene.Card<InventoryCard>(prefabs, "InventoryCard");
+		Collider(card, Vector3.zero, new Vector3(80f, 100f, 1f));
+
+		GameObject root = new GameObject("HomeScreen");
+		root.SetActive(false);
+		HomeUIController home = root.AddComponent<HomeUIController>();
+		home.HomeView = Node(root.transform, "HomeView", Vector3.zero);
+		home.EditCommander = BootScene.Add<tk2dSprite>(home.HomeView, "EditCommander");
+		home.MusicSettingButton = BootScene.Add<tk2dSprite>(home.HomeView, "Music");
+		home.SoundSettingButton = BootScene.Add<tk2dSprite>(home.HomeView, "Sound");
+		home.FullscreenSettingButton = BootScene.Add<tk2dSprite>(home.HomeView, "Fullscreen");
+		BootScene.Set(home, "GPGButtons", Node(home.HomeView, "GPG", Vector3.zero).gameObject);
+		BootScene.Set(home, "QuestsButton", BootScene.Add<tk2dButton>(home.HomeView, "Quests"));
+		home.newsPopup = BootScene.Add<Popup>(root.transform, "NewsPopup", false);
+		home.DeckSelectPopup = BootScene.Add<Popup>(root.transform, "DeckSelectPopup", false);
+		home.inventoryPopup = BootScene.Add<InventoryPopup>(root.transform, "InventoryPopup", false);
+		home.inventoryPopup.ItemGrid = Grid(home.inventoryPopup.transform, "Items", GridCardTemplate(prefabs));
+		home.cardRewardPopup = BootScene.Add<CardRewardPopup>(root.transform, "CardRewardPopup", false);
+		home.cardRewardPopup.RewardGrid = Grid(home.cardRewardPopup.transform, "Rewards", GridCardTemplate(prefabs));
+		home.cardRewardPopup.PackSprite = BootScene.Add<tk2dSprite>(home.cardRewardPopup.transform, "Pack");
+		home.cardRewardPopup.BuyAgainButton = BootScene.Add<tk2dButton>(home.cardRewardPopup.transform, "BuyAgain").gameObject;
+
+		DeckPanel deck = BootScene.Add<DeckPanel>(root.transform, "Deck");
+		deck.transform.localPosition = new Vector3(0f, 500f, 0f);
+		Collider(deck, new Vector3(550f, 100f, 0f), new Vector3(1100f, 200f, 1f));
+		deck.CardTemplate = BootScene.Card<UICard>(prefabs, "DeckCard").transform;
+		deck.CardAnchor = Node(deck.transform, "Cards", new Vector3(100f, 100f, -10f));
+		deck.CardOffset = new Vector3(80f, 0f, -12f);
+		deck.CommanderCard = BootScene.Card<UICard>(deck.transform, "Commander");
+		deck.CommanderCard.transform.localPosition = new Vector3(1000f, 100f, -10f);
+		home.Deck = deck;
+
+		InventoryPanel inventory = BootScene.Add<InventoryPanel>(root.transform, "Inventory");
+		Collider(inventory, new Vector3(550f, 150f, 0f), new Vector3(1100f, 300f, 1f));
+		inventory.CardTemplate = card.transform;
+		inventory.CardAnchor = Node(inventory.transform, "Cards", new Vector3(100f, 100f, -10f));
+		inventory.CardOffset = new Vector3(100f, 0f, -12f);
+		inventory.cardCountLabel = BootScene.Label(inventory.transform, "Count");
+		inventory.FilterSettingsTemplate = FilterPopupTemplate(prefabs);
+		inventory.CurrentFilter = BootScene.Add<GeneralFilterDisplay>(inventory.transform, "Filter");
+		inventory.CurrentFilter.button = BootScene.Add<tk2dButton>(inventory.CurrentFilter.transform, "Sort").gameObject;
+		inventory.CurrentFilter.buttonLabel = BootScene.Label(inventory.CurrentFilter.button.transform, "Label");
+		inventory.Deck = deck;
+		home.Inventory = inventory;
+
+		root.SetActive(true);
+		Engine.Step(0.05f);
+		return home;
+	}
+
+	/// <summary>The cards the inventory panel shows, by card id.</summary>
+	static int[] Shown(CardPanel panel)
+	{
+		return panel.GetComponentsInChildren<UICard>().Select(c => c.CardID).ToArray();
+	}
+
+	/// <summary>Drags the inventory's card onto the deck, as the finger would; the card lands a frame later.</summary>
+	static void DragToDeck(HomeUIController home, int cardID)
+	{
+		Vector3 from = home.Inventory.GetComponentsInChildren<InventoryCard>().First(c => c.CardID == cardID).transform.position;
+		Vector2 start = new Vector2(from.x, from.y), to = new Vector2(300f, 600f);
+		FingerGestures.FireFingerDragBegin(0, start, start);
+		FingerGestures.FireFingerDragMove(0, to, to - start);
+		FingerGestures.FireFingerDragEnd(0, to);
+		Engine.Step(0.05f);
+	}
+
+	[Fact]
+	public void HomeShowsTheActiveDeckNewsAndSettings()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			HomeUIController home = BuildHome();
+
+			Assert.Equal(TDeckMode.Home, home.Deck.Mode);
+			Assert.Equal(1, home.Deck.DeckID);
+			Assert.Equal("Captain", home.Deck.CommanderCard.NameLabel.text);
+			Assert.Equal(new[] { 1, 1, 3, 4, 5, 1000 }, Shown(home.Deck).OrderBy(id => id).ToArray());
+			Assert.True(home.newsPopup.gameObject.activeSelf);
+			home.newsPopup.CloseButtonTapped();
+
+			home.MusicSettingTapped();
+			Assert.False(Managers.Player.MusicSetting);
+			Assert.Equal("button_music_off", home.MusicSettingButton.CurrentSprite.name);
+			Assert.Equal("Music Disabled", ((NotificationDisplay)Object.FindObjectOfType(typeof(NotificationDisplay))).Message.text);
+
+			home.OnEditCommander();
+			Assert.True(GameBoot.Reaches("CommanderScreen"));
+		});
+	}
+}
