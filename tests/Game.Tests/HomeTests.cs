@@ -160,4 +160,34 @@ public class HomeTests
 			Assert.True(GameBoot.Reaches("CommanderScreen"));
 		});
 	}
+
+	[Fact]
+	public void DeckEditedByDragIsSavedOnCommitAndWhenLeaving()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			HomeUIController home = BuildHome();
+			home.newsPopup.CloseButtonTapped();
+			home.EditDeckTapped();
+			Engine.Step(0.05f);
+			Assert.Equal(TDeckMode.Edit, home.Deck.Mode);
+			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
+			Assert.Equal("8/100", home.Inventory.cardCountLabel.text);
+
+			DragToDeck(home, 1);
+			Assert.Equal(new[] { 3 }, Shown(home.Inventory));
+			Assert.Equal(6, home.Deck.CardCount);
+			home.CommitDeckTapped();
+			Assert.Equal(TDeckMode.Home, home.Deck.Mode);
+			Assert.True(Engine.RunUntil(() => player.Decks[0].Cards[1] == 3, 10f));
+			Assert.Equal(3, Managers.Deck.GetDeckByID(1).Cards.Find(c => c.CardID == 1).Quantity);
+
+			home.EditDeckTapped();
+			Engine.Step(0.05f);
+			DragToDeck(home, 3);
+			home.OnEditCommander();
+			Assert.True(Engine.RunUntil(() => player.Decks[0].Cards[3] == 2, 10f));
+		});
+	}
 }
