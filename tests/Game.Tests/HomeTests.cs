@@ -190,4 +190,32 @@ public class HomeTests
 			Assert.True(Engine.RunUntil(() => player.Decks[0].Cards[3] == 2, 10f));
 		});
 	}
+
+	[Fact]
+	public void SwappingToAnEmptyDeckEditsItAndToAFullOneMakesItActive()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			HomeUIController home = BuildHome();
+			home.newsPopup.CloseButtonTapped();
+
+			Messenger<int>.Broadcast("DECK_SWAPPED", 2);
+			Engine.Step(0.05f);
+			Assert.Equal(2, home.Deck.DeckID);
+			Assert.Equal(TDeckMode.Edit, home.Deck.Mode);
+			DragToDeck(home, 1000);
+			DragToDeck(home, 3);
+			Assert.Equal(1000, home.Deck.CommanderID);
+			home.CommitDeckTapped();
+			Assert.True(Engine.RunUntil(() => Managers.Deck.CurrentDeckID == 2, 10f));
+			Assert.Equal(2, player.ActiveDeck);
+			Assert.Equal(1, player.Decks[1].Cards[3]);
+
+			Messenger<int>.Broadcast("DECK_SWAPPED", 1);
+			Assert.True(Engine.RunUntil(() => Managers.Deck.CurrentDeckID == 1, 10f));
+			Assert.Equal(1, player.ActiveDeck);
+			Assert.Equal("1", server.Events.Last(e => e.Message == "setActiveDeck")["deck_id"]);
+		});
+	}
 }
