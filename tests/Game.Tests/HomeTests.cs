@@ -218,4 +218,41 @@ public class HomeTests
 			Assert.Equal("1", server.Events.Last(e => e.Message == "setActiveDeck")["deck_id"]);
 		});
 	}
+
+	[Fact]
+	public void FiltersAndNameSearchNarrowTheCollection()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			HomeUIController home = BuildHome();
+			home.newsPopup.CloseButtonTapped();
+			home.EditDeckTapped();
+			Engine.Step(0.05f);
+			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
+
+			home.Inventory.OpenFilterSettingsTapped();
+			Engine.Step(0.05f);
+			GeneralFilterPopup filters = (GeneralFilterPopup)Object.FindObjectOfType(typeof(GeneralFilterPopup));
+			filters.GetComponentsInChildren<FilterSettingPanel>().First(p => p.setting_id == "faction").toggleSelection("1");
+			filters.ClosePopup();
+			Assert.Equal(new[] { 1 }, Shown(home.Inventory));
+			Assert.Equal("Sort (1)", home.Inventory.CurrentFilter.buttonLabel.text);
+
+			home.Inventory.OpenFilterSettingsTapped();
+			home.Inventory.ResetFilters();
+			filters.GetComponentInChildren<FilterSearchPanel>().onSearchTextTapped();
+			TouchScreenKeyboard.Last.Submit("Sco");
+			Engine.Step(0.05f);
+			filters.ClosePopup();
+			Assert.Equal(new[] { 3 }, Shown(home.Inventory));
+			Assert.Equal("Sort (1)", home.Inventory.CurrentFilter.buttonLabel.text);
+
+			home.Inventory.OpenFilterSettingsTapped();
+			home.Inventory.ResetFilters();
+			filters.ClosePopup();
+			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
+			Assert.False(home.Inventory.CurrentFilter.button.activeSelf);
+		});
+	}
 }
