@@ -255,4 +255,33 @@ public class HomeTests
 			Assert.False(home.Inventory.CurrentFilter.button.activeSelf);
 		});
 	}
+
+	[Fact]
+	public void OpeningAnItemShowsTheCardItGave()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			player.Items[2] = 2;
+			HomeUIController home = BuildHome();
+			home.newsPopup.CloseButtonTapped();
+
+			home.ItemsTapped();
+			Assert.True(Engine.RunUntil(() => home.inventoryPopup.GetComponentsInChildren<ItemElement>().Length == 1, 10f));
+			ItemElement crate = home.inventoryPopup.GetComponentInChildren<ItemElement>();
+			Assert.Equal("Recruit Crate", crate.nameLabel.text);
+			Assert.Equal("2", crate.quantityLabel.text);
+
+			home.inventoryPopup.UseItem(2);
+			Assert.False(home.inventoryPopup.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => home.cardRewardPopup.GetComponentsInChildren<InventoryCard>().Length == 1, 10f));
+			Assert.Equal("Recruit", home.cardRewardPopup.GetComponentInChildren<InventoryCard>().NameLabel.text);
+			Assert.Empty(home.cardRewardPopup.GetComponentsInChildren<ItemElement>());
+			Assert.False(home.cardRewardPopup.BuyAgainButton.activeSelf);
+			Assert.Equal(1, player.Items[2]);
+			Assert.Equal(4, player.Cards[1]);
+			Assert.Equal(1, Managers.Item.GetNumOwned(2));
+			Assert.Equal(4, Managers.Deck.GetInventoryForCard(1).Quantity);
+		});
+	}
 }
