@@ -284,4 +284,42 @@ public class HomeTests
 			Assert.Equal(4, Managers.Deck.GetInventoryForCard(1).Quantity);
 		});
 	}
+
+	static string Text(Component root, string path)
+	{
+		return root.transform.Find(path).GetComponent<tk2dTextMesh>().text;
+	}
+
+	[Fact]
+	public void CardDetailShowsThePickedCardAndFollowsItsLinks()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			UICard picked = new GameObject("Picked").AddComponent<UICard>();
+			picked.CardID = 7;
+			Messenger<UICard>.Broadcast("CARD_DETAIL_SELECTED", picked);
+			CardDetailPopup detail = Managers.ScreenMgr.cardDetailPopup;
+			Assert.True(detail.isOpen);
+			Assert.Equal("Beacon", Text(detail, "DetailPanel/CardTitleSlot"));
+			Assert.Equal("Owned: 0", Text(detail, "DetailPanel/InventoryQuantitySlot"));
+			Assert.Equal("Summons a card when played.", Text(detail, "DetailPanel/Skill0/Text"));
+			Assert.False(detail.transform.Find("DetailPanel/Skill1").gameObject.activeSelf);
+
+			Engine.Step(0.05f);
+			CardFusionDetailBox link = detail.GetComponentsInChildren<CardFusionDetailBox>().Single();
+			Assert.Equal("Summons", Text(link, "Type"));
+			link.OnTap();
+			Assert.Equal("Scout", Text(detail, "DetailPanel/CardTitleSlot"));
+
+			Engine.Step(0.05f);
+			link = detail.GetComponentsInChildren<CardFusionDetailBox>().Single();
+			Assert.Equal("Fuses Into", Text(link, "Type"));
+			Assert.Equal("Warden", Text(link, "Name"));
+			link.OnTap();
+			Assert.False(detail.isOpen);
+			Assert.True(GameBoot.Reaches("UpgradeScreen"));
+			Assert.Equal("Warden", Managers.ScreenMgr.ScreenParams["fusion"]);
+		});
+	}
 }
