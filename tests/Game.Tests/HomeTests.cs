@@ -285,6 +285,30 @@ public class HomeTests
 		});
 	}
 
+	[Fact]
+	public void FullDeckRefusesCardsAndDeckWithoutCommanderIsNotSaved()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			HomeUIController home = BuildHome();
+			home.newsPopup.CloseButtonTapped();
+			home.Deck.MaxCards = 5;
+			home.EditDeckTapped();
+			Engine.Step(0.05f);
+			DragToDeck(home, 1);
+			Assert.Equal(5, home.Deck.CardCount);
+			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
+
+			Messenger<int>.Broadcast("DECK_SWAPPED", 3);
+			home.CommitDeckTapped();
+			Popup info = (Popup)Object.FindObjectsOfType(typeof(Popup)).Single();
+			Assert.Equal("Edit Deck", info.TitleTextSlot.text);
+			Assert.Equal(TDeckMode.Edit, home.Deck.Mode);
+			Assert.DoesNotContain(server.Events, e => e.Message == "setDeckCards");
+		});
+	}
+
 	static string Text(Component root, string path)
 	{
 		return root.transform.Find(path).GetComponent<tk2dTextMesh>().text;
