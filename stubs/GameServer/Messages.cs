@@ -37,7 +37,7 @@ namespace GameServer
 			{
 				return new JsonObject();
 			}
-			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray("Receipt refused") };
+			return Refused("Receipt refused");
 		}
 
 		/// <summary>
