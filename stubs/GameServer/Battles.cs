@@ -117,25 +117,6 @@ namespace GameServer
 			_messages["forfeitBattle"] = ForfeitBattle;
 		}
 
-		static JsonObject Refused(string message)
-		{
-			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray(message) };
-		}
-
-		XmlElement Element(string file, string tag, int id)
-		{
-			XmlDocument doc = new XmlDocument();
-			doc.Load(Path.Combine(DataRoot, file));
-			return doc.DocumentElement.SelectNodes(tag).Cast<XmlElement>().FirstOrDefault(e => e.SelectSingleNode("id").InnerText == id.ToString());
-		}
-
-		static int Int(XmlNode node, string path)
-		{
-			XmlNode child = node.SelectSingleNode(path);
-			int value;
-			return child != null && int.TryParse(child.InnerText, out value) ? value : 0;
-		}
-
 		Fighter NewFighter(Battle battle, int uid, int cardId)
 		{
 			XmlElement card = Element("cards.xml", "card", cardId);

@@ -2,6 +2,7 @@
 // from what the client sends and reads.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Xml;
 
@@ -26,6 +27,7 @@ namespace GameServer
 			_messages["verifyPurchase"] = VerifyPurchase;
 			RegisterBattles();
 			RegisterCampaigns();
+			RegisterHome();
 		}
 
 		/// <summary>
@@ -38,7 +40,7 @@ namespace GameServer
 			{
 				return new JsonObject();
 			}
-			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray("Receipt refused") };
+			return Refused("Receipt refused");
 		}
 
 		/// <summary>
@@ -93,6 +95,7 @@ namespace GameServer
 				["user_cards"] = player.UserCards(),
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
+				["news"] = NewsJson(),
 				["arena_battle_info"] = new JsonObject
 				{
 					["battles_fought"] = player.BattlesFought,
@@ -124,8 +127,7 @@ namespace GameServer
 		/// </summary>
 		JsonObject GetCardData(Call call)
 		{
-			XmlDocument doc = new XmlDocument();
-			doc.Load(Path.Combine(DataRoot, "cards.xml"));
+			XmlDocument doc = LoadData("cards.xml");
 			JsonObject cards = new JsonObject();
 			foreach (XmlElement card in doc.DocumentElement.SelectNodes("card"))
 			{
@@ -171,6 +173,39 @@ namespace GameServer
 				call.Player.Flags[call.Arg("flag")] = call.Arg("value");
 			}
 			return new JsonObject();
+		}
+
+		/// <summary>
+		/// A refusal: result false with the message the client shows.
+		/// </summary>
+		static JsonObject Refused(string message)
+		{
+			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray(message) };
+		}
+
+		XmlDocument LoadData(string file)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(Path.Combine(DataRoot, file));
+			return doc;
+		}
+
+		/// <summary>
+		/// The element of a data file whose id is the given one, or null.
+		/// </summary>
+		XmlElement Element(string file, string tag, int id)
+		{
+			return LoadData(file).DocumentElement.SelectNodes(tag).Cast<XmlElement>().FirstOrDefault(e => e.SelectSingleNode("id").InnerText == id.ToString());
+		}
+
+		/// <summary>
+		/// The whole number at the path under node; 0 when absent.
+		/// </summary>
+		static int Int(XmlNode node, string path)
+		{
+			XmlNode child = node.SelectSingleNode(path);
+			int value;
+			return child != null && int.TryParse(child.InnerText, out value) ? value : 0;
 		}
 	}
 }
