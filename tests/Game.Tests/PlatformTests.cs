@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,26 @@ public class PlatformTests
 			Assert.False(PlayerPrefs.HasKey("no_sync"));
 			Assert.False(PlayerPrefs.HasKey("sollevia_done"));
 			Assert.True(GameBoot.Reaches("HomeScreen"));
+		});
+	}
+
+	[Fact]
+	public void ReplyForcingThePortalSignInOpensItsWindowOnceTheMessageIsClosed()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			new GameObject("Kongregate").AddComponent<SolleviaGameObject>();
+			KongregateAPI api = KongregateAPI.GetAPI();
+			api.FireEvent(KongregateAPI.ReadyEvent);
+
+			new APIResponse(new JSONObject(Loopback.Reply("update", "\"force_sollevia_login\":1")));
+			Assert.True(Managers.Authentication.ForcedSolleviaLogin);
+			Popup info = (Popup)UnityEngine.Object.FindObjectsOfType(typeof(Popup)).Single();
+			Assert.Equal("Invalid Credentials", info.TitleTextSlot.text);
+			Assert.False(api.WindowOpened);
+			info.CloseButtonTapped();
+			Assert.True(api.WindowOpened);
 		});
 	}
 
@@ -200,6 +221,53 @@ public class PlatformTests
 			bar.SetActive(true);
 			Assert.Equal(0f, progress.Fill.dimensions.x);
 			Assert.True(Engine.RunUntil(() => progress.Fill.dimensions.x == progress.FullWidth, 60f));
+		});
+	}
+
+	/// <summary>Steps frames until the screen has loaded and shows, for ten seconds at most.</summary>
+	static bool Shows(TScreen screen)
+	{
+		return Engine.RunUntil(() => Managers.ScreenMgr.CurrentScreen == screen, 10f);
+	}
+
+	/// <summary>Presses the back key for one frame.</summary>
+	static void PressBack()
+	{
+		Input.PressKey(KeyCode.Escape);
+		Engine.Step(0.05f);
+		Engine.Step(0.05f);
+	}
+
+	[Fact]
+	public void BackKeyClosesTheTopLayerFirstThenGoesHomeThenAsksToQuit()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			ScreenManager screens = Managers.ScreenMgr;
+			Assert.True(Shows(TScreen.Home));
+			Managers.Tutorial.SendEvent("nav", "home");
+			screens.NavigateTo(TScreen.Mission);
+			Assert.True(Shows(TScreen.Mission));
+			screens.Say("Title", "Some text");
+			screens.cardDetailPopup.ShowDetail(1);
+			screens.abilityDetailPopup.gameObject.SetActive(true);
+
+			PressBack();
+			Assert.False(screens.IsPopupOpen);
+			Assert.True(screens.cardDetailPopup.isOpen);
+			PressBack();
+			Assert.False(screens.cardDetailPopup.isOpen);
+			Assert.True(screens.abilityDetailPopup.isOpen);
+			PressBack();
+			Assert.False(screens.abilityDetailPopup.isOpen);
+			Assert.Equal("MissionScreen", Application.loadedLevelName);
+			PressBack();
+			Assert.True(Shows(TScreen.Home));
+			PressBack();
+			Assert.Equal("Quit out of the game?", screens.confirmPopup.DetailTextSlot.text.Trim());
+			screens.confirmPopup.OKTapped();
+			Assert.True(Engine.QuitRequested);
 		});
 	}
 }
