@@ -162,6 +162,27 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void GooglePlayGamesRefusingTheSignInHidesTheQuests()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			PlayerPrefs.SetInt("QuestsEnabled", 1);
+			HomeUIController home = BuildHome();
+			GameObject quests = home.transform.Find("HomeView/Quests").gameObject;
+			Assert.True(quests.activeSelf);
+
+			home.GPGTapped();
+			Engine.Step(0.05f);
+			Assert.Equal(3, PlayerPrefs.GetInt("GPGStartup"));
+			PlayerPrefs.DeleteKey("GPGStartup");
+			home.QuestsTapped();
+			Assert.False(quests.activeSelf);
+			Assert.Equal(3, PlayerPrefs.GetInt("GPGStartup"));
+		});
+	}
+
+	[Fact]
 	public void DeckEditedByDragIsSavedOnCommitAndWhenLeaving()
 	{
 		GameBoot.WithServer(server =>
