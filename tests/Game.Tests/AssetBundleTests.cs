@@ -31,6 +31,34 @@ public class AssetBundleTests
 	}
 
 	[Fact]
+	public void AssetInNoBundleComesFromResources()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			AssetPrefab background = new GameObject("Background").AddComponent<AssetPrefab>();
+			bool shown = false;
+			background.SetCallback(() => shown = true);
+			background.LoadAsset("CombatBGLava", 0, "GFX/FX/CombatBG/");
+			Assert.True(shown);
+			Assert.Equal("CombatBGLava(Clone)", background.transform.GetChild(0).name);
+		});
+	}
+
+	[Fact]
+	public void RandomEffectsAreTheirTypesOwn()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			Assert.StartsWith("CombatBG", Managers.Effects.GetRandomInstance(TEffect.CombatBG).name, System.StringComparison.OrdinalIgnoreCase);
+			Assert.StartsWith("Map", Managers.Effects.GetRandomInstance(TEffect.MapBG).name);
+			Assert.Equal("Miasma(Clone)", Managers.Effects.GetRandomInstance(TEffect.Monster).name);
+			Assert.NotNull(Managers.Effects.GetRandomInstance(TEffect.Skill));
+		});
+	}
+
+	[Fact]
 	public void AssetMissingFromTheBundleLeavesTheSpriteAsItWas()
 	{
 		GameBoot.WithServer(server =>
