@@ -169,6 +169,27 @@ public class AuthenticationManager : GameManager
 		}
 	}
 	
+	/// <summary>
+	/// The reply's user_data renames the player while it is parsed; the name popup hears the
+	/// outcome.
+	/// </summary>
+	public void SetPlayerName(string name)
+	{
+		StartCoroutine(_service.SetPlayerName(name, OnPlayerNameSet));
+	}
+
+	void OnPlayerNameSet(SetPlayerNameResponse response)
+	{
+		if (response.Response.Result)
+		{
+			Messenger.Broadcast("SET_PLAYER_NAME_SUCCESS");
+		}
+		else
+		{
+			Messenger<string>.Broadcast("SET_PLAYER_NAME_FAILED", response.Response.ResultMessage);
+		}
+	}
+
 	public void OnConfirmYes()
 	{
 		// The New* fields are kept, so the linked profile's credentials replace the stored ones.

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -37,6 +38,12 @@ public class CombatManager : GameManager
 	/// server, or with the reply to GetBattleResults or ForfeitBattle.
 	/// </summary>
 	public bool HasResults { get; private set; }
+
+	/// <summary>
+	/// The battle of the arena match found, named by the host and battle id of its matchmaking
+	/// info; null until a match is found.
+	/// </summary>
+	private ServiceCombatData _arenaBattle;
 
 	public override void Startup()
 	{
@@ -83,7 +90,7 @@ public class CombatManager : GameManager
 
 	/// <summary>
 	/// Starts the battle of CombatType that the previous screen chose: the player's CurrentMission,
-	/// or the campaign intID, whose battle the server fights whole.
+	/// the campaign intID, whose battle the server fights whole, or the arena match found.
 	/// </summary>
 	public void StartBattle()
 	{
@@ -96,6 +103,9 @@ public class CombatManager : GameManager
 				break;
 			case TCombatType.Campaign:
 				StartCoroutine(Service.FightCampaignBattle(intID, OnBattleFought));
+				break;
+			case TCombatType.Arena:
+				StartCoroutine(BeginArenaBattle());
 				break;
 			default:
 				Debug.LogWarning("no battle to start for " + CombatType);
@@ -148,6 +158,16 @@ public class CombatManager : GameManager
 		BeginBattle(response.BattleData);
 	}
 
+	/// <summary>
+	/// The match's reply brought the battle: it begins on the next frame, as a reply would, once the
+	/// battle screen's panels have started.
+	/// </summary>
+	private IEnumerator BeginArenaBattle()
+	{
+		yield return null;
+		BeginBattle(_arenaBattle);
+	}
+
 	private void BeginBattle(ServiceCombatData battle)
 	{
 		HostID = battle.HostID;
@@ -181,12 +201,24 @@ public class CombatManager : GameManager
 
 	private void OnArenaStarted(StartArenaResponse response)
 	{
+		KeepMatch(response.MatchmakingData, response.BattleData);
 		Messenger<StartArenaResponse>.Broadcast("ARENA_STARTED", response);
 	}
 
 	private void OnArenaUpdated(UpdateArenaResponse response)
 	{
+		KeepMatch(response.MatchmakingData, response.BattleData);
 		Messenger<UpdateArenaResponse>.Broadcast("ARENA_UPDATED", response);
+	}
+
+	private void KeepMatch(ServiceMatchmakingData match, ServiceCombatData battle)
+	{
+		if (match.MatchFound)
+		{
+			battle.HostID = match.HostID.ToString();
+			battle.BattleID = match.BattleID;
+			_arenaBattle = battle;
+		}
 	}
 
 	private void OnArenaCanceled(CancelArenaResponse response)

@@ -160,6 +160,14 @@ namespace GameServer
 			return battle;
 		}
 
+		/// <summary>
+		/// Each card id as many times as its copies, in the order of the ids.
+		/// </summary>
+		static IEnumerable<int> Copies(Dictionary<int, int> cards)
+		{
+			return cards.OrderBy(c => c.Key).SelectMany(c => Enumerable.Repeat(c.Key, c.Value));
+		}
+
 		static JsonObject NewTurn(Battle battle)
 		{
 			JsonObject turn = new JsonObject();
@@ -327,9 +335,8 @@ namespace GameServer
 			player.Energy -= energy;
 
 			Deck deck = player.Decks.First(d => d.DeckId == player.ActiveDeck);
-			IEnumerable<int> cards = deck.Cards.OrderBy(c => c.Key).SelectMany(c => Enumerable.Repeat(c.Key, c.Value));
 			IEnumerable<int> enemyCards = mission.SelectNodes("deck/card").Cast<XmlNode>().Select(n => int.Parse(n.InnerText));
-			Battle battle = NewBattle(call, deck.CommanderId, cards, Int(mission, "commander"), enemyCards);
+			Battle battle = NewBattle(call, deck.CommanderId, Copies(deck.Cards), Int(mission, "commander"), enemyCards);
 			battle.MissionId = Int(mission, "id");
 			player.Battle = battle;
 			return new JsonObject { ["battle_data"] = BattleData(call, battle), ["mission_completions"] = player.MissionCompletions() };
@@ -380,14 +387,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Once the battle has a winner, the mission's completion changes and a win's rewards are
+		/// Once a mission's battle has a winner, the mission's completion changes and a win's rewards are
 		/// given: the mission's gold and cards, and one star for each goal met (star ids 1 to 3:
 		/// a win, a win within the amount of turns, a win with the amount of cards on the field).
 		/// </summary>
 		JsonObject BattleReply(Call call, Battle battle)
 		{
 			Player player = call.Player;
-			if (battle.Winner == true)
+			if (battle.Winner == true && battle.MissionId > 0)
 			{
 				XmlElement mission = Element("missions.xml", "mission", battle.MissionId);
 				JsonObject completion;

@@ -185,8 +185,7 @@ namespace GameServer
 			{
 				return Refused("The campaign has not started");
 			}
-			IEnumerable<int> deck = run.Deck.OrderBy(c => c.Key).SelectMany(c => Enumerable.Repeat(c.Key, c.Value));
-			Battle battle = NewBattle(call, run.Commander, deck, 1001, CampaignEnemyDeck);
+			Battle battle = NewBattle(call, run.Commander, Copies(run.Deck), 1001, CampaignEnemyDeck);
 			battle.CampaignId = CampaignId;
 			List<Fighter> fighters = battle.Player.Deck.ToList();
 			while (battle.Winner == null)

@@ -25,6 +25,7 @@ namespace GameServer
 			_messages["getCardData"] = GetCardData;
 			_messages["setUserFlag"] = SetUserFlag;
 			_messages["verifyPurchase"] = VerifyPurchase;
+			RegisterArena();
 			RegisterBattles();
 			RegisterCampaigns();
 			RegisterHome();
@@ -96,11 +97,7 @@ namespace GameServer
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
 				["news"] = NewsJson(),
-				["arena_battle_info"] = new JsonObject
-				{
-					["battles_fought"] = player.BattlesFought,
-					["battles_rewarded"] = player.BattlesRewarded
-				},
+				["arena_battle_info"] = player.ArenaBattleInfo(),
 				["max_energy"] = player.MaxEnergy,
 				["max_stamina"] = player.MaxStamina,
 				["max_battle_energy"] = player.MaxBattleEnergy,
