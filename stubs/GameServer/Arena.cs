@@ -1,5 +1,7 @@
-// Stand-in for the game server: the arena (getArenaData, startArena, updateArena, cancelArena) and the
-// player's name (setUserName). Not the real server; written from what the client sends and reads.
+// Stand-in for the game server: the arena (getArenaData, startArena, updateArena, cancelArena), the
+// player's name (setUserName) and battle reports (getBattleReports, init's latest_reports). Not the
+// real server; written from what the client sends and reads.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -12,9 +14,24 @@ namespace GameServer
 		/// </summary>
 		public int ArenaPolls = -1;
 
+		/// <summary>
+		/// The player's battle reports, oldest first, each {"data":{"enemy_name":..., "winner":0|1}}.
+		/// </summary>
+		public List<JsonObject> Reports = new List<JsonObject>();
+
+		/// <summary>
+		/// How many of Reports the player has fetched; the others go in init's latest_reports.
+		/// </summary>
+		public int ReportsRead;
+
 		public JsonObject ArenaBattleInfo()
 		{
 			return new JsonObject { ["battles_fought"] = BattlesFought, ["battles_rewarded"] = BattlesRewarded };
+		}
+
+		public JsonArray LatestReports()
+		{
+			return new JsonArray(Reports.Skip(ReportsRead).Select(r => (JsonNode)r.DeepClone()).ToArray());
 		}
 	}
 
@@ -37,6 +54,7 @@ namespace GameServer
 			_messages["updateArena"] = UpdateArena;
 			_messages["cancelArena"] = CancelArena;
 			_messages["setUserName"] = SetUserName;
+			_messages["getBattleReports"] = GetBattleReports;
 		}
 
 		JsonObject GetArenaData(Call call)
@@ -104,6 +122,16 @@ namespace GameServer
 			call.Player.Name = name;
 			call.Player.NameChanges = System.Math.Max(0, call.Player.NameChanges - 1);
 			return new JsonObject();
+		}
+
+		/// <summary>
+		/// getBattleReports: all the player's reports, which are then no longer latest.
+		/// </summary>
+		JsonObject GetBattleReports(Call call)
+		{
+			Player player = call.Player;
+			player.ReportsRead = player.Reports.Count;
+			return new JsonObject { ["battle_reports"] = new JsonArray(player.Reports.Select(r => (JsonNode)r.DeepClone()).ToArray()) };
 		}
 	}
 }

@@ -98,6 +98,7 @@ namespace GameServer
 				["user_items"] = player.UserItems(),
 				["news"] = NewsJson(),
 				["arena_battle_info"] = player.ArenaBattleInfo(),
+				["latest_reports"] = player.LatestReports(),
 				["max_energy"] = player.MaxEnergy,
 				["max_stamina"] = player.MaxStamina,
 				["max_battle_energy"] = player.MaxBattleEnergy,

@@ -1,11 +1,12 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The arena (its matchmaking and battle, the player's standing, the choice of a name), against
-/// the server stand-in. The arena's scene is not in the code: the tests put its controller and
-/// panels on objects as it would.
+/// The arena (its matchmaking and battle, the player's standing, the choice of a name) and the
+/// battle reports announced after a screen loads, against the server stand-in. The arena's scene is
+/// not in the code: the tests put its controller and panels on objects as it would.
 /// </summary>
 public class ArenaTests
 {
@@ -103,6 +104,27 @@ public class ArenaTests
 			Assert.False(popup.gameObject.activeSelf);
 			Assert.Equal("Zed", player.Name);
 			Assert.Equal(0, Managers.Player.NameChanges);
+		});
+	}
+
+	[Fact]
+	public void NewReportsAreAnnouncedOnceAndListed()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			player.Reports.Add(new JsonObject { ["data"] = new JsonObject { ["enemy_name"] = "Vex", ["winner"] = 1 } });
+			player.Reports.Add(new JsonObject { ["data"] = new JsonObject { ["enemy_name"] = "Mora", ["winner"] = 0 } });
+			Managers.Initialization.ForceRefresh();
+			Assert.True(Engine.RunUntil(() => Managers.Initialization.LastResponse.reports?.Count == 2, 10f));
+
+			MissionScreen.Open();
+			BattleReportsPopup popup = ActivePopup() as BattleReportsPopup;
+			Assert.NotNull(popup);
+			Assert.True(Engine.RunUntil(() => popup.TitleTextSlot.text == "2 Battle Reports", 10f));
+			Assert.Equal("You defeated Vex You were defeated by Mora", string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, System.StringSplitOptions.RemoveEmptyEntries)));
+			Assert.Null(Managers.Initialization.LastResponse.reports);
+			Assert.Equal(2, player.ReportsRead);
 		});
 	}
 }
