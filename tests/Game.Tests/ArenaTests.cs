@@ -4,9 +4,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The arena (its matchmaking and battle, the player's standing, the choice of a name) and the
-/// battle reports announced after a screen loads, against the server stand-in. The arena's scene is
-/// not in the code: the tests put its controller and panels on objects as it would.
+/// The arena (its matchmaking and battle, the player's standing, the choice of a name), the battle
+/// reports announced after a screen loads, and the sort of the ranking tables, against the server
+/// stand-in. The arena's scene is not in the code: the tests put its controller and panels on
+/// objects as it would.
 /// </summary>
 public class ArenaTests
 {
@@ -125,6 +126,27 @@ public class ArenaTests
 			Assert.Equal("You defeated Vex You were defeated by Mora", string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, System.StringSplitOptions.RemoveEmptyEntries)));
 			Assert.Null(Managers.Initialization.LastResponse.reports);
 			Assert.Equal(2, player.ReportsRead);
+		});
+	}
+
+	[Fact]
+	public void SortButtonsOfABoardCheckTheSortTapped()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			TableSortButton[] buttons = { MissionScreen.Build<TableSortButton>(), MissionScreen.Build<TableSortButton>(), MissionScreen.Build<TableSortButton>() };
+			string[][] sorts = { new[] { "weekly", "rating" }, new[] { "weekly", "wins" }, new[] { "monthly", "wins" } };
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				buttons[i].BoardID = sorts[i][0];
+				buttons[i].SortField = sorts[i][1];
+			}
+
+			buttons[1].Tapped();
+			Assert.Equal(new[] { false, true, true }, buttons.Select(b => b.CheckMark.gameObject.activeSelf));
+			buttons[0].Tapped();
+			Assert.Equal(new[] { true, false, true }, buttons.Select(b => b.CheckMark.gameObject.activeSelf));
 		});
 	}
 }
