@@ -28,6 +28,7 @@ namespace GameServer
 			RegisterBattles();
 			RegisterCampaigns();
 			RegisterHome();
+			RegisterAnnouncements();
 		}
 
 		/// <summary>
@@ -88,7 +89,7 @@ namespace GameServer
 		JsonObject Init(Call call)
 		{
 			Player player = call.Player ?? (call.Player = NewPlayer());
-			return new JsonObject
+			return Announce(player, new JsonObject
 			{
 				["is_banned"] = false,
 				["client_version"] = ClientVersion,
@@ -117,7 +118,7 @@ namespace GameServer
 				["mission_completions"] = player.MissionCompletions(),
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
-			};
+			});
 		}
 
 		/// <summary>
