@@ -29,6 +29,7 @@ namespace GameServer
 			RegisterCampaigns();
 			RegisterHome();
 			RegisterAnnouncements();
+			RegisterAchievements();
 		}
 
 		/// <summary>
@@ -96,6 +97,7 @@ namespace GameServer
 				["user_cards"] = player.UserCards(),
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
+				["user_achievements"] = UserAchievements(player),
 				["news"] = NewsJson(),
 				["arena_battle_info"] = new JsonObject
 				{
