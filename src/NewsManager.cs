@@ -5,7 +5,8 @@ using DorvaDex;
 /// <summary>
 /// Tells whether the init reply brought news the player has not had yet: the highest news id is
 /// compared with the one remembered in PlayerPrefs ("news_id"), which then takes the new id, so the
-/// same news counts as new only until the next init reply.
+/// same news counts as new only until the next init reply. Also announces the init reply's special
+/// events.
 /// </summary>
 [AddComponentMenu("Tyrant/Managers/News Manager")]
 public class NewsManager : AbstractManager
@@ -21,6 +22,7 @@ public class NewsManager : AbstractManager
 	public override void Startup()
 	{
 		Messenger.AddListener("INITIAL_DATA_UPDATED", OnInitialDataUpdated);
+		Messenger.AddListener("ANNOUNCEMENT_CHECK", OnAnnouncementCheck);
 
 		OnInitialDataUpdated();
 
@@ -30,8 +32,24 @@ public class NewsManager : AbstractManager
 	public override void Shutdown()
 	{
 		Messenger.RemoveListener("INITIAL_DATA_UPDATED", OnInitialDataUpdated);
+		Messenger.RemoveListener("ANNOUNCEMENT_CHECK", OnAnnouncementCheck);
 
 		_status = TManagerStatus.Shutdown;
+	}
+
+	/// <summary>
+	/// Special events that came with an init reply are announced once, on the first screen that
+	/// checks for announcements (their popup reads them as it opens), and then cleared from that
+	/// reply.
+	/// </summary>
+	private void OnAnnouncementCheck()
+	{
+		List<ServiceEventBannerData> events = Managers.Initialization.LastResponse.EventBanners;
+		if (events != null && events.Count > 0)
+		{
+			Messenger.Broadcast("SPECIAL_EVENT_AVAILABLE");
+			Managers.Initialization.clearSpecialEvent();
+		}
 	}
 
 	private void OnInitialDataUpdated()

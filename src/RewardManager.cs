@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The daily bonus: every reply's envelope sets the streak day and the bonus time (ServiceBasicData),
-/// and UseDailyBonus claims today's bonus.
+/// and UseDailyBonus claims today's bonus. Also announces the init reply's gift package.
 /// </summary>
 [AddComponentMenu("Tyrant/Managers/Reward Manager")]
 public class RewardManager : GameManager
@@ -16,12 +16,27 @@ public class RewardManager : GameManager
 
 	public override void Startup()
 	{
+		Messenger.AddListener("ANNOUNCEMENT_CHECK", OnAnnouncementCheck);
 		_status = TManagerStatus.Started;
 	}
 
 	public override void Shutdown()
 	{
+		Messenger.RemoveListener("ANNOUNCEMENT_CHECK", OnAnnouncementCheck);
 		_status = TManagerStatus.Shutdown;
+	}
+
+	/// <summary>
+	/// A gift package that came with an init reply is announced once, on the first screen that
+	/// checks for announcements (its popup reads it as it opens), and then cleared from that reply.
+	/// </summary>
+	private void OnAnnouncementCheck()
+	{
+		if (Managers.Initialization.LastResponse.GiftPackage != null)
+		{
+			Messenger.Broadcast("GIFT_PACKAGE_AVAILABLE");
+			Managers.Initialization.clearGiftPackage();
+		}
 	}
 
 	public void setBonusTime(long time)

@@ -66,7 +66,7 @@ public class HomeTests
 	}
 
 	/// <summary>The home screen's objects, wired before they wake, as a loaded scene's are.</summary>
-	static HomeUIController BuildHome()
+	internal static HomeUIController BuildHome()
 	{
 		Transform prefabs = BootScene.Prefabs();
 		InventoryCard card = BootScene.Card<InventoryCard>(prefabs, "InventoryCard");
