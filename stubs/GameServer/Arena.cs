@@ -125,13 +125,18 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// getBattleReports: all the player's reports, which are then no longer latest.
+		/// getBattleReports: all the player's reports, which are then no longer latest, and the
+		/// player's achievements.
 		/// </summary>
 		JsonObject GetBattleReports(Call call)
 		{
 			Player player = call.Player;
 			player.ReportsRead = player.Reports.Count;
-			return new JsonObject { ["battle_reports"] = new JsonArray(player.Reports.Select(r => (JsonNode)r.DeepClone()).ToArray()) };
+			return new JsonObject
+			{
+				["battle_reports"] = new JsonArray(player.Reports.Select(r => (JsonNode)r.DeepClone()).ToArray()),
+				["user_achievements"] = UserAchievements(player)
+			};
 		}
 	}
 }

@@ -29,6 +29,8 @@ namespace GameServer
 			RegisterBattles();
 			RegisterCampaigns();
 			RegisterHome();
+			RegisterAnnouncements();
+			RegisterAchievements();
 		}
 
 		/// <summary>
@@ -89,13 +91,14 @@ namespace GameServer
 		JsonObject Init(Call call)
 		{
 			Player player = call.Player ?? (call.Player = NewPlayer());
-			return new JsonObject
+			return Announce(player, new JsonObject
 			{
 				["is_banned"] = false,
 				["client_version"] = ClientVersion,
 				["user_cards"] = player.UserCards(),
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
+				["user_achievements"] = UserAchievements(player),
 				["news"] = NewsJson(),
 				["arena_battle_info"] = player.ArenaBattleInfo(),
 				["latest_reports"] = player.LatestReports(),
@@ -115,7 +118,7 @@ namespace GameServer
 				["mission_completions"] = player.MissionCompletions(),
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
-			};
+			});
 		}
 
 		/// <summary>
