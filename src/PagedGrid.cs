@@ -107,7 +107,7 @@ public class PagedGrid : MonoBehaviour
 	{
 		if (_elements == null)
 		{
-			CreateElements();
+			CreateGridSlots();
 		}
 
 		int pageSize = _elements.Count;
@@ -134,7 +134,7 @@ public class PagedGrid : MonoBehaviour
 	/// <summary>
 	/// Lays the elements out row by row from the grid's origin, rows going down.
 	/// </summary>
-	private void CreateElements()
+	protected virtual void CreateGridSlots()
 	{
 		_elements = new List<GridElement>();
 		for (int row = 0; row < gridRows; row++)
