@@ -14,6 +14,16 @@ public class CardRewardPopup : Popup
 	public tk2dSprite PackSprite;
 	public GameObject BuyAgainButton;
 
+	private StoreController _controller;
+
+	/// <summary>
+	/// The store that opened the popup, whose last purchase the buy-again button repeats.
+	/// </summary>
+	public void SetController(StoreController controller)
+	{
+		_controller = controller;
+	}
+
 	public void OpenPopupWithCards(List<ServiceCardData> cards, string anim)
 	{
 		OpenPopupWithCardsAndItems(cards, null, anim, false);
@@ -40,5 +50,12 @@ public class CardRewardPopup : Popup
 		}
 		BuyAgainButton.SetActive(showBuyAgain);
 		OpenPopup();
+	}
+
+	public void BuyAgainTapped()
+	{
+		Managers.Audio.PlaySound(ButtonTappedSound);
+		ClosePopup();
+		_controller.BuyAgain();
 	}
 }

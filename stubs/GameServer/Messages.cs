@@ -28,17 +28,18 @@ namespace GameServer
 			RegisterBattles();
 			RegisterCampaigns();
 			RegisterHome();
+			RegisterStore();
 		}
 
 		/// <summary>
 		/// A real-money receipt is refused unless it carries the signature of the billing stand-ins,
-		/// which give it only when a test set them to pay.
+		/// which give it only when a test set them to pay; a paid one gives its product (Store.cs).
 		/// </summary>
 		JsonObject VerifyPurchase(Call call)
 		{
 			if (call.Arg("signature") == "billing-stand-in")
 			{
-				return new JsonObject();
+				return CreditPurchase(call);
 			}
 			return Refused("Receipt refused");
 		}
@@ -110,6 +111,8 @@ namespace GameServer
 				["wb_battle_energy_cost"] = 10,
 				["wb_shield_cost"] = 20,
 				["wb_fortress_repair_cost"] = 5,
+				["store_packs"] = StorePacks(),
+				["store_promos"] = StorePromos(player),
 				["tutorial_file"] = "tutorial1.xml",
 				["mission_file"] = "missions.xml",
 				["asset_bundles"] = AssetBundles(),

@@ -32,7 +32,7 @@ public class HomeTests
 	}
 
 	/// <summary>A grid entry showing a card or an item.</summary>
-	static GridCard GridCardTemplate(Transform prefabs)
+	internal static GridCard GridCardTemplate(Transform prefabs)
 	{
 		GridCard entry = BootScene.Add<GridCard>(prefabs, "GridCard");
 		BootScene.Set(entry, "cardSlot", BootScene.Card<InventoryCard>(entry.transform, "Card"));

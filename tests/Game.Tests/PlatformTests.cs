@@ -13,7 +13,7 @@ using Xunit;
 public class PlatformTests
 {
 	/// <summary>What the program writes to the console while the action runs.</summary>
-	static string Output(Action action)
+	internal static string Output(Action action)
 	{
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Tyrant.Data;
+using UnityEngine;
+
+/// <summary>
+/// Shows the one to four cards a pack gave, one a slot, under the art of the pack.
+/// </summary>
+[AddComponentMenu("Tyrant/Store/Store Pack Popup")]
+public class StorePackPopup : StorePurchasePopup
+{
+	public UICard[] CardSlots;
+	public tk2dSprite PackSprite;
+
+	public void OpenPopupWithCards(List<ServiceCardData> cards, string anim)
+	{
+		OpenPopupWithCards(null, cards, anim);
+	}
+
+	/// <summary>
+	/// A null controller leaves out the buy-again button. Slots beyond the cards are hidden.
+	/// </summary>
+	public void OpenPopupWithCards(StoreController controller, List<ServiceCardData> cards, string anim)
+	{
+		List<Card> shown = Managers.Card.BuildFromCardData(cards, true);
+		for (int i = 0; i < CardSlots.Length; i++)
+		{
+			CardSlots[i].gameObject.SetActive(i < shown.Count);
+			if (i < shown.Count)
+			{
+				CardSlots[i].LoadCard(shown[i]);
+			}
+		}
+		Managers.Sprite.SwapSprite(PackSprite, TSprite.UI, anim);
+		ShowBuyAgain(controller);
+		OpenPopup();
+	}
+}
