@@ -26,6 +26,11 @@ public class StoreManager : GameManager
 	public int WarBondFortressRepairCost { get; private set; }
 
 	/// <summary>
+	/// The War Bonds that fill the energy up.
+	/// </summary>
+	public int EnergyRefillCost { get { return _energyCost; } }
+
+	/// <summary>
 	/// Sent with a reply's data as "store_drop_rate_link"; empty until then.
 	/// </summary>
 	public string StoreDropRateLink { get; private set; }
@@ -171,6 +176,27 @@ public class StoreManager : GameManager
 		else
 		{
 			StartCoroutine(Service.BuyStorePromoGold(item.ItemType, item.ItemID, item.Cost, OnBuyPromoItem));
+		}
+	}
+
+	/// <summary>
+	/// The reply's user_data (energy and War Bonds) reaches the player while it is parsed.
+	/// </summary>
+	public void BuyEnergyRefill()
+	{
+		StartCoroutine(Service.BuyEnergyRefillTokens(OnBuyEnergyRefill));
+	}
+
+	private void OnBuyEnergyRefill(BuyRefillResponse response)
+	{
+		if (response.Response.Result)
+		{
+			if (response.MaxEnergy > 0) Managers.Player.UpdateMaxEnergy(response.MaxEnergy);
+			if (response.WarBondEnergyCost > 0) UpdateEnergyCost(response.WarBondEnergyCost);
+		}
+		else
+		{
+			Managers.ScreenMgr.Say("Energy Refill", response.Response.ResultMessage);
 		}
 	}
 

@@ -106,7 +106,7 @@ namespace GameServer
 				["max_stamina"] = player.MaxStamina,
 				["max_battle_energy"] = player.MaxBattleEnergy,
 				["max_decks_available"] = 3,
-				["wb_energy_cost"] = 10,
+				["wb_energy_cost"] = EnergyRefillCost,
 				["wb_stamina_cost"] = 10,
 				["wb_battle_energy_cost"] = 10,
 				["wb_shield_cost"] = 20,

@@ -1,6 +1,6 @@
 // Stand-in for the game server: the store (getStoreData, buyPackGold, buyPackTokens,
-// buyStorePromoGold, buyStorePromoTokens), the salvage of commons (salvageL1CommonCards), and the War
-// Bonds and bundles sold for real money
+// buyStorePromoGold, buyStorePromoTokens), the salvage of commons (salvageL1CommonCards), the energy
+// refill (buyEnergyRefillTokens), and the War Bonds and bundles sold for real money
 // (getPurchaseIdentifiers, and what verifyPurchase credits). Not the real server; written from what
 // the client sends and reads.
 using System;
@@ -69,6 +69,8 @@ namespace GameServer
 
 	public partial class Server
 	{
+		public const int EnergyRefillCost = 10;
+
 		/// <summary>
 		/// The promos: the card 6 for gold, the supply box and the veteran boxes, and the starter
 		/// bundle, sold for real money.
@@ -110,6 +112,7 @@ namespace GameServer
 			_messages["buyStorePromoGold"] = BuyPromo;
 			_messages["buyStorePromoTokens"] = BuyPromo;
 			_messages["salvageL1CommonCards"] = SalvageCommons;
+			_messages["buyEnergyRefillTokens"] = BuyEnergyRefill;
 			_messages["getPurchaseIdentifiers"] = GetPurchaseIdentifiers;
 		}
 
@@ -342,6 +345,22 @@ namespace GameServer
 			}
 			player.SalvagePoints = Math.Min(player.MaxSalvage, player.SalvagePoints + salvaged);
 			return new JsonObject { ["user_cards"] = player.UserCards(), ["user_decks"] = player.UserDecks() };
+		}
+
+		/// <summary>
+		/// buyEnergyRefillTokens: the energy filled up for EnergyRefillCost War Bonds.
+		/// </summary>
+		JsonObject BuyEnergyRefill(Call call)
+		{
+			Player player = call.Player;
+			if (player.WarBonds < EnergyRefillCost)
+			{
+				return Refused("Not enough War Bonds");
+			}
+			player.WarBonds -= EnergyRefillCost;
+			player.Energy = player.MaxEnergy;
+			player.EnergyUpdateTime = Now;
+			return new JsonObject { ["max_energy"] = player.MaxEnergy, ["wb_energy_cost"] = EnergyRefillCost };
 		}
 
 		/// <summary>

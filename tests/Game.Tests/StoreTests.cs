@@ -247,6 +247,43 @@ public class StoreTests
 		});
 	}
 
+	[Fact]
+	public void TheRefillPopupFillsTheEnergyForWarBonds()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			player.Energy = 1;
+			MissionScreen.Open();
+			EnergyRefillPopup popup = MissionScreen.Build<EnergyRefillPopup>();
+			popup.Hide();
+			popup.EnergyNeeded = "2 Energy";
+			popup.OpenPopup();
+			Assert.Equal("10", popup.CostLabel.text);
+
+			popup.RefillTapped();
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => player.Energy == 10 && Managers.Player.WarBonds == 40, 10f));
+			Assert.Equal(10, Managers.Player.Energy);
+			Assert.Equal(40, player.WarBonds);
+		});
+	}
+
+	[Fact]
+	public void ARefillWithTooFewWarBondsIsRefusedWithTheServersMessage()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			player.WarBonds = 5;
+			player.Energy = 1;
+			Managers.Store.BuyEnergyRefill();
+			Assert.True(Engine.RunUntil(() => StoreScreen.Said("Not enough War Bonds"), 10f));
+			Assert.Equal(1, player.Energy);
+			Assert.Equal(5, Managers.Player.WarBonds);
+		});
+	}
+
 	/// <summary>
 	/// Runs the test with the billing stand-in offering the War Bond packs and the bundle (from the
 	/// store's next refresh of them on), and leaves it unpaid and empty again.
