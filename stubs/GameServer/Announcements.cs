@@ -70,7 +70,6 @@ namespace GameServer
 		/// </summary>
 		public const int BonusCard = 3;
 
-		readonly Random _random = new Random();
 
 		/// <summary>
 		/// The pictures of the special events running now, sent as init's event_popups.

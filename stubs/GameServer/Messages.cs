@@ -11,6 +11,7 @@ namespace GameServer
 	public partial class Server
 	{
 		int _nextUserId = 1001;
+		readonly Random _random = new Random();
 
 		/// <summary>
 		/// Message name to handler. A handler returns the reply's own fields; Api adds the common
@@ -31,17 +32,18 @@ namespace GameServer
 			RegisterHome();
 			RegisterAnnouncements();
 			RegisterAchievements();
+			RegisterStore();
 		}
 
 		/// <summary>
 		/// A real-money receipt is refused unless it carries the signature of the billing stand-ins,
-		/// which give it only when a test set them to pay.
+		/// which give it only when a test set them to pay; a paid one gives its product (Store.cs).
 		/// </summary>
 		JsonObject VerifyPurchase(Call call)
 		{
 			if (call.Arg("signature") == "billing-stand-in")
 			{
-				return new JsonObject();
+				return CreditPurchase(call);
 			}
 			return Refused("Receipt refused");
 		}
@@ -106,11 +108,13 @@ namespace GameServer
 				["max_stamina"] = player.MaxStamina,
 				["max_battle_energy"] = player.MaxBattleEnergy,
 				["max_decks_available"] = 3,
-				["wb_energy_cost"] = 10,
+				["wb_energy_cost"] = EnergyRefillCost,
 				["wb_stamina_cost"] = 10,
 				["wb_battle_energy_cost"] = 10,
 				["wb_shield_cost"] = 20,
 				["wb_fortress_repair_cost"] = 5,
+				["store_packs"] = StorePacks(),
+				["store_promos"] = StorePromos(player),
 				["tutorial_file"] = "tutorial1.xml",
 				["mission_file"] = "missions.xml",
 				["asset_bundles"] = AssetBundles(),
