@@ -117,13 +117,14 @@ public class DominionController : MonoBehaviour {
 		Card card = Managers.Card.GetCardByID(DominionCardID);
 		if(card != null)
 		{
-			if(card.NoSalvage)
+			// A level without level data, or whose reset gives nothing back, cannot be reset either.
+			ServiceDominionLevelData data = Managers.Card.GetDominionLevelData(card.FusionLevel, card.Level);
+			if(card.NoSalvage || data == null || data.cardRefund.Count == 0)
 			{
 				Managers.ScreenMgr.Say("You cannot reset this Dominion card.");
 			}
 			else
 			{
-				ServiceDominionLevelData data = Managers.Card.GetDominionLevelData(card.FusionLevel, card.Level);
 				// Only the first refund entry's quantity is shown as the shard count.
 				int amount = data.cardRefund[0].Quantity;
 				

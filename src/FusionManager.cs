@@ -62,7 +62,7 @@ public class FusionManager : GameManager
 	//		API METHODS
 	//--------------------------------------
 
-	private const int RECIPE_TYPE_RELEVANT_DOMINIONS = 50;
+	public const int RECIPE_TYPE_RELEVANT_DOMINIONS = 50;
 	public List<Recipe> GetAllRecipes()
 	{
 		return _recipes ?? new List<Recipe>();
@@ -75,6 +75,12 @@ public class FusionManager : GameManager
 		{
 			if (recipeType == RECIPE_TYPE_RELEVANT_DOMINIONS)
 			{
+				// The recipes that make a dominion card, whatever their own type.
+				Card card = Managers.Card.GetCardByID(recipe.ID);
+				if (card != null && card.IsDominion)
+				{
+					resultRecipes.Add(recipe);
+				}
 			}
 			else if ((int)recipe.type == recipeType)
 			{

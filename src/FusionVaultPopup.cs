@@ -8,6 +8,9 @@ public class FusionVaultPopup : Popup
 	
 	void Awake()
 	{
+		// A card detail's fusion link shows that card's recipes here.
+		Messenger<string>.AddListener("SHOW_FUSION_VAULT_WITH", ShowFusionVaultWith);
+
 		if (PhoneDoubleSize.isPhone)
 		{
 			// have to scale it since this layout is designed for tablet
@@ -49,6 +52,17 @@ public class FusionVaultPopup : Popup
 		fvault.Refresh();
 	}
 	
+	protected override void OnDestroy()
+	{
+		Messenger<string>.RemoveListener("SHOW_FUSION_VAULT_WITH", ShowFusionVaultWith);
+		base.OnDestroy();
+	}
+
+	private void ShowFusionVaultWith(string name)
+	{
+		ShowFusionVault(new string[] { name });
+	}
+
 	// overwrite this so we can close the keyboard
 	public override void ClosePopup()
 	{

@@ -14,6 +14,8 @@ public class GridCard : GridElement
     public override void UpdateElement(int index, DorvaDex.Data.DataObject data) 
     {
         _index = index;
+        // A recipe (the fusion vault's) shows the card it makes.
+        if (data is Tyrant.Data.Recipe) data = Managers.Card.GetCardByID(((Tyrant.Data.Recipe)data).ID);
 
         if (data is Tyrant.Data.Card)
         {

@@ -273,6 +273,30 @@ public class StoreManager : GameManager
 	}
 
 	/// <summary>
+	/// The reply names the upgraded card (new_card_id), which the dominion screen then shows; a
+	/// refused upgrade has the screen redrawn from the cards the reply carries.
+	/// </summary>
+	public void UpgradeDominionCard(int cardID)
+	{
+		StartCoroutine(Service.UpgradeDominionCard(cardID, OnUpgradeDominionCard));
+	}
+
+	private void OnUpgradeDominionCard(UpgradeCardResponse response)
+	{
+		Managers.Deck.UpdateInventory(response.Cards);
+		Managers.Deck.UpdateDecks(response.Decks);
+		if (response.Response.Result)
+		{
+			Messenger<int>.Broadcast("UPGRADE_CARD_SUCCESS", response.NewCardID);
+		}
+		else
+		{
+			Managers.ScreenMgr.Say("Upgrade Dominion", response.Response.ResultMessage);
+			Messenger.Broadcast("DOMINION_CARD_UPDATED");
+		}
+	}
+
+	/// <summary>
 	/// Salvage replies are not APIResponses, so their cards and decks are handed on here (user_data
 	/// already went to the player while parsing).
 	/// </summary>

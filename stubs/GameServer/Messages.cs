@@ -33,6 +33,7 @@ namespace GameServer
 			RegisterAnnouncements();
 			RegisterAchievements();
 			RegisterStore();
+			RegisterUpgrades();
 		}
 
 		/// <summary>
@@ -100,6 +101,8 @@ namespace GameServer
 				["user_cards"] = player.UserCards(),
 				["user_decks"] = player.UserDecks(),
 				["user_items"] = player.UserItems(),
+				["buyback_data"] = player.BuybackData(),
+				["dominion_level_data"] = DominionLevelData(),
 				["user_achievements"] = UserAchievements(player),
 				["news"] = NewsJson(),
 				["arena_battle_info"] = player.ArenaBattleInfo(),

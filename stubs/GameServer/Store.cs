@@ -116,11 +116,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// getStoreData: the offer, which init sends too.
+		/// getStoreData: the offer, which init sends too, and the cards to buy back.
 		/// </summary>
 		JsonObject GetStoreData(Call call)
 		{
-			return new JsonObject { ["store_packs"] = StorePacks(), ["store_promos"] = StorePromos(call.Player) };
+			return new JsonObject { ["store_packs"] = StorePacks(), ["store_promos"] = StorePromos(call.Player), ["buyback_data"] = call.Player.BuybackData() };
 		}
 
 		static JsonArray StorePacks()

@@ -44,7 +44,7 @@ public class HomeTests
 		return entry;
 	}
 
-	static GeneralFilterPopup FilterPopupTemplate(Transform prefabs)
+	internal static GeneralFilterPopup FilterPopupTemplate(Transform prefabs)
 	{
 		GeneralFilterPopup popup = BootScene.Add<GeneralFilterPopup>(prefabs, "FilterPopup");
 		GridElement icon = BootScene.Add<GridElement>(prefabs, "FilterIcon");
