@@ -43,8 +43,8 @@ public class GuildManager : GameManager
 	{
 		get
 		{
-			// A null guild counts as in a guild; only an explicit "0" id means no guild.
-			return myGuildData == null || myGuildData.guild_id != "0";
+			// No guild data, as ID reads it, or the id "0" means no guild.
+			return myGuildData != null && myGuildData.guild_id != "0";
 		}
 	}
 	

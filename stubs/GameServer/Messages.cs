@@ -33,6 +33,7 @@ namespace GameServer
 			RegisterAnnouncements();
 			RegisterAchievements();
 			RegisterStore();
+			RegisterGuilds();
 		}
 
 		/// <summary>
@@ -93,7 +94,7 @@ namespace GameServer
 		JsonObject Init(Call call)
 		{
 			Player player = call.Player ?? (call.Player = NewPlayer());
-			return Announce(player, new JsonObject
+			return Announce(player, GuildFields(player, new JsonObject
 			{
 				["is_banned"] = false,
 				["client_version"] = ClientVersion,
@@ -122,7 +123,7 @@ namespace GameServer
 				["mission_completions"] = player.MissionCompletions(),
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
-			});
+			}));
 		}
 
 		/// <summary>

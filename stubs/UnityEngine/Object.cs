@@ -155,8 +155,9 @@ namespace UnityEngine
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     var value = f.GetValue(from);
-                    // Collections the engine does not serialize (dictionaries, sets, queues...) stay the copy's own.
-                    if (value is IEnumerable && !(value is string) && !(value is Array) && !IsList(value)) continue;
+                    // Collections the engine does not serialize (dictionaries, sets, queues...) stay the copy's own;
+                    // a Transform, which lists its children, is a reference.
+                    if (value is IEnumerable && !(value is string) && !(value is Array) && !IsList(value) && !(value is Transform)) continue;
                     f.SetValue(to, Remap(value, map));
                 }
             }
