@@ -144,6 +144,42 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void APlainMemberMayNotInviteNorKickNorTouchTheLeader()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = GameBoot.BootHome(server);
+			GameServer.Guild wolves = server.Guilds[0];
+			wolves.Add(player, GameServer.Guild.Member);
+			Managers.Guild.updateGuild();
+			Assert.True(Engine.RunUntil(() => Managers.Guild.IsInGuild, 10f));
+			GuildScreen screen = GuildScreen.Open();
+			screen.Controller.onRecruitsTapped();
+			Assert.True(Engine.RunUntil(() => screen.Recruits().Length == 2, 10f));
+			screen.Recruits()[0].OnTapped();
+			Assert.True(Said("You do not have Recruitment privileges."));
+			Assert.False(screen.Controller.confirmPopup.gameObject.activeSelf);
+			StoreScreen.Info().CloseButtonTapped();
+
+			screen.Controller.onMembersTapped();
+			Assert.True(Engine.RunUntil(() => screen.Members().Length == 4, 10f));
+			screen.Member("Rook").OnTapped();
+			screen.Controller.profilePopup.KickTapped();
+			Confirm(screen, "Remove Rook from your guild?");
+			Assert.True(Engine.RunUntil(() => Said("You can not kick this member"), 10f));
+			Assert.Equal(4, wolves.Members.Count);
+			StoreScreen.Info().CloseButtonTapped();
+
+			screen.Member("Vex").OnTapped();
+			screen.Controller.profilePopup.KickTapped();
+			screen.Member("Vex").OnTapped();
+			screen.Controller.profilePopup.PromoteTapped();
+			Assert.False(screen.Controller.confirmPopup.gameObject.activeSelf);
+			Assert.DoesNotContain(server.Events, e => e.Message == "sendFactionInvite" || e.Message == "setMemberRank");
+		});
+	}
+
+	[Fact]
 	public void ChatIsTypedSentAndShownInTheLog()
 	{
 		GameBoot.WithServer(server =>
