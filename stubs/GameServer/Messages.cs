@@ -34,6 +34,7 @@ namespace GameServer
 			RegisterAchievements();
 			RegisterStore();
 			RegisterUpgrades();
+			RegisterGuilds();
 		}
 
 		/// <summary>
@@ -94,7 +95,7 @@ namespace GameServer
 		JsonObject Init(Call call)
 		{
 			Player player = call.Player ?? (call.Player = NewPlayer());
-			return Announce(player, new JsonObject
+			return Announce(player, GuildFields(player, new JsonObject
 			{
 				["is_banned"] = false,
 				["client_version"] = ClientVersion,
@@ -125,7 +126,7 @@ namespace GameServer
 				["mission_completions"] = player.MissionCompletions(),
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
-			});
+			}));
 		}
 
 		/// <summary>
