@@ -287,12 +287,17 @@ public class BattleUIController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The outcome's button: back to the missions after a mission or campaign battle, home after
-	/// any other.
+	/// The outcome's button: back to the missions after a mission or campaign battle, to the guild
+	/// screen's war after a guild war battle, home after any other.
 	/// </summary>
 	public void OutcomeTapped()
 	{
 		TCombatType type = Managers.Combat.CombatType;
+		if (type == TCombatType.GuildWar)
+		{
+			Managers.ScreenMgr.NavigateTo(TScreen.Guild, false, "war");
+			return;
+		}
 		Managers.ScreenMgr.NavigateTo(type == TCombatType.Mission || type == TCombatType.Campaign ? TScreen.Mission : TScreen.Home);
 	}
 }

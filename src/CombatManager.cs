@@ -16,7 +16,8 @@ public class CombatManager : GameManager
 	public TCombatType CombatType { get; set; }
 
 	/// <summary>
-	/// The id that goes with CombatType (campaign id, guild quest id).
+	/// The id that goes with CombatType (campaign id, guild quest id, the enemy fortress slot that a
+	/// guild war battle attacks).
 	/// </summary>
 	public int intID { get; set; }
 
@@ -90,7 +91,8 @@ public class CombatManager : GameManager
 
 	/// <summary>
 	/// Starts the battle of CombatType that the previous screen chose: the player's CurrentMission,
-	/// the campaign intID, whose battle the server fights whole, or the arena match found.
+	/// the campaign intID, the guild war battle against the enemy slot intID or the guild quest
+	/// intID, whose battles the server fights whole, or the arena match found.
 	/// </summary>
 	public void StartBattle()
 	{
@@ -106,6 +108,12 @@ public class CombatManager : GameManager
 				break;
 			case TCombatType.Arena:
 				StartCoroutine(BeginArenaBattle());
+				break;
+			case TCombatType.GuildWar:
+				StartCoroutine(Service.startWarBattle(intID.ToString(), OnBattleFought));
+				break;
+			case TCombatType.GuildQuest:
+				StartCoroutine(Service.FightGuildQuest(intID, OnBattleFought));
 				break;
 			default:
 				Debug.LogWarning("no battle to start for " + CombatType);

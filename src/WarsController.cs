@@ -394,7 +394,7 @@ public class WarsController : MonoBehaviour
 
     public void onTappedBattle()
     {
-        Managers.Combat.CombatType = TCombatType.Guild;
+        Managers.Combat.CombatType = TCombatType.GuildWar;
         Managers.ScreenMgr.NavigateTo(TScreen.Battle);
     }
 

@@ -132,6 +132,7 @@ namespace GameServer
 			}
 			guild["faction_items"] = items;
 			guild["members"] = new JsonArray(Members.Select(m => (JsonNode)m.Player.MemberJson(Id, m.Rank, m.PointsEarned)).ToArray());
+			AddEventFields(guild);
 			return guild;
 		}
 	}

@@ -35,6 +35,7 @@ namespace GameServer
 			RegisterStore();
 			RegisterUpgrades();
 			RegisterGuilds();
+			RegisterGuildEvents();
 		}
 
 		/// <summary>
@@ -116,7 +117,7 @@ namespace GameServer
 				["wb_stamina_cost"] = 10,
 				["wb_battle_energy_cost"] = 10,
 				["wb_shield_cost"] = 20,
-				["wb_fortress_repair_cost"] = 5,
+				["wb_fortress_repair_cost"] = FortressRepairCost,
 				["store_packs"] = StorePacks(),
 				["store_promos"] = StorePromos(player),
 				["tutorial_file"] = "tutorial1.xml",

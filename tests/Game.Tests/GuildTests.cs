@@ -14,7 +14,7 @@ public class GuildTests
 	/// <summary>
 	/// The player leads Iron Wolves, whose leader Vex steps down to officer, and the client knows.
 	/// </summary>
-	static GameServer.Guild LeadWolves(GameServer.Server server, GameServer.Player player)
+	internal static GameServer.Guild LeadWolves(GameServer.Server server, GameServer.Player player)
 	{
 		GameServer.Guild wolves = server.Guilds[0];
 		wolves.Members[0].Rank = GameServer.Guild.Officer;
@@ -27,7 +27,7 @@ public class GuildTests
 	/// <summary>
 	/// The popup's message as one line, as it shows wrapped.
 	/// </summary>
-	static string Shown(Popup popup)
+	internal static string Shown(Popup popup)
 	{
 		return string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 	}
@@ -404,11 +404,20 @@ class GuildScreen
 	public List<tk2dSprite> RankingButtons;
 	public tk2dButton DonateButton;
 	public DonatePopup Donate;
+	public FortressController Fortress;
 
 	public static GuildScreen Open()
 	{
 		Managers.ScreenMgr.NavigateTo(TScreen.Guild);
 		Assert.True(MissionScreen.Reaches("GuildScreen"));
+		return Build();
+	}
+
+	/// <summary>
+	/// The screen's objects, once its scene is loaded.
+	/// </summary>
+	public static GuildScreen Build()
+	{
 		GuildScreen screen = new GuildScreen();
 		Transform prefabs = BootScene.Prefabs();
 		GameObject root = new GameObject("GuildScreen");
@@ -428,7 +437,7 @@ class GuildScreen
 		BootScene.Set(guild, "tabs", screen.Tabs);
 		BootScene.Set(guild, "sortButtons", screen.SortButtons = Buttons(guild.inGuildFrame.transform, "Sort"));
 		BootScene.Set(guild, "rankingButtons", screen.RankingButtons = Buttons(guild.inGuildFrame.transform, "Ranking"));
-		BootScene.Set(guild, "fortressPanel", BootScene.Add<FortressController>(screen.Tab("warsPanel").transform, "Fortress"));
+		BootScene.Set(guild, "fortressPanel", screen.Fortress = WarsTab.Fortress(screen.Tab("warsPanel").transform, prefabs));
 
 		Transform info = screen.Tab("myGuildInfo").transform;
 		guild.guildNameLabel = BootScene.Label(info, "Name");

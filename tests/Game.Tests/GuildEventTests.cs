@@ -1,0 +1,228 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The guild events' jobs (fortress, battleground effects, guild war, guild quests, raids and
+/// conquest) on the program booted as the host does, the player leading Iron Wolves, against the
+/// server stand-in's events; Night Owls is the guild that a war meets.
+/// </summary>
+public class GuildEventTests
+{
+	static GameServer.Player Boot(GameServer.Server server, out GameServer.Guild wolves)
+	{
+		GameServer.Player player = GameBoot.BootHome(server);
+		wolves = GuildTests.LeadWolves(server, player);
+		return player;
+	}
+
+	static FortressSlot[] Board(FortressController fortress, string field)
+	{
+		return MissionScreen.Get<FortressSlot[]>(fortress, field);
+	}
+
+	static float Health(FortressSlot slot)
+	{
+		return Mathf.Round(MissionScreen.Get<GaugeBar>(slot, "healthBar").Fill.dimensions.x);
+	}
+
+	static T Get<T>(object owner, string field)
+	{
+		return MissionScreen.Get<T>(owner, field);
+	}
+
+	static bool Active(object owner, string field)
+	{
+		return Get<Component>(owner, field).gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// The guild screen on its wars tab, once the guild's fortress shows.
+	/// </summary>
+	static GuildScreen WarsTabShown()
+	{
+		GuildScreen screen = GuildScreen.Open();
+		screen.Controller.onWarsTapped();
+		Assert.True(Engine.RunUntil(() => Board(screen.Fortress, "slots")[2].SlotID == 21, 10f));
+		return screen;
+	}
+
+	[Fact]
+	public void TheFortressShowsItsSlotsAndTakesAGuildCardBoughtUpgradedRemovedAndPlacedAgain()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			wolves.Slots[1].Health = 60;
+			GuildScreen screen = WarsTabShown();
+			FortressSlot[] slots = Board(screen.Fortress, "slots");
+			Assert.Equal(new[] { 1, 2, 21 }, slots.Select(s => s.SlotID).ToArray());
+			Assert.Equal("robotcore", Get<tk2dSprite>(slots[0], "image").CurrentSprite.name);
+			Assert.False(slots[0].GetComponent<tk2dButton>().enabled);
+			Assert.Equal(0f, Get<tk2dSprite>(slots[1], "image").color.a);
+			Assert.Equal(60f, Health(slots[1]));
+			Assert.True(Active(slots[1], "repairButton"));
+			Assert.False(Active(slots[2], "repairButton"));
+
+			slots[1].OnTapButton();
+			FortressPopup popup = Get<FortressPopup>(screen.Fortress, "fortressPopup");
+			Assert.True(popup.gameObject.activeSelf);
+			Assert.Equal("500", popup.gpTotal.text);
+			Assert.False(popup.buyButton.gameObject.activeSelf);
+			Engine.Step(0.05f);
+			InventoryCard[] cards = popup.cardsGrid.GetComponentsInChildren<InventoryCard>();
+			Assert.Equal(new[] { 70001, 70002, 70003 }, cards.Select(c => c.CardID).ToArray());
+			Vector3 at = cards[0].transform.position;
+			FingerGestures.FireFingerTap(0, new Vector2(at.x, at.y));
+			Assert.Equal(70001, popup.newCardSlot.CardID);
+			Assert.Equal("Equip", popup.buttonLabel.text);
+			Assert.True(popup.gpCost.gameObject.activeSelf);
+			Assert.Equal("100", popup.gpCost.text);
+
+			popup.OnBuy();
+			Assert.True(Engine.RunUntil(() => slots[1].Card.CardID == 70001, 10f));
+			Assert.Equal("watchtower", Get<tk2dSprite>(slots[1], "image").CurrentSprite.name);
+			Assert.Equal(70001, wolves.Slots[1].CardId);
+			Assert.Equal(400, wolves.Points);
+			Assert.Equal(400, Managers.Guild.myGuildData.guildPoints);
+
+			popup.CloseButtonTapped();
+			slots[1].OnTapButton();
+			Assert.Equal(70002, popup.newCardSlot.CardID);
+			Assert.Equal("Upgrade", popup.buttonLabel.text);
+			Assert.Equal("150", popup.gpCost.text);
+
+			popup.OnRemove();
+			Assert.True(Engine.RunUntil(() => Get<tk2dSprite>(slots[1], "image").color.a == 0f, 10f));
+			Assert.Equal(0, wolves.Slots[1].CardId);
+			popup.SelectCard(70001);
+			Assert.False(popup.gpCost.gameObject.activeSelf);
+			Assert.Equal("Equip", popup.buttonLabel.text);
+			popup.OnBuy();
+			Assert.True(Engine.RunUntil(() => wolves.Slots[1].CardId == 70001, 10f));
+			Assert.Equal(400, wolves.Points);
+			Assert.Equal(1, wolves.FortressCards[70001]);
+		});
+	}
+
+	[Fact]
+	public void AFortressSlotIsRepairedWithRepairKitsAndThenWithWarBonds()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.WarEvent = new GameServer.WarEvent();
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			wolves.Slots[1].Health = 40;
+			player.Items[GameServer.Server.RepairItem] = 2;
+			Managers.Item.getItems();
+			Assert.True(Engine.RunUntil(() => Managers.Item.GetNumOwned(1) == 2, 10f));
+			GuildScreen screen = WarsTabShown();
+			FortressSlot slot = Board(screen.Fortress, "slots")[1];
+			FortressRepairPopup repair = Get<FortressRepairPopup>(slot, "repairPopup");
+
+			slot.OnTapRepair();
+			Assert.True(repair.gameObject.activeSelf);
+			Assert.Equal("Slot Health: 40 / 100 Repair 25 Health per item", GuildTests.Shown(repair));
+			Assert.Equal("\nuse 2", repair.itemLabel3.text);
+			Assert.True(repair.buyButton1.gameObject.activeSelf);
+			Assert.False(repair.buyButton2.gameObject.activeSelf);
+			repair.OnRepairFull();
+			Assert.True(Engine.RunUntil(() => Health(slot) == 90f, 10f));
+			Assert.Equal(0, player.Items[1]);
+			Assert.Equal(0, Managers.Item.GetNumOwned(1));
+
+			slot.OnTapRepair();
+			Assert.Equal("5", repair.wbCost3.text);
+			Assert.False(repair.buyButton1.gameObject.activeSelf);
+			repair.OnRepairFull();
+			Assert.True(Engine.RunUntil(() => Health(slot) == 100f, 10f));
+			Assert.Equal(45, player.WarBonds);
+			Assert.Equal(45, Managers.Player.WarBonds);
+			Assert.False(Active(slot, "repairButton"));
+		});
+	}
+
+	[Fact]
+	public void ABattlegroundEffectIsBoughtOnlyInAWarAndAnotherReplacesItOnConfirmation()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.WarEvent = new GameServer.WarEvent();
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			wolves.Items[1] = 30;
+			Managers.Guild.updateGuild();
+			GuildBgePopup popup = MissionScreen.Build<GuildBgePopup>();
+			SwipeGrid grid = Get<SwipeGrid>(popup, "effectsGrid");
+			GuildBgeBox box = BootScene.Add<GuildBgeBox>(BootScene.Prefabs(), "Effect");
+			BootScene.Set(box, "bgePicture", BootScene.Add<WebLoadingSprite>(box.transform, "Picture"));
+			BootScene.Set(box, "nameLabel", BootScene.Label(box.transform, "Name"));
+			BootScene.Set(box, "itemCost", BootScene.Label(box.transform, "Cost"));
+			BootScene.Set(box, "mainPanel", popup);
+			grid.ElementTemplate = box;
+			grid.gridCols = 2;
+			Assert.True(Engine.RunUntil(() => Managers.Guild.getNumItem(1) == 30, 10f));
+
+			popup.OpenBgePopup(true);
+			Engine.Step(0.05f);
+			GuildBgeBox[] boxes = grid.GetComponentsInChildren<GuildBgeBox>();
+			Assert.Equal(new[] { "Fortify", "Onslaught" }, boxes.Select(b => Get<tk2dTextMesh>(b, "nameLabel").text).ToArray());
+			Assert.True(Active(popup, "pickInstr"));
+			boxes[0].onItemTapped();
+			Assert.Equal("Fortify", Get<tk2dTextMesh>(popup, "nameLabel").text);
+			Assert.Equal("Used: 0/3", Get<tk2dTextMesh>(popup, "usedLabel").text);
+			Assert.Equal("30", Get<tk2dTextMesh>(popup, "itemTotal").text);
+			Assert.False(Active(popup, "buyButton"));
+
+			Managers.Guild.startWar();
+			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			boxes[0].onItemTapped();
+			Assert.True(Active(popup, "buyButton"));
+			popup.OnBuy();
+			Assert.True(Engine.RunUntil(() => Get<tk2dTextMesh>(popup, "itemTotal").text == "20", 10f));
+			Assert.False(Active(popup, "buyButton"));
+			Assert.StartsWith("Active for ", Get<tk2dTextMesh>(popup, "time").text);
+			Assert.Equal(1, Managers.Guild.myGuildData.activeBGE);
+
+			boxes[1].onItemTapped();
+			popup.OnBuy();
+			ConfirmPopup confirm = Get<ConfirmPopup>(popup, "confirmPopup");
+			Assert.Equal("Override Effect", confirm.TitleTextSlot.text);
+			Assert.DoesNotContain(server.Events, e => e.Message == "buyFactionBattlegroundEffect" && e["effect_id"] == "2");
+			confirm.OKTapped();
+			Assert.True(Engine.RunUntil(() => Managers.Guild.myGuildData.activeBGE == 2, 10f));
+			Assert.Equal("1", server.Events.Last(e => e.Message == "buyFactionBattlegroundEffect")["previous_effect_id"]);
+			Assert.Equal(0, wolves.Items[1]);
+		});
+	}
+}
+
+/// <summary>
+/// The guild screen's wars tab as its scene would hold it.
+/// </summary>
+static class WarsTab
+{
+	/// <summary>
+	/// The fortress panel under the tab's panel: its views, both boards of three slots (each a
+	/// button, with its card and repair popup, whose War Bond costs read a number before it first
+	/// fills them), and the slot popup, whose grid's cards (100 apart) can be tapped.
+	/// </summary>
+	public static FortressController Fortress(Transform panel, Transform prefabs)
+	{
+		FortressController fortress = MissionScreen.Build<FortressController>();
+		fortress.transform.parent.parent = panel;
+		foreach (FortressSlot slot in fortress.GetComponentsInChildren<FortressSlot>(true))
+		{
+			slot.gameObject.AddComponent<tk2dButton>();
+			BootScene.Set(slot, "card", BootScene.Add<FortressSlotCard>(slot.transform, "Card"));
+			FortressRepairPopup repair = MissionScreen.Get<FortressRepairPopup>(slot, "repairPopup");
+			repair.wbCost1.text = repair.wbCost2.text = repair.wbCost3.text = "0";
+		}
+		GridCard entry = HomeTests.GridCardTemplate(prefabs);
+		entry.transform.Find("Card").gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 100f, 1f);
+		FortressCardsGrid grid = MissionScreen.Get<FortressPopup>(fortress, "fortressPopup").cardsGrid;
+		grid.ElementTemplate = entry;
+		grid.gridCols = 4;
+		return fortress;
+	}
+}
