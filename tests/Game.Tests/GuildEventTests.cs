@@ -195,6 +195,201 @@ public class GuildEventTests
 			Assert.Equal(0, wolves.Items[1]);
 		});
 	}
+
+	[Fact]
+	public void AWarIsStartedAndWaitsForTheGuildItMeets()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.WarEvent = new GameServer.WarEvent();
+			server.WarPollsToMatch = 2;
+			Boot(server, out GameServer.Guild wolves);
+			GuildScreen screen = GuildScreen.Open();
+			Assert.True(Get<GameObject>(screen.Fortress, "eventView").activeSelf);
+			Assert.False(Get<GameObject>(screen.Fortress, "warView").activeSelf);
+			WarsController wars = WarsTab.Wars();
+			screen.Controller.onWarsTapped();
+			Assert.True(Engine.RunUntil(() => wars.warButton.gameObject.activeSelf, 10f));
+			Assert.Equal("Start War", wars.buttonLabel.text);
+			Assert.Equal("Rank: #1", wars.ourRankLabel.text);
+			Assert.True(wars.noneLabel.gameObject.activeSelf);
+			Engine.Step(0.05f);
+			WarRewardBox[] tiers = wars.rewardsGrid.GetComponentsInChildren<WarRewardBox>();
+			Assert.Equal(new[] { "Top 1", "Top 3", "Top 10" }, tiers.Select(t => t.rankLabel.text).ToArray());
+			Assert.Equal("Warden", tiers[0].card.NameLabel.text);
+
+			wars.OnButton();
+			Assert.True(wars.warPopup.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => wars.waitingLabel.gameObject.activeSelf, 10f));
+			Assert.Equal("View War", wars.buttonLabel.text);
+			Assert.Equal("Iron Wolves", wars.ourNameLabel.text);
+			Assert.Null(wolves.War.Defender);
+			Assert.True(Engine.RunUntil(() => wars.enemyNameLabel.text == "Night Owls", 30f));
+			Assert.Equal(2, server.Events.SkipWhile(e => e.Message != "fightFactionWar").Count(e => e.Message == "updateFactionWar"));
+			Assert.True(wars.battleButton.gameObject.activeSelf);
+			Assert.False(wars.waitingLabel.gameObject.activeSelf);
+			Engine.Step(0.05f);
+			Assert.Equal(new[] { "Kira" }, wars.enemyMembersList.GetComponentsInChildren<WarMemberBox>().Select(m => m.nameLabel.text).ToArray());
+			Assert.True(Engine.RunUntil(() => Board(screen.Fortress, "enemySlots")[1].SlotID == 2, 10f));
+			Assert.False(Active(Board(screen.Fortress, "enemySlots")[1], "repairButton"));
+		});
+	}
+
+	[Fact]
+	public void AWarBattleAttacksTheEnemySlotTappedAndAgainFromTheWarsBattleButton()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.WarEvent = new GameServer.WarEvent();
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			Managers.Guild.startWar();
+			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			GuildScreen screen = GuildScreen.Open();
+			FortressSlot[] enemy = Board(screen.Fortress, "enemySlots");
+			Assert.True(Engine.RunUntil(() => enemy[1].SlotID == 2, 10f));
+
+			enemy[1].OnTapButton();
+			Assert.Equal(TCombatType.GuildWar, Managers.Combat.CombatType);
+			Assert.True(MissionScreen.Reaches("BattleScreen"));
+			BattleUIController battle = MissionScreen.BattleScreen();
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
+			Assert.Equal("Victory!", battle.OutcomeLabel.text);
+			Assert.Equal("2", server.Events.Last(e => e.Message == "startFactionWarBattle")["slot_id"]);
+			GameServer.Guild owls = server.Guilds[1];
+			Assert.Equal(60, owls.Slots[1].Health);
+			Assert.Equal(10, player.WarPoints);
+			Assert.Equal(10, wolves.War.AttackerPoints);
+
+			battle.OutcomeTapped();
+			Assert.True(MissionScreen.Reaches("GuildScreen"));
+			screen = GuildScreen.Build();
+			Assert.True(Get<GameObject>(screen.Fortress, "warView").activeSelf);
+			Assert.True(Engine.RunUntil(() => Health(Board(screen.Fortress, "enemySlots")[1]) == 60f, 10f));
+
+			WarsTab.Wars().onTappedBattle();
+			Assert.True(MissionScreen.Reaches("BattleScreen"));
+			battle = MissionScreen.BattleScreen();
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
+			Assert.Equal(20, owls.Slots[1].Health);
+			Assert.Equal(2, wolves.War.Records[player].Wins);
+			Assert.Equal(2, wolves.War.Records[owls.LeaderPlayer].DefendLosses);
+		});
+	}
+
+	[Fact]
+	public void WarRankingsAreLoadedAndTheRewardIsClaimedOnceTheEventIsOver()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.WarEvent = new GameServer.WarEvent();
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			Managers.Guild.startWar();
+			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			wolves.WarPoints = wolves.War.AttackerPoints = 30;
+			server.Guilds[2].WarPoints = 20;
+			int rankings = 0;
+			Messenger.AddListener("WAR_RANKINGS_UPDATED", () => rankings++);
+			Managers.Guild.getWarRankings();
+			Assert.True(Engine.RunUntil(() => rankings == 1, 10f));
+			Assert.Equal(new[] { "Iron Wolves", "Stone Guard", "Night Owls" }, Managers.Guild.warLeaderboard.Select(g => g.name).ToArray());
+			Assert.Equal(30, Managers.Guild.warLeaderboard[0].points);
+			Managers.Guild.getWarMatchRankings();
+			Assert.True(Engine.RunUntil(() => rankings == 2, 10f));
+			Assert.Equal(new[] { "Iron Wolves", "Night Owls" }, Managers.Guild.warLeaderboard.Select(g => g.name).ToArray());
+
+			server.WarEvent.End = wolves.War.End = GameServer.Server.Now - 60;
+			WarsController wars = WarsTab.Wars();
+			Managers.Guild.updateWars();
+			Assert.True(Engine.RunUntil(() => wars.claimButton.gameObject.activeSelf, 10f));
+			Assert.Equal("The War is Over\nNow Claim Rewards!", wars.statusLabel.text);
+			wars.OnClaimButton();
+			Assert.False(wars.claimButton.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType(typeof(CardRewardPopup)) != null, 10f));
+			CardRewardPopup reward = (CardRewardPopup)Object.FindObjectOfType(typeof(CardRewardPopup));
+			Engine.Step(0.05f);
+			Assert.Equal(new[] { 6 }, reward.RewardGrid.GetComponentsInChildren<InventoryCard>().Select(c => c.CardID).ToArray());
+			Assert.Equal(1, player.Cards[6]);
+
+			reward.CloseButtonTapped();
+			Managers.Store.claimWarRewards();
+			Assert.True(Engine.RunUntil(() => GuildTests.Said("You already claimed your reward"), 10f));
+			Assert.Equal(1, player.Cards[6]);
+		});
+	}
+
+	[Fact]
+	public void AGuildQuestIsFoughtReopensAfterTheBattleAndListsItsContributions()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
+			Managers.ScreenMgr.OpenGuildQuest(1);
+			GuildQuestPopup quest = (GuildQuestPopup)Object.FindObjectOfType(typeof(GuildQuestPopup));
+			Assert.NotNull(quest);
+			Assert.Equal("Clear the Outpost", Get<tk2dTextMesh>(quest, "titleLabel").text);
+			Assert.Equal("25", Get<tk2dTextMesh>(quest, "gpReward").text);
+			Assert.Equal("5", Get<tk2dTextMesh>(quest, "itemReward").text);
+			Assert.Equal("10/10", Get<EnergyBar>(quest, "energyBar").Label.text);
+			Assert.Equal(0f, Get<ProgressBar>(quest, "completionBar").Fill.dimensions.x);
+
+			quest.OnBattleButton();
+			Assert.True(MissionScreen.Reaches("BattleScreen"));
+			BattleUIController battle = MissionScreen.BattleScreen();
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
+			Assert.Equal("Victory!", battle.OutcomeLabel.text);
+			Assert.Equal("1030", battle.GoldLabel.text);
+			Assert.Equal(1, wolves.QuestProgress(1));
+			battle.OutcomeTapped();
+			Assert.True(MissionScreen.Reaches("HomeScreen"));
+			Assert.True(quest.gameObject.activeSelf);
+			Assert.Equal(33f, Mathf.Round(Get<ProgressBar>(quest, "completionBar").Fill.dimensions.x));
+			Assert.Equal("9/10", Get<EnergyBar>(quest, "energyBar").Label.text);
+			Assert.Equal(1030, player.Gold);
+
+			quest.OpenDetails();
+			GuildQuestDetailsPopup details = (GuildQuestDetailsPopup)Get<Popup>(quest, "detailsPopup");
+			Assert.True(details.gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => !Get<tk2dTextMesh>(details, "noneLabel").gameObject.activeSelf, 10f));
+			Engine.Step(0.05f);
+			GuildQuestMemberBox mine = details.GetComponentsInChildren<GuildQuestMemberBox>().Single(m => m.nameLabel.text == player.Name);
+			Assert.Equal("1/1", mine.todayLabel.text);
+			Assert.Equal("0/0", mine.yesterdayLabel.text);
+		});
+	}
+
+	[Fact]
+	public void ARunningRaidOpensTheGuildScreenOnTheWarsTabAndLoadsTheRaid()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.Raid = new GameServer.GuildEvent { Name = "Titan Raid" };
+			Boot(server, out GameServer.Guild wolves);
+			Assert.True(Managers.Raid.IsRaidEventActive);
+			int loaded = 0;
+			Messenger.AddListener("RAID_DATA_UPDATED", () => loaded++);
+			GuildScreen screen = GuildScreen.Open();
+			Assert.True(screen.Tab("warsPanel").activeSelf);
+			Assert.True(Get<GameObject>(screen.Fortress, "warView").activeSelf);
+			Assert.True(Engine.RunUntil(() => loaded == 1, 10f));
+			Assert.Contains(server.Events, e => e.Message == "getRaidInfo");
+			Assert.DoesNotContain(server.Events, e => e.Message == "updateFactionWar");
+		});
+	}
+
+	[Fact]
+	public void ARunningConquestOpensTheGuildScreenOnTheWarsTab()
+	{
+		GameBoot.WithServer(server =>
+		{
+			server.Conquest = new GameServer.GuildEvent { Name = "Border Conquest" };
+			Boot(server, out GameServer.Guild wolves);
+			Assert.True(Managers.Conquest.IsConquestEventActive);
+			GuildScreen screen = GuildScreen.Open();
+			Assert.True(screen.Tab("warsPanel").activeSelf);
+			Assert.False(screen.Tab("myGuildInfo").activeSelf);
+			Assert.True(Engine.RunUntil(() => server.Events.Exists(e => e.Message == "updateFactionWar"), 10f));
+		});
+	}
 }
 
 /// <summary>
@@ -224,5 +419,37 @@ static class WarsTab
 		grid.ElementTemplate = entry;
 		grid.gridCols = 4;
 		return fortress;
+	}
+
+	/// <summary>
+	/// The war event's panel, its timers ticking each second: its reward tiers and member lists
+	/// with their rows, and its popups hidden; after its first frame.
+	/// </summary>
+	public static WarsController Wars()
+	{
+		Transform prefabs = BootScene.Prefabs();
+		WarsController wars = MissionScreen.Build<WarsController>();
+		wars.refreshInterval = wars.pollInterval = 1f;
+		WarRewardBox tier = BootScene.Add<WarRewardBox>(prefabs, "RewardTier");
+		tier.rankLabel = BootScene.Label(tier.transform, "Rank");
+		tier.card = BootScene.Card<InventoryCard>(tier.transform, "Card");
+		wars.rewardsGrid.ElementTemplate = tier;
+		wars.rewardsGrid.gridCols = 3;
+		WarMemberBox row = BootScene.Add<WarMemberBox>(prefabs, "WarMember");
+		row.nameLabel = BootScene.Label(row.transform, "Name");
+		row.pointsLabel = BootScene.Label(row.transform, "Points");
+		row.recordLabel = BootScene.Label(row.transform, "Record");
+		foreach (WarMemberList list in new[] { wars.ourMembersList, wars.enemyMembersList })
+		{
+			list.ElementTemplate = row;
+			list.gridRows = 5;
+		}
+		wars.packPopup.RewardGrid.ElementTemplate = HomeTests.GridCardTemplate(prefabs);
+		foreach (Popup popup in wars.GetComponentsInChildren<Popup>())
+		{
+			popup.Hide();
+		}
+		Engine.Step(0.05f);
+		return wars;
 	}
 }

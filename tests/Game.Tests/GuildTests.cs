@@ -32,7 +32,7 @@ public class GuildTests
 		return string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 	}
 
-	static bool Said(string message)
+	internal static bool Said(string message)
 	{
 		return StoreScreen.Info() != null && Shown(StoreScreen.Info()) == message;
 	}
