@@ -18,6 +18,7 @@ public class AppInfo: ScriptableObject
 
     [SerializeField] int client_version;
     [SerializeField] string assetUrl;
+    [SerializeField] string imageUrl;
 	[SerializeField] string devUrl;
 
 	[SerializeField] string liveUrl;
@@ -135,7 +136,7 @@ public class AppInfo: ScriptableObject
 
 	public static int		CLIENT_VERSION				{ get { return instance.client_version; } }
     public static string	AssetUrl					{ get { return instance.assetUrl; } }
-    public static string	ImageUrl					{ get { return "https://images.example/havoc/images/"; } }
+    public static string	ImageUrl					{ get { return instance.imageUrl; } }
 	static string DevUrl						{ get { return instance.devUrl; } }
 	string LiveUrl								{ get { return liveUrl; } }
 	static string StagingUrl					{ get { return instance.stagingUrl; } }
