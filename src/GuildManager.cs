@@ -43,8 +43,8 @@ public class GuildManager : GameManager
 	{
 		get
 		{
-			// No guild data, as ID reads it, or the id "0" means no guild.
-			return myGuildData != null && myGuildData.guild_id != "0";
+			// No guild data, which ID reads as "0", or the id "0" means no guild.
+			return ID != "0";
 		}
 	}
 	
