@@ -32,7 +32,6 @@ public class BattleUIController : MonoBehaviour
 	private readonly Dictionary<string, CombatSkill> _skills = new Dictionary<string, CombatSkill>();
 	private readonly Dictionary<string, CombatStatusEffect> _statusEffects = new Dictionary<string, CombatStatusEffect>();
 	private readonly Queue<ServiceCombatTurnData> _turns = new Queue<ServiceCombatTurnData>();
-	private ServiceCombatData _battle;
 	private int _lastTurn;
 	private bool _isPlaying;
 
@@ -130,7 +129,6 @@ public class BattleUIController : MonoBehaviour
 	/// </summary>
 	private void OnCombatUpdated(ServiceCombatData battle)
 	{
-		_battle = battle;
 		foreach (ServiceCombatTurnData turn in battle.Turns.OrderBy(t => t.Turn))
 		{
 			if (turn.Turn > _lastTurn)
@@ -172,7 +170,7 @@ public class BattleUIController : MonoBehaviour
 		}
 		_isPlaying = false;
 
-		if (_battle.HasOutcome)
+		if (Managers.Combat.BattleData.HasOutcome)
 		{
 			ShowOutcome();
 		}
@@ -236,7 +234,7 @@ public class BattleUIController : MonoBehaviour
 		PlayerArea.HideHand();
 		EnemyArea.HideHand();
 		OutcomePanel.SetActive(true);
-		OutcomeLabel.text = _battle.IsWinner ? "Victory!" : "Defeat";
+		OutcomeLabel.text = Managers.Combat.BattleData.IsWinner ? "Victory!" : "Defeat";
 		if (Managers.Combat.HasResults)
 		{
 			GoldLabel.text = Managers.Player.Gold.ToString();
