@@ -34,27 +34,12 @@ public class CampaignDeckPanel : MonoBehaviour
 		}
 
 		CommanderCard.LoadCard(commanderID);
-		Show(CardSlots, Cards);
-		Show(ReserveSlots, Reserves);
+		UICard.LoadSlots(CardSlots, Cards);
+		UICard.LoadSlots(ReserveSlots, Reserves);
 	}
 
 	public void ShowSideboard(bool show)
 	{
 		Sideboard.SetActive(show);
-	}
-
-	/// <summary>
-	/// Fills the slots in order and hides those left over; cards beyond the slots are not shown.
-	/// </summary>
-	private static void Show(UICard[] slots, List<Card> cards)
-	{
-		for (int i = 0; i < slots.Length; i++)
-		{
-			slots[i].gameObject.SetActive(i < cards.Count);
-			if (i < cards.Count)
-			{
-				slots[i].LoadCard(cards[i]);
-			}
-		}
 	}
 }

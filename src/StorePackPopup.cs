@@ -21,15 +21,7 @@ public class StorePackPopup : StorePurchasePopup
 	/// </summary>
 	public void OpenPopupWithCards(StoreController controller, List<ServiceCardData> cards, string anim)
 	{
-		List<Card> shown = Managers.Card.BuildFromCardData(cards, true);
-		for (int i = 0; i < CardSlots.Length; i++)
-		{
-			CardSlots[i].gameObject.SetActive(i < shown.Count);
-			if (i < shown.Count)
-			{
-				CardSlots[i].LoadCard(shown[i]);
-			}
-		}
+		UICard.LoadSlots(CardSlots, Managers.Card.BuildFromCardData(cards, true));
 		Managers.Sprite.SwapSprite(PackSprite, TSprite.UI, anim);
 		ShowBuyAgain(controller);
 		OpenPopup();

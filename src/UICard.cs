@@ -52,6 +52,21 @@ public class UICard : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Fills the slots in order and hides those left over; cards beyond the slots are not shown.
+	/// </summary>
+	public static void LoadSlots(UICard[] slots, System.Collections.Generic.List<Card> cards)
+	{
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i].gameObject.SetActive(i < cards.Count);
+			if (i < cards.Count)
+			{
+				slots[i].LoadCard(cards[i]);
+			}
+		}
+	}
+
+	/// <summary>
 	/// Shows the loaded card's values; the picture is swapped only when reloadPicture is set.
 	/// Action cards have no health, so their health label is hidden.
 	/// </summary>
