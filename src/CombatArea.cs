@@ -51,11 +51,7 @@ public class CombatArea : MonoBehaviour
 	/// </summary>
 	public virtual void PlayCard(int cardUID, int cardID)
 	{
-		CombatCard card = Instantiate(CardTemplate) as CombatCard;
-		card.transform.parent = Field;
-		card.gameObject.SetActive(true);
-		card.LoadCard(cardID);
-		card.UniqueID = cardUID;
+		CombatCard.Spawn(CardTemplate, Field, cardUID, cardID);
 		Arrange();
 	}
 

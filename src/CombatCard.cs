@@ -13,6 +13,19 @@ public class CombatCard : UICard
 	protected int _attackBuff;
 
 	/// <summary>
+	/// A shown copy of the template under parent, holding the card and its battle id.
+	/// </summary>
+	public static CombatCard Spawn(CombatCard template, Transform parent, int cardUID, int cardID)
+	{
+		CombatCard card = Instantiate(template) as CombatCard;
+		card.transform.parent = parent;
+		card.gameObject.SetActive(true);
+		card.LoadCard(cardID);
+		card.UniqueID = cardUID;
+		return card;
+	}
+
+	/// <summary>
 	/// A card is active while it is shown and still has health.
 	/// </summary>
 	public bool IsActive

@@ -74,12 +74,7 @@ public class CombatHandPopup : MonoBehaviour
 
 	public void AddCardToHand(int cardUID, int cardID)
 	{
-		CombatCard card = Instantiate(CardTemplate) as CombatCard;
-		card.transform.parent = transform;
-		card.gameObject.SetActive(true);
-		card.LoadCard(cardID);
-		card.UniqueID = cardUID;
-		_hand.Add(card);
+		_hand.Add(CombatCard.Spawn(CardTemplate, transform, cardUID, cardID));
 		Arrange();
 	}
 
