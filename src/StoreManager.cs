@@ -155,12 +155,12 @@ public class StoreManager : GameManager
 
 	public void BuyPackGold(int packID)
 	{
-		StartCoroutine(Service.BuyPackGold(packID, OnBuyPack));
+		StartCoroutine(Service.BuyPackGold(packID, OnPurchase));
 	}
 
 	public void BuyPackTokens(int packID)
 	{
-		StartCoroutine(Service.BuyPackTokens(packID, OnBuyPack));
+		StartCoroutine(Service.BuyPackTokens(packID, OnPurchase));
 	}
 
 	/// <summary>
@@ -171,11 +171,11 @@ public class StoreManager : GameManager
 	{
 		if (item.UsesWarBonds)
 		{
-			StartCoroutine(Service.BuyStorePromoTokens(item.ItemType, item.ItemID, item.Cost, OnBuyPromoItem));
+			StartCoroutine(Service.BuyStorePromoTokens(item.ItemType, item.ItemID, item.Cost, OnPurchase));
 		}
 		else
 		{
-			StartCoroutine(Service.BuyStorePromoGold(item.ItemType, item.ItemID, item.Cost, OnBuyPromoItem));
+			StartCoroutine(Service.BuyStorePromoGold(item.ItemType, item.ItemID, item.Cost, OnPurchase));
 		}
 	}
 
@@ -202,17 +202,7 @@ public class StoreManager : GameManager
 
 	public void claimWarRewards()
 	{
-		StartCoroutine(Service.claimWarRewards(OnBuyPack));
-	}
-
-	private void OnBuyPack(BuyPackResponse response)
-	{
-		OnPurchase(response);
-	}
-
-	private void OnBuyPromoItem(BuyStorePromoItemResponse response)
-	{
-		OnPurchase(response);
+		StartCoroutine(Service.claimWarRewards(OnPurchase));
 	}
 
 	/// <summary>
