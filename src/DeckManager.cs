@@ -52,11 +52,8 @@ public class DeckManager : GameManager
 
 	public override void OnAPIResponse(JSONObject json)
 	{
-		JSONObject userData = json.GetField("user_data");
-		if (userData != null && userData.HasField("active_deck"))
-		{
-			CurrentDeckID = userData.ToJSONInt("active_deck", CurrentDeckID);
-		}
+		// A reply without user_data or active_deck keeps the current deck.
+		CurrentDeckID = json.GetField("user_data").ToJSONInt("active_deck", CurrentDeckID);
 	}
 
 	#region Inventory
