@@ -6,6 +6,7 @@ using UnityEngine;
 /// then removes itself.
 /// </summary>
 [AddComponentMenu("Tyrant/UI/Notification Display")]
+[RequireComponent(typeof(FadeChildren))]
 public class NotificationDisplay : MonoBehaviour
 {
 	public tk2dTextMesh Message;
@@ -21,27 +22,11 @@ public class NotificationDisplay : MonoBehaviour
 	{
 		yield return new WaitForSeconds(displayTime);
 
-		tk2dBaseSprite[] sprites = GetComponentsInChildren<tk2dBaseSprite>();
-		tk2dTextMesh[] labels = GetComponentsInChildren<tk2dTextMesh>();
+		FadeChildren fader = GetComponent<FadeChildren>();
 		float elapsed = 0f;
 		while (elapsed < fadeTime)
 		{
-			float alpha = 1f - elapsed / fadeTime;
-
-			foreach (tk2dBaseSprite sprite in sprites)
-			{
-				Color c = sprite.color;
-				c.a = alpha;
-				sprite.color = c;
-			}
-
-			foreach (tk2dTextMesh label in labels)
-			{
-				Color c = label.color;
-				c.a = alpha;
-				label.color = c;
-			}
-
+			fader.setAlpha(1f - elapsed / fadeTime);
 			yield return null;
 			elapsed += Time.deltaTime;
 		}
