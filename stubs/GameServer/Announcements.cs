@@ -55,9 +55,7 @@ namespace GameServer
 			SalvagePoints += salvagePoints;
 			if (cardId > 0)
 			{
-				int owned;
-				Cards.TryGetValue(cardId, out owned);
-				Cards[cardId] = owned + 1;
+				AddCard(cardId);
 			}
 		}
 	}

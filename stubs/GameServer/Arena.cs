@@ -101,8 +101,7 @@ namespace GameServer
 				return reply;
 			}
 			player.ArenaPolls = -1;
-			Deck deck = player.Decks.First(d => d.DeckId == player.ActiveDeck);
-			player.Battle = NewBattle(call, deck.CommanderId, Copies(deck.Cards), 1001, ArenaRivalDeck);
+			NewBattle(call, 1001, ArenaRivalDeck);
 			info["host_id"] = player.UserId;
 			info["battle_id"] = player.Battle.Id;
 			reply["battle_data"] = BattleData(call, player.Battle);

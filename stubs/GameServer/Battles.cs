@@ -48,13 +48,11 @@ namespace GameServer
 	{
 		public long Id;
 		public int MissionId;
-		public int CampaignId;
 		public string EnemyName;
 		public BattleSide Player = new BattleSide();
 		public BattleSide Enemy = new BattleSide();
 		public JsonObject CardMap = new JsonObject();
 		public JsonObject Turns = new JsonObject();
-		public int Turn;
 		public int PlayerTurns;
 		public int Power;
 		/// <summary>
@@ -143,8 +141,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle of the player's active deck against the commander and cards given; the first
-		/// turn draws the player's hand.
+		/// The player's battle of the commander and cards given against the enemy's; the first turn
+		/// draws the player's hand.
 		/// </summary>
 		Battle NewBattle(Call call, int commanderId, IEnumerable<int> deck, int enemyCommander, IEnumerable<int> enemyDeck)
 		{
@@ -157,7 +155,25 @@ namespace GameServer
 			{
 				Draw(battle.Player, turn);
 			}
+			call.Player.Battle = battle;
 			return battle;
+		}
+
+		/// <summary>
+		/// A battle of the player's active deck against the commander and cards given.
+		/// </summary>
+		Battle NewBattle(Call call, int enemyCommander, IEnumerable<int> enemyDeck)
+		{
+			Deck deck = call.Player.CurrentDeck;
+			return NewBattle(call, deck.CommanderId, Copies(deck.Cards), enemyCommander, enemyDeck);
+		}
+
+		/// <summary>
+		/// A battle of the player's active deck against the mission's commander and deck (missions.xml).
+		/// </summary>
+		Battle MissionBattle(Call call, XmlElement mission)
+		{
+			return NewBattle(call, Int(mission, "commander"), mission.SelectNodes("deck/card").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)));
 		}
 
 		/// <summary>
@@ -171,7 +187,7 @@ namespace GameServer
 		static JsonObject NewTurn(Battle battle)
 		{
 			JsonObject turn = new JsonObject();
-			battle.Turns[(++battle.Turn).ToString()] = turn;
+			battle.Turns[(battle.Turns.Count + 1).ToString()] = turn;
 			return turn;
 		}
 
@@ -253,7 +269,7 @@ namespace GameServer
 		static void Fight(Battle battle, Fighter card)
 		{
 			BattleSide player = battle.Player;
-			if (card == null && player.Field.Count == 0 && player.Deck.Count == 0 || battle.Turn > 300)
+			if (card == null && player.Field.Count == 0 && player.Deck.Count == 0 || battle.Turns.Count > 300)
 			{
 				battle.Winner = false;
 				return;
@@ -282,6 +298,17 @@ namespace GameServer
 				Draw(player, NewTurn(battle));
 			}
 			battle.Power = Math.Min(PowerCap, battle.Power + PowerRate);
+		}
+
+		/// <summary>
+		/// The battle fought to its end, the player playing the first card of the hand each turn.
+		/// </summary>
+		static void FightWhole(Battle battle)
+		{
+			while (battle.Winner == null)
+			{
+				Fight(battle, battle.Player.Hand.FirstOrDefault());
+			}
 		}
 
 		/// <summary>
@@ -334,12 +361,9 @@ namespace GameServer
 			}
 			player.Energy -= energy;
 
-			Deck deck = player.Decks.First(d => d.DeckId == player.ActiveDeck);
-			IEnumerable<int> enemyCards = mission.SelectNodes("deck/card").Cast<XmlNode>().Select(n => int.Parse(n.InnerText));
-			Battle battle = NewBattle(call, deck.CommanderId, Copies(deck.Cards), Int(mission, "commander"), enemyCards);
+			Battle battle = MissionBattle(call, mission);
 			battle.MissionId = Int(mission, "id");
-			player.Battle = battle;
-			return new JsonObject { ["battle_data"] = BattleData(call, battle), ["mission_completions"] = player.MissionCompletions() };
+			return BattleReply(call, battle);
 		}
 
 		/// <summary>
@@ -420,7 +444,7 @@ namespace GameServer
 				{
 					int id = int.Parse(card.InnerText);
 					battle.RewardCards.Add(id);
-					player.Cards[id] = player.Cards.TryGetValue(id, out int owned) ? owned + 1 : 1;
+					player.AddCard(id);
 				}
 			}
 			return new JsonObject { ["battle_data"] = BattleData(call, battle), ["mission_completions"] = player.MissionCompletions() };

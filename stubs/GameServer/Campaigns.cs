@@ -186,12 +186,8 @@ namespace GameServer
 				return Refused("The campaign has not started");
 			}
 			Battle battle = NewBattle(call, run.Commander, Copies(run.Deck), 1001, CampaignEnemyDeck);
-			battle.CampaignId = CampaignId;
 			List<Fighter> fighters = battle.Player.Deck.ToList();
-			while (battle.Winner == null)
-			{
-				Fight(battle, battle.Player.Hand.FirstOrDefault());
-			}
+			FightWhole(battle);
 			foreach (Fighter dead in fighters.Where(f => f.Health <= 0))
 			{
 				run.Deck[dead.CardId]--;
@@ -201,11 +197,10 @@ namespace GameServer
 			{
 				run.LevelCompleted = Math.Max(run.LevelCompleted, run.Level);
 				int reward = CampaignRewardCards[run.Level - 1];
-				player.Cards[reward] = player.Cards.TryGetValue(reward, out int owned) ? owned + 1 : 1;
+				player.AddCard(reward);
 				battle.RewardCards.Add(reward);
 				run.Progress = -1;
 			}
-			player.Battle = battle;
 			JsonObject data = BattleData(call, battle);
 			data["rewards"] = new JsonArray();
 			return new JsonObject

@@ -267,11 +267,6 @@ namespace GameServer
 
 		void RegisterGuildEvents()
 		{
-			foreach (string message in new[] { "init", "update", "updateFaction" })
-			{
-				Func<Call, JsonObject> reply = _messages[message];
-				_messages[message] = call => EventFields(call, reply(call), message != "updateFaction");
-			}
 			_messages["updateFactionWar"] = UpdateFactionWar;
 			_messages["fightFactionWar"] = FightFactionWar;
 			_messages["startFactionWarBattle"] = StartFactionWarBattle;
@@ -469,14 +464,9 @@ namespace GameServer
 			{
 				return Refused("Choose a standing slot of the enemy fortress");
 			}
-			Deck deck = player.Decks.First(d => d.DeckId == player.ActiveDeck);
 			Player leader = enemy.LeaderPlayer;
-			Battle battle = NewBattle(call, deck.CommanderId, Copies(deck.Cards), leader.Decks.First(d => d.DeckId == leader.ActiveDeck).CommanderId,
-				slot.CardId > 0 ? new[] { slot.CardId } : new int[0]);
-			while (battle.Winner == null)
-			{
-				Fight(battle, battle.Player.Hand.FirstOrDefault());
-			}
+			Battle battle = NewBattle(call, leader.CurrentDeck.CommanderId, slot.CardId > 0 ? new[] { slot.CardId } : new int[0]);
+			FightWhole(battle);
 			WarRecord record = war.Record(player);
 			if (battle.Winner == true)
 			{
@@ -494,7 +484,6 @@ namespace GameServer
 				record.Losses++;
 				war.Record(leader).DefendWins++;
 			}
-			player.Battle = battle;
 			JsonObject data = BattleData(call, battle);
 			data["rewards"] = new JsonArray();
 			return new JsonObject { ["battle_data"] = data };
@@ -548,7 +537,7 @@ namespace GameServer
 			JsonArray cards = new JsonArray();
 			if (tier != null)
 			{
-				player.Cards[tier[1]] = player.Cards.TryGetValue(tier[1], out int owned) ? owned + 1 : 1;
+				player.AddCard(tier[1]);
 				cards.Add(tier[1]);
 			}
 			return new JsonObject { ["new_cards"] = cards, ["user_cards"] = player.UserCards() };
@@ -719,14 +708,8 @@ namespace GameServer
 				return Refused("Not enough energy");
 			}
 			player.Energy -= quest.Energy;
-			XmlElement mission = Element("missions.xml", "mission", quest.MissionId);
-			Deck deck = player.Decks.First(d => d.DeckId == player.ActiveDeck);
-			Battle battle = NewBattle(call, deck.CommanderId, Copies(deck.Cards), Int(mission, "commander"),
-				mission.SelectNodes("deck/card").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)));
-			while (battle.Winner == null)
-			{
-				Fight(battle, battle.Player.Hand.FirstOrDefault());
-			}
+			Battle battle = MissionBattle(call, Element("missions.xml", "mission", quest.MissionId));
+			FightWhole(battle);
 			bool won = battle.Winner == true;
 			guild.QuestFights.Add(new QuestFight { Player = player, QuestId = quest.Id, Day = Now / 86400, Won = won });
 			if (won)
@@ -739,7 +722,6 @@ namespace GameServer
 					guild.Items[guild.SupplyItem] = (guild.Items.TryGetValue(guild.SupplyItem, out int supplies) ? supplies : 0) + quest.ItemNumber;
 				}
 			}
-			player.Battle = battle;
 			JsonObject data = BattleData(call, battle);
 			data["rewards"] = new JsonArray(new JsonObject { ["gold"] = battle.RewardGold });
 			return new JsonObject { ["battle_data"] = data, ["faction_quests"] = new JsonArray(Quests.Select(q => (JsonNode)QuestJson(guild, q)).ToArray()) };

@@ -154,7 +154,7 @@ namespace GameServer
 				["name"] = Name,
 				["level"] = Level,
 				["rating"] = Rating,
-				["commander_id"] = Decks.First(d => d.DeckId == ActiveDeck).CommanderId,
+				["commander_id"] = CurrentDeck.CommanderId,
 				["gp_earned"] = pointsEarned,
 				["member_role"] = rank,
 				["last_update_time"] = LastActive
@@ -193,7 +193,7 @@ namespace GameServer
 			_messages["kickFactionMember"] = KickFactionMember;
 			_messages["setMemberRank"] = SetMemberRank;
 			_messages["donateFactionGold"] = DonateFactionGold;
-			_messages["updateFaction"] = call => { call.Player.LastActive = Now; return GuildReply(call); };
+			_messages["updateFaction"] = call => { call.Player.LastActive = Now; return FortressReply(call); };
 			_messages["sendFactionMessage"] = SendFactionMessage;
 			_messages["joinFaction"] = JoinFaction;
 			_messages["acceptFactionInvite"] = AcceptFactionInvite;
@@ -399,7 +399,7 @@ namespace GameServer
 			{
 				return Refused("No such player");
 			}
-			Deck deck = target.Decks.First(d => d.DeckId == target.ActiveDeck);
+			Deck deck = target.CurrentDeck;
 			JsonObject deckJson = new JsonObject { ["commander_id"] = deck.CommanderId, ["cards"] = new JsonArray(Copies(deck.Cards).Select(c => (JsonNode)c).ToArray()) };
 			return new JsonObject
 			{

@@ -1,9 +1,7 @@
 // Stand-in for the game server: the home screen's messages (decks, items) and the news that init
 // sends. Not the real server; written from what the client sends and reads.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Xml;
 
@@ -49,8 +47,7 @@ namespace GameServer
 			}
 			deck.CommanderId = call.IntArg("commander_id");
 			deck.DominionId = call.IntArg("dominion_id");
-			deck.Cards = JsonSerializer.Deserialize<Dictionary<string, string>>(call.Arg("cards"))
-				.ToDictionary(c => int.Parse(c.Key), c => int.Parse(c.Value));
+			deck.Cards = DeckCards(call.Arg("cards"));
 			if (call.IntArg("activeYN") == 1)
 			{
 				player.ActiveDeck = deck.DeckId;
@@ -93,9 +90,7 @@ namespace GameServer
 			int card = Int(item, "give_card");
 			if (card > 0)
 			{
-				int copies;
-				player.Cards.TryGetValue(card, out copies);
-				player.Cards[card] = copies + 1;
+				player.AddCard(card);
 				newCards.Add(card);
 			}
 			return new JsonObject

@@ -1,6 +1,7 @@
 // Stand-in for the game server: the answers to the api.php messages. Not the real server; written
 // from what the client sends and reads.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -12,6 +13,7 @@ namespace GameServer
 	{
 		int _nextUserId = 1001;
 		readonly Random _random = new Random();
+		readonly Dictionary<string, XmlDocument> _data = new Dictionary<string, XmlDocument>();
 
 		/// <summary>
 		/// Message name to handler. A handler returns the reply's own fields; Api adds the common
@@ -96,7 +98,7 @@ namespace GameServer
 		JsonObject Init(Call call)
 		{
 			Player player = call.Player ?? (call.Player = NewPlayer());
-			return Announce(player, GuildFields(player, new JsonObject
+			return EventFields(call, Announce(player, GuildFields(player, new JsonObject
 			{
 				["is_banned"] = false,
 				["client_version"] = ClientVersion,
@@ -127,7 +129,7 @@ namespace GameServer
 				["mission_completions"] = player.MissionCompletions(),
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
-			}));
+			})), true);
 		}
 
 		/// <summary>
@@ -193,10 +195,19 @@ namespace GameServer
 			return new JsonObject { ["result"] = false, ["result_message"] = new JsonArray(message) };
 		}
 
+		/// <summary>
+		/// The data file, read once: nothing changes the files or the documents.
+		/// </summary>
 		XmlDocument LoadData(string file)
 		{
-			XmlDocument doc = new XmlDocument();
-			doc.Load(Path.Combine(DataRoot, file));
+			string path = Path.Combine(DataRoot, file);
+			XmlDocument doc;
+			if (!_data.TryGetValue(path, out doc))
+			{
+				doc = new XmlDocument();
+				doc.Load(path);
+				_data[path] = doc;
+			}
 			return doc;
 		}
 

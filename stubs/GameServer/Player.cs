@@ -83,6 +83,30 @@ namespace GameServer
 			EnergyUpdateTime = StaminaUpdateTime = Server.Now;
 		}
 
+		/// <summary>
+		/// The active deck.
+		/// </summary>
+		public Deck CurrentDeck
+		{
+			get { return Decks.First(d => d.DeckId == ActiveDeck); }
+		}
+
+		/// <summary>
+		/// One more copy of the card.
+		/// </summary>
+		public void AddCard(int cardId)
+		{
+			Cards[cardId] = Cards.TryGetValue(cardId, out int owned) ? owned + 1 : 1;
+		}
+
+		public void AddCards(IEnumerable<int> cards)
+		{
+			foreach (int card in cards)
+			{
+				AddCard(card);
+			}
+		}
+
 		public JsonObject UserData()
 		{
 			return new JsonObject

@@ -57,14 +57,6 @@ namespace GameServer
 		/// Box id to the copies drawn from each of its rows (card id to copies).
 		/// </summary>
 		public Dictionary<int, Dictionary<int, int>[]> Draws = new Dictionary<int, Dictionary<int, int>[]>();
-
-		public void AddCards(IEnumerable<int> cards)
-		{
-			foreach (int card in cards)
-			{
-				Cards[card] = Cards.TryGetValue(card, out int owned) ? owned + 1 : 1;
-			}
-		}
 	}
 
 	public partial class Server

@@ -44,7 +44,7 @@ namespace GameServer
 		public void Replace(int cardId, int newCardId)
 		{
 			Cards[cardId]--;
-			AddCards(new[] { newCardId });
+			AddCard(newCardId);
 			Decks.Where(d => d.DominionId == cardId).ToList().ForEach(d => d.DominionId = newCardId);
 		}
 	}
