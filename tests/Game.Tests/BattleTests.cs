@@ -13,7 +13,6 @@ public class BattleTests
 		Managers.Combat.CombatType = TCombatType.Mission;
 		Managers.Player.CurrentMission = Managers.Mission.MissionByID(missionID);
 		Managers.ScreenMgr.NavigateTo(TScreen.Battle);
-		Assert.True(MissionScreen.Reaches("BattleScreen"));
 		return MissionScreen.BattleScreen();
 	}
 

@@ -92,7 +92,6 @@ public class CampaignTests
 
 			popup.BattleTapped();
 			Assert.Equal(TCombatType.Campaign, Managers.Combat.CombatType);
-			Assert.True(MissionScreen.Reaches("BattleScreen"));
 			BattleUIController battle = MissionScreen.BattleScreen();
 			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
 

@@ -250,7 +250,6 @@ public class GuildEventTests
 
 			enemy[1].OnTapButton();
 			Assert.Equal(TCombatType.GuildWar, Managers.Combat.CombatType);
-			Assert.True(MissionScreen.Reaches("BattleScreen"));
 			BattleUIController battle = MissionScreen.BattleScreen();
 			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
 			Assert.Equal("Victory!", battle.OutcomeLabel.text);
@@ -267,7 +266,6 @@ public class GuildEventTests
 			Assert.True(Engine.RunUntil(() => Health(Board(screen.Fortress, "enemySlots")[1]) == 60f, 10f));
 
 			WarsTab.Wars().onTappedBattle();
-			Assert.True(MissionScreen.Reaches("BattleScreen"));
 			battle = MissionScreen.BattleScreen();
 			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
 			Assert.Equal(20, owls.Slots[1].Health);
@@ -333,7 +331,6 @@ public class GuildEventTests
 			Assert.Equal(0f, Get<ProgressBar>(quest, "completionBar").Fill.dimensions.x);
 
 			quest.OnBattleButton();
-			Assert.True(MissionScreen.Reaches("BattleScreen"));
 			BattleUIController battle = MissionScreen.BattleScreen();
 			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
 			Assert.Equal("Victory!", battle.OutcomeLabel.text);

@@ -96,7 +96,6 @@ public class MissionTests
 
 			popup.BattleButtonTapped();
 			Assert.Equal(TCombatType.Mission, Managers.Combat.CombatType);
-			Assert.True(MissionScreen.Reaches("BattleScreen"));
 			BattleUIController battle = MissionScreen.BattleScreen();
 			Assert.True(Engine.RunUntil(() => MissionScreen.Hand(battle).Length == 3, 20f));
 
@@ -166,11 +165,12 @@ static class MissionScreen
 	}
 
 	/// <summary>
-	/// The battle screen with the battle speed at 4x, after its first frame, whose Start starts the
-	/// battle.
+	/// The battle screen, once its scene is reached, with the battle speed at 4x, after its first
+	/// frame, whose Start starts the battle.
 	/// </summary>
 	public static BattleUIController BattleScreen()
 	{
+		Assert.True(Reaches("BattleScreen"));
 		Managers.Player.CombatSpeedSetting = 4;
 		BattleUIController battle = Build<BattleUIController>();
 		Engine.Step(0.05f);
