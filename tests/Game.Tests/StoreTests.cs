@@ -440,10 +440,7 @@ class StoreScreen
 	/// </summary>
 	static T Popup<T>(Transform parent) where T : Popup
 	{
-		T popup = BootScene.Add<T>(parent, typeof(T).Name);
-		popup.TitleTextSlot = BootScene.Label(popup.transform, "Title");
-		popup.DetailTextSlot = BootScene.Label(popup.transform, "Detail").gameObject.AddComponent<TextLabel>();
-		return popup;
+		return BootScene.TextPopup<T>(parent, typeof(T).Name);
 	}
 
 	static T BuyAgain<T>(T popup) where T : StorePurchasePopup
