@@ -123,7 +123,7 @@ public class ArenaTests
 			BattleReportsPopup popup = ActivePopup() as BattleReportsPopup;
 			Assert.NotNull(popup);
 			Assert.True(Engine.RunUntil(() => popup.TitleTextSlot.text == "2 Battle Reports", 10f));
-			Assert.Equal("You defeated Vex You were defeated by Mora", string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, System.StringSplitOptions.RemoveEmptyEntries)));
+			Assert.Equal("You defeated Vex You were defeated by Mora", GuildTests.Shown(popup));
 			Assert.Null(Managers.Initialization.LastResponse.reports);
 			Assert.Equal(2, player.ReportsRead);
 		});

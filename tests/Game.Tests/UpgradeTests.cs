@@ -22,19 +22,6 @@ public class UpgradeTests
 		return grid.GetComponentsInChildren<InventoryCard>().Select(c => c.CardID).ToArray();
 	}
 
-	/// <summary>A popup's text, its lines joined.</summary>
-	static string Text(Popup popup)
-	{
-		return string.Join(" ", popup.DetailTextSlot.text.Split(new[] { ' ', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
-	}
-
-	/// <summary>The text of the info popup that Say opened.</summary>
-	static string Said()
-	{
-		Popup info = (Popup)Object.FindObjectsOfType(typeof(Popup)).FirstOrDefault(p => p.GetType() == typeof(Popup) && ((Popup)p).gameObject.activeSelf);
-		return info == null ? null : Text(info);
-	}
-
 	/// <summary>
 	/// Gives the player the card on the server, and the client learns it as the player puts it in
 	/// the active deck (or leaves it beside the deck's dominion).
@@ -110,7 +97,7 @@ public class UpgradeTests
 			dominion.OnTapReset();
 			ConfirmPopup confirm = Managers.ScreenMgr.confirmPopup;
 			Assert.True(confirm.gameObject.activeSelf);
-			Assert.Equal("Reset your Dominion card? You will regain x3 Dominion Shards.", Text(confirm));
+			Assert.Equal("Reset your Dominion card? You will regain x3 Dominion Shards.", GuildTests.Shown(confirm));
 			confirm.OKTapped();
 			Assert.True(Engine.RunUntil(() => dominion.DominionCardID == 50002, 10f));
 			Assert.Equal(3, player.Cards[GameServer.Server.DominionShard]);
@@ -140,17 +127,17 @@ public class UpgradeTests
 			Assert.Equal(new[] { 50004 }, Shown(dominion.GetComponentInChildren<FusionPanel>().RecipeGrid));
 			Assert.False(Active(dominion, "Reset"));
 			dominion.OnTapReset();
-			Assert.Equal("You cannot reset this Dominion card.", Said());
+			Assert.True(GuildTests.Said("You cannot reset this Dominion card."));
 
 			dominion.gameObject.SendMessage("CycleDominionCard");
 			Assert.Equal(50002, dominion.DominionCardID);
 			Assert.True(Active(dominion, "NoRecipePanel"));
 			Assert.True(Active(dominion, "Reset"));
 			dominion.OnTapReset();
-			Assert.Equal("You cannot reset this Dominion card.", Said());
+			Assert.True(GuildTests.Said("You cannot reset this Dominion card."));
 
 			dominion.GetComponentInChildren<DominionUpgradeController>().OnTapUpgrade();
-			Assert.True(Engine.RunUntil(() => Said() == "Not enough Dominion Shards", 10f));
+			Assert.True(Engine.RunUntil(() => GuildTests.Said("Not enough Dominion Shards"), 10f));
 			Assert.Equal(50002, dominion.DominionCardID);
 			Assert.Equal(1, player.Cards[50002]);
 			Assert.DoesNotContain(server.Events, e => e.Message == "respecDominionCard");
