@@ -411,7 +411,7 @@ static class WarsTab
 			repair.wbCost1.text = repair.wbCost2.text = repair.wbCost3.text = "0";
 		}
 		GridCard entry = HomeTests.GridCardTemplate(prefabs);
-		entry.transform.Find("Card").gameObject.AddComponent<BoxCollider>().size = new Vector3(80f, 100f, 1f);
+		HomeTests.Collider(entry.transform.Find("Card"), Vector3.zero, new Vector3(80f, 100f, 1f));
 		FortressCardsGrid grid = MissionScreen.Get<FortressPopup>(fortress, "fortressPopup").cardsGrid;
 		grid.ElementTemplate = entry;
 		grid.gridCols = 4;

@@ -16,18 +16,18 @@ public class HomeTests
 		return node;
 	}
 
-	static void Collider(Component target, Vector3 center, Vector3 size)
+	internal static void Collider(Component target, Vector3 center, Vector3 size)
 	{
 		BoxCollider box = target.gameObject.AddComponent<BoxCollider>();
 		box.center = center;
 		box.size = size;
 	}
 
-	static PagedGrid Grid(Transform parent, string name, GridElement template)
+	internal static PagedGrid Grid(Transform parent, string name, GridElement template, int cols = 4)
 	{
 		PagedGrid grid = BootScene.Add<PagedGrid>(parent, name);
 		grid.ElementTemplate = template;
-		grid.gridCols = 4;
+		grid.gridCols = cols;
 		return grid;
 	}
 

@@ -461,10 +461,7 @@ class StoreScreen
 
 	static PagedGrid CardGrid(Transform parent, Transform prefabs)
 	{
-		PagedGrid grid = BootScene.Add<PagedGrid>(parent, "Cards");
-		grid.ElementTemplate = HomeTests.GridCardTemplate(prefabs);
-		grid.gridCols = 5;
-		return grid;
+		return HomeTests.Grid(parent, "Cards", HomeTests.GridCardTemplate(prefabs), 5);
 	}
 
 	static StoreGrid TileGrid(Transform parent, StoreGridBox tile)

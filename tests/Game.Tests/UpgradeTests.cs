@@ -54,9 +54,7 @@ public class UpgradeTests
 		DominionController dominion = root.AddComponent<DominionController>();
 		GameObject recipes = Node(root.transform, "RecipePanel"), upgrades = Node(root.transform, "NoRecipePanel");
 		FusionPanel fusion = BootScene.Add<FusionPanel>(recipes.transform, "FusionPanel");
-		fusion.RecipeGrid = BootScene.Add<PagedGrid>(fusion.transform, "Recipes");
-		fusion.RecipeGrid.ElementTemplate = HomeTests.GridCardTemplate(prefabs);
-		fusion.RecipeGrid.gridCols = 4;
+		fusion.RecipeGrid = HomeTests.Grid(fusion.transform, "Recipes", HomeTests.GridCardTemplate(prefabs));
 		fusion.ResultCard = BootScene.Card<InventoryCard>(fusion.transform, "Result");
 		fusion.FusionFX = Node(fusion.transform, "FX");
 		BootScene.Set(dominion, "fusionPanel", fusion);
@@ -152,8 +150,7 @@ public class UpgradeTests
 	{
 		Transform prefabs = BootScene.Prefabs();
 		GridCard entry = HomeTests.GridCardTemplate(prefabs);
-		BoxCollider box = entry.transform.Find("Card").gameObject.AddComponent<BoxCollider>();
-		box.size = new Vector3(80f, 100f, 1f);
+		HomeTests.Collider(entry.transform.Find("Card"), Vector3.zero, new Vector3(80f, 100f, 1f));
 
 		GameObject root = new GameObject("UpgradeScreen");
 		root.SetActive(false);
