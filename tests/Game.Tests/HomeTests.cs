@@ -65,6 +65,15 @@ public class HomeTests
 		return popup;
 	}
 
+	/// <summary>The display of the filter in use, with the button that opens the filter popup.</summary>
+	internal static GeneralFilterDisplay FilterDisplay(Transform parent)
+	{
+		GeneralFilterDisplay display = BootScene.Add<GeneralFilterDisplay>(parent, "Filter");
+		display.button = BootScene.Add<tk2dButton>(display.transform, "Sort").gameObject;
+		display.buttonLabel = BootScene.Label(display.button.transform, "Label");
+		return display;
+	}
+
 	/// <summary>The home screen's objects, wired before they wake, as a loaded scene's are.</summary>
 	internal static HomeUIController BuildHome()
 	{
@@ -108,9 +117,7 @@ public class HomeTests
 		inventory.CardOffset = new Vector3(100f, 0f, -12f);
 		inventory.cardCountLabel = BootScene.Label(inventory.transform, "Count");
 		inventory.FilterSettingsTemplate = FilterPopupTemplate(prefabs);
-		inventory.CurrentFilter = BootScene.Add<GeneralFilterDisplay>(inventory.transform, "Filter");
-		inventory.CurrentFilter.button = BootScene.Add<tk2dButton>(inventory.CurrentFilter.transform, "Sort").gameObject;
-		inventory.CurrentFilter.buttonLabel = BootScene.Label(inventory.CurrentFilter.button.transform, "Label");
+		inventory.CurrentFilter = FilterDisplay(inventory.transform);
 		inventory.Deck = deck;
 		home.Inventory = inventory;
 

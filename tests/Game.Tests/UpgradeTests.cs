@@ -158,9 +158,7 @@ public class UpgradeTests
 		vault.fvault = BootScene.Add<FusionVaultGrid>(vault.transform, "Grid");
 		vault.fvault.ElementTemplate = entry;
 		vault.fvault.FilterSettings = HomeTests.FilterPopupTemplate(prefabs);
-		vault.fvault.CurrentFilter = BootScene.Add<GeneralFilterDisplay>(vault.transform, "Filter");
-		vault.fvault.CurrentFilter.button = BootScene.Add<tk2dButton>(vault.fvault.CurrentFilter.transform, "Sort").gameObject;
-		vault.fvault.CurrentFilter.buttonLabel = BootScene.Label(vault.fvault.CurrentFilter.button.transform, "Label");
+		vault.fvault.CurrentFilter = HomeTests.FilterDisplay(vault.transform);
 		BootScene.Set(vault.fvault, "searchSlot", BootScene.Label(vault.transform, "Search"));
 		root.SetActive(true);
 		Engine.Step(0.05f);
