@@ -13,7 +13,7 @@ public class ManagerReplyTests
 	const string Cards = "\"user_cards\":{\"1\":{\"num_owned\":3,\"is_locked\":0},\"2\":{\"num_owned\":1,\"is_locked\":0}}," +
 		"\"user_decks\":[{\"deck_id\":1,\"name\":\"Deck\",\"commander_id\":1000,\"dominion_id\":0,\"cards\":{\"1\":\"2\"}}]";
 
-	static Loopback Start()
+	internal static Loopback Start()
 	{
 		Loopback server = new Loopback();
 		GameBoot.Boot(server.Url).StopAllCoroutines();

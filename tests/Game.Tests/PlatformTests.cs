@@ -131,9 +131,8 @@ public class PlatformTests
 	[Fact]
 	public void LoggingWritesOnlyTheListedTiersAndChannels()
 	{
-		using (Loopback server = new Loopback())
+		using (ManagerReplyTests.Start())
 		{
-			GameBoot.Boot(server.Url).StopAllCoroutines();
 			LoggingManager logging = Managers.Logging;
 			logging.ActiveTiers = new[] { TTier.Default };
 			logging.ActiveChannels = new[] { TChannel.Network };

@@ -24,10 +24,7 @@ public class ServiceFailureTests
 	[Fact]
 	public void TransportErrorBroadcastsWWWError()
 	{
-		using (Loopback server = new Loopback())
-		{
-			GameBoot.Boot(server.Url).StopAllCoroutines();
-		}
+		ManagerReplyTests.Start().Dispose();
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -38,9 +35,8 @@ public class ServiceFailureTests
 	[Fact]
 	public void EmptyBodyBroadcastsBadResponse()
 	{
-		using (Loopback server = new Loopback())
+		using (Loopback server = ManagerReplyTests.Start())
 		{
-			GameBoot.Boot(server.Url).StopAllCoroutines();
 			Assert.Equal("", Run(server.Url, "CONNECTION_BAD_RESPONSE"));
 		}
 	}
