@@ -27,12 +27,10 @@ public class BootTests
 		GameBoot.WithServer(server =>
 		{
 			string dataPath = GameBoot.NewDataPath();
-			GameBoot.Boot(server.Url, dataPath);
-			Assert.True(GameBoot.Reaches("HomeScreen"));
+			GameBoot.BootHome(server, dataPath);
 			string userId = PlayerPrefs.GetString("user_id");
 
-			GameBoot.Boot(server.Url, dataPath);
-			Assert.True(GameBoot.Reaches("HomeScreen"));
+			GameBoot.BootHome(server, dataPath);
 			Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
 			Assert.Equal(userId, server.Events.Last(e => e.Message == "getUserAccount").UserId);
 		});
