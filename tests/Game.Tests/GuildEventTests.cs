@@ -38,6 +38,15 @@ public class GuildEventTests
 	}
 
 	/// <summary>
+	/// Starts a war and waits for the client to hold its data.
+	/// </summary>
+	static void StartWar()
+	{
+		Managers.Guild.startWar();
+		Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+	}
+
+	/// <summary>
 	/// The guild screen on its wars tab, once the guild's fortress shows.
 	/// </summary>
 	static GuildScreen WarsTabShown()
@@ -174,8 +183,7 @@ public class GuildEventTests
 			Assert.Equal("30", Get<tk2dTextMesh>(popup, "itemTotal").text);
 			Assert.False(Active(popup, "buyButton"));
 
-			Managers.Guild.startWar();
-			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			StartWar();
 			boxes[0].onItemTapped();
 			Assert.True(Active(popup, "buyButton"));
 			popup.OnBuy();
@@ -242,8 +250,7 @@ public class GuildEventTests
 		{
 			server.WarEvent = new GameServer.WarEvent();
 			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
-			Managers.Guild.startWar();
-			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			StartWar();
 			GuildScreen screen = GuildScreen.Open();
 			FortressSlot[] enemy = Board(screen.Fortress, "enemySlots");
 			Assert.True(Engine.RunUntil(() => enemy[1].SlotID == 2, 10f));
@@ -281,8 +288,7 @@ public class GuildEventTests
 		{
 			server.WarEvent = new GameServer.WarEvent();
 			GameServer.Player player = Boot(server, out GameServer.Guild wolves);
-			Managers.Guild.startWar();
-			Assert.True(Engine.RunUntil(() => Managers.Guild.guildWarData != null, 10f));
+			StartWar();
 			wolves.WarPoints = wolves.War.AttackerPoints = 30;
 			server.Guilds[2].WarPoints = 20;
 			int rankings = 0;
