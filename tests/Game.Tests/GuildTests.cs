@@ -16,9 +16,17 @@ public class GuildTests
 	/// </summary>
 	internal static GameServer.Guild LeadWolves(GameServer.Server server, GameServer.Player player)
 	{
+		server.Guilds[0].Members[0].Rank = GameServer.Guild.Officer;
+		return Join(server, player, GameServer.Guild.Leader);
+	}
+
+	/// <summary>
+	/// The player joins Iron Wolves at that rank, and the client knows.
+	/// </summary>
+	static GameServer.Guild Join(GameServer.Server server, GameServer.Player player, int rank)
+	{
 		GameServer.Guild wolves = server.Guilds[0];
-		wolves.Members[0].Rank = GameServer.Guild.Officer;
-		wolves.Add(player, GameServer.Guild.Leader);
+		wolves.Add(player, rank);
 		Managers.Guild.updateGuild();
 		Assert.True(Engine.RunUntil(() => Managers.Guild.IsInGuild, 10f));
 		return wolves;
@@ -149,10 +157,7 @@ public class GuildTests
 		GameBoot.WithServer(server =>
 		{
 			GameServer.Player player = GameBoot.BootHome(server);
-			GameServer.Guild wolves = server.Guilds[0];
-			wolves.Add(player, GameServer.Guild.Member);
-			Managers.Guild.updateGuild();
-			Assert.True(Engine.RunUntil(() => Managers.Guild.IsInGuild, 10f));
+			GameServer.Guild wolves = Join(server, player, GameServer.Guild.Member);
 			GuildScreen screen = GuildScreen.Open();
 			screen.Controller.onRecruitsTapped();
 			Assert.True(Engine.RunUntil(() => screen.Recruits().Length == 2, 10f));
