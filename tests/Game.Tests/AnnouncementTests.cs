@@ -7,7 +7,7 @@ using Xunit;
 /// </summary>
 public class AnnouncementTests
 {
-	static T Shown<T>() where T : Popup
+	internal static T Shown<T>() where T : Popup
 	{
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType(typeof(T)) != null, 10f));
 		return (T)Object.FindObjectOfType(typeof(T));

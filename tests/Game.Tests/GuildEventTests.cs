@@ -308,8 +308,7 @@ public class GuildEventTests
 			Assert.Equal("The War is Over\nNow Claim Rewards!", wars.statusLabel.text);
 			wars.OnClaimButton();
 			Assert.False(wars.claimButton.gameObject.activeSelf);
-			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType(typeof(CardRewardPopup)) != null, 10f));
-			CardRewardPopup reward = (CardRewardPopup)Object.FindObjectOfType(typeof(CardRewardPopup));
+			CardRewardPopup reward = AnnouncementTests.Shown<CardRewardPopup>();
 			Engine.Step(0.05f);
 			Assert.Equal(new[] { 6 }, reward.RewardGrid.GetComponentsInChildren<InventoryCard>().Select(c => c.CardID).ToArray());
 			Assert.Equal(1, player.Cards[6]);
