@@ -447,10 +447,7 @@ static class WarsTab
 			list.gridRows = 5;
 		}
 		wars.packPopup.RewardGrid.ElementTemplate = HomeTests.GridCardTemplate(prefabs);
-		foreach (Popup popup in wars.GetComponentsInChildren<Popup>())
-		{
-			popup.Hide();
-		}
+		MissionScreen.HidePopups(wars);
 		Engine.Step(0.05f);
 		return wars;
 	}

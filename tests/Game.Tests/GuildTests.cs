@@ -492,10 +492,7 @@ class GuildScreen
 		BootScene.Set(guild, "donatePopup", screen.Donate);
 
 		root.SetActive(true);
-		foreach (Popup popup in root.GetComponentsInChildren<Popup>())
-		{
-			popup.Hide();
-		}
+		MissionScreen.HidePopups(root.transform);
 		Engine.Step(0.05f);
 		return screen;
 	}

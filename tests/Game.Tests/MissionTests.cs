@@ -165,6 +165,17 @@ static class MissionScreen
 	}
 
 	/// <summary>
+	/// Hides every popup under root, as a screen's scene does once it has woken.
+	/// </summary>
+	public static void HidePopups(Component root)
+	{
+		foreach (Popup popup in root.GetComponentsInChildren<Popup>())
+		{
+			popup.Hide();
+		}
+	}
+
+	/// <summary>
 	/// The battle screen, once its scene is reached, with the battle speed at 4x, after its first
 	/// frame, whose Start starts the battle.
 	/// </summary>

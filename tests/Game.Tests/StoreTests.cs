@@ -393,10 +393,7 @@ class StoreScreen
 		BootScene.Set(store, "ConfirmSalvage", salvage);
 
 		root.SetActive(true);
-		foreach (Popup popup in root.GetComponentsInChildren<Popup>())
-		{
-			popup.Hide();
-		}
+		MissionScreen.HidePopups(root.transform);
 		Assert.True(Engine.RunUntil(() => Managers.Store.StorePacks.Count == 3 && screen.Tiles().Length == 8, 10f));
 		return screen;
 	}
