@@ -25,8 +25,7 @@ public class AchievementTests
 		row.nameLabel = BootScene.Label(row.transform, "Name");
 		row.descLabel = BootScene.Label(row.transform, "Description");
 		row.completeButton = BootScene.Add<tk2dButton>(row.transform, "Claim");
-		row.progressBar = BootScene.Add<ProgressBar>(row.transform, "Progress");
-		row.progressBar.Fill = BootScene.Add<tk2dSlicedSprite>(row.progressBar.transform, "Fill");
+		row.progressBar = BootScene.Bar(row.transform, "Progress");
 		row.achievementPopup = popup;
 		popup.List = BootScene.Add<AchievementList>(popup.transform, "List");
 		popup.List.ElementTemplate = row;
