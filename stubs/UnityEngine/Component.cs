@@ -61,9 +61,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.routine == routine); }
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
     }
 
@@ -93,8 +90,6 @@ namespace UnityEngine
             set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         internal Vector3 PointToWorld(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         internal Vector3 PointToLocal(Vector3 p)
@@ -107,21 +102,14 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentValue; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
-
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            if (p == parentValue) return;
-            if (p != null && p.IsChildOf(this)) { Debug.LogError("SetParent: a transform cannot become a child of its own child"); return; }
-            var pos = position;
-            var rot = rotation;
-            var scale = lossyScale;
-            Lifecycle.ChangeActivation(gameObject, () => AttachTo(p));
-            if (worldPositionStays)
+            set
             {
+                if (value == parentValue) return;
+                if (value != null && value.IsChildOf(this)) { Debug.LogError("SetParent: a transform cannot become a child of its own child"); return; }
+                var pos = position;
+                var rot = rotation;
+                var scale = lossyScale;
+                Lifecycle.ChangeActivation(gameObject, () => AttachTo(value));
                 position = pos;
                 rotation = rot;
                 var ps = parentValue == null ? Vector3.one : parentValue.lossyScale;
@@ -137,7 +125,6 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
         }
 
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public Transform Find(string n)

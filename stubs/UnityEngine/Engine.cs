@@ -373,7 +373,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal object waitFor;
         internal float resumeAt;
         internal int lastFrame = -1;
@@ -388,9 +387,7 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var name = routine.GetType().Name;
-            if (name.StartsWith("<") && name.IndexOf('>') > 1) name = name.Substring(1, name.IndexOf('>') - 1);
-            var co = new Coroutine { owner = owner, routine = routine, methodName = name };
+            var co = new Coroutine { owner = owner, routine = routine };
             running.Add(co);
             Resume(co);
             return co;

@@ -119,39 +119,6 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float m02 = 2 * (x * z + w * y), m12 = 2 * (y * z - w * x), m22 = 1 - 2 * (x * x + y * y);
-                float m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-                float m00 = 1 - 2 * (y * y + z * z), m20 = 2 * (x * z - w * y);
-                double ax, ay, az;
-                double s = Math.Max(-1.0, Math.Min(1.0, -m12));
-                ax = Math.Asin(s);
-                if (Math.Abs(s) < 0.99999)
-                {
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    ay = Math.Atan2(-m20, m00);
-                    az = 0;
-                }
-                return new Vector3(Deg(ax), Deg(ay), Deg(az));
-            }
-            set { this = Euler(value); }
-        }
-
-        private static float Deg(double rad)
-        {
-            double d = rad * 180.0 / Math.PI % 360.0;
-            if (d < 0) d += 360.0;
-            if (d >= 359.9999) d = 0;
-            return (float)d;
-        }
-
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 

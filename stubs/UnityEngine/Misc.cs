@@ -88,43 +88,33 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error", message); }
         public static void LogError(object message, Object context) { Write("Error", message); }
         public static void LogException(Exception exception) { Write("Exception", exception); }
-        public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+        Escape = 27
     }
 
-    /// <summary>Reports the keys that the host or a test presses with SetKey / PressKey.</summary>
+    /// <summary>Reports the keys that the host or a test presses with PressKey.</summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> downThisFrame = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> upThisFrame = new HashSet<KeyCode>();
         private static readonly List<KeyValuePair<KeyCode, bool>> pending = new List<KeyValuePair<KeyCode, bool>>();
 
-        /// <summary>Test/host hook: the key goes down (true) or up (false) at the start of the next frame.</summary>
-        public static void SetKey(KeyCode key, bool down) { lock (pending) pending.Add(new KeyValuePair<KeyCode, bool>(key, down)); }
+        // The key goes down (true) or up (false) at the start of the next frame.
+        private static void SetKey(KeyCode key, bool down) { lock (pending) pending.Add(new KeyValuePair<KeyCode, bool>(key, down)); }
 
         /// <summary>Test/host hook: the key is down during the next frame and up in the one after.</summary>
         public static void PressKey(KeyCode key) { SetKey(key, true); SetKey(key, false); }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return downThisFrame.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return upThisFrame.Contains(key); }
-
-        /// <summary>Settable by the host/tests.</summary>
-        public static Vector3 mousePosition { get; set; }
 
         // Applies the queued changes for the new frame; a press and a release queued together are
         // split: the release waits for the following frame.
         internal static void NextFrame()
         {
             downThisFrame.Clear();
-            upThisFrame.Clear();
             lock (pending)
             {
                 int i = 0;
@@ -135,7 +125,7 @@ namespace UnityEngine
                     if (touched.Contains(p.Key)) break;
                     touched.Add(p.Key);
                     if (p.Value && held.Add(p.Key)) downThisFrame.Add(p.Key);
-                    if (!p.Value && held.Remove(p.Key)) upThisFrame.Add(p.Key);
+                    if (!p.Value) held.Remove(p.Key);
                 }
                 pending.RemoveRange(0, i);
             }
@@ -143,9 +133,8 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            held.Clear(); downThisFrame.Clear(); upThisFrame.Clear();
+            held.Clear(); downThisFrame.Clear();
             lock (pending) pending.Clear();
-            mousePosition = Vector3.zero;
         }
     }
 
