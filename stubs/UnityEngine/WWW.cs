@@ -8,26 +8,22 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         // Loopback requests (the local game server) never go through a proxy set in the environment.
         private static readonly HttpClient direct = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(60) };
-        private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private volatile bool doneValue;
         private byte[] data = new byte[0];
         private string errorValue;
-        private Dictionary<string, string> headersValue = new Dictionary<string, string>();
         private AssetBundle bundle;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -38,7 +34,6 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return doneValue; } }
-        public float progress { get { return doneValue ? 1f : 0f; } }
 
         /// <summary>Null on success; the failure, or "status reason" for a non-2xx reply.</summary>
         public string error { get { return doneValue ? errorValue : null; } }
@@ -55,8 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public Dictionary<string, string> responseHeaders { get { return doneValue ? headersValue : new Dictionary<string, string>(); } }
-
         /// <summary>The downloaded file read as a bundle (see AssetBundle), the same one each time; null
         /// before it is done or on an error.</summary>
         public AssetBundle assetBundle
@@ -68,12 +61,9 @@ namespace UnityEngine
             }
         }
 
-        public void Dispose() { cancel.Cancel(); }
-
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
         private async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -98,13 +88,9 @@ namespace UnityEngine
                         }
                     if (request.Content != null) request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                     var http = request.RequestUri.IsLoopback ? direct : client;
-                    using (var response = await http.SendAsync(request, cancel.Token).ConfigureAwait(false))
+                    using (var response = await http.SendAsync(request).ConfigureAwait(false))
                     {
                         data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        var hs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                        foreach (var h in response.Headers.Concat(response.Content.Headers)) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        hs["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                        headersValue = hs;
                         if (!response.IsSuccessStatusCode) errorValue = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
