@@ -41,8 +41,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A real-money receipt is refused unless it carries the signature of the billing stand-ins,
-		/// which give it only when a test set them to pay; a paid one gives its product (Store.cs).
+		/// A real-money receipt is refused unless it carries the signature of the Google billing stand-in,
+		/// which gives it only when a test set it to pay; a paid one gives its product (Store.cs).
 		/// </summary>
 		JsonObject VerifyPurchase(Call call)
 		{

@@ -1,7 +1,6 @@
 // Stand-in for the Amazon In-App Purchasing v2 Unity plug-in (com.amazon.device.iap.cpt): requests are
 // answered on the next frame through the registered listeners. It answers unpaid: a purchase comes
-// back "FAILED" unless a test has set AmazonIapV2Impl.TestPays; the store offers only the products a
-// test put in AmazonIapV2Impl.TestProducts (none by default).
+// back "FAILED", and the store offers no product (every SKU asked for is unavailable).
 // Not the plug-in's code; written from what the game calls.
 using System.Collections.Generic;
 
@@ -29,12 +28,6 @@ namespace com.amazon.device.iap.cpt
 
     public class ProductData
     {
-        public ProductData(string sku, string price)
-        {
-            Sku = sku;
-            Price = price;
-        }
-
         public string Sku { get; private set; }
         public string Price { get; private set; }
     }
@@ -95,15 +88,6 @@ namespace com.amazon.device.iap.cpt
 
     public abstract class AmazonIapV2Impl
     {
-        /// <summary>User id of the purchases made while <see cref="TestPays"/> is set (the only ones).</summary>
-        public const string StandInUserId = "billing-stand-in";
-
-        /// <summary>Test hook: when true, Purchase succeeds for a SKU in <see cref="TestProducts"/>.</summary>
-        public static bool TestPays;
-
-        /// <summary>Test hook: the products the store offers.</summary>
-        public static List<ProductData> TestProducts = new List<ProductData>();
-
         private static readonly IAmazonIapV2 s_instance = new StandIn();
 
         public static IAmazonIapV2 Instance
@@ -131,15 +115,7 @@ namespace com.amazon.device.iap.cpt
                 };
                 foreach (string sku in skusInput.Skus ?? new List<string>())
                 {
-                    ProductData product = TestProducts.Find(p => p.Sku == sku);
-                    if (product != null)
-                    {
-                        response.ProductDataMap[sku] = product;
-                    }
-                    else
-                    {
-                        response.UnavailableSkus.Add(sku);
-                    }
+                    response.UnavailableSkus.Add(sku);
                 }
                 PluginCallbacks.Later(() => { foreach (var d in _productData.ToArray()) d(response); });
                 return output;
@@ -149,12 +125,6 @@ namespace com.amazon.device.iap.cpt
             {
                 var output = NewRequest();
                 var response = new PurchaseResponse { RequestId = output.RequestId, Status = "FAILED" };
-                if (TestPays && TestProducts.Exists(p => p.Sku == skuInput.Sku))
-                {
-                    response.Status = "SUCCESSFUL";
-                    response.PurchaseReceipt = new PurchaseReceipt { ReceiptId = "stand-in-receipt-" + output.RequestId, Sku = skuInput.Sku };
-                    response.AmazonUserData = new AmazonUserData { UserId = StandInUserId };
-                }
                 PluginCallbacks.Later(() => { foreach (var d in _purchase.ToArray()) d(response); });
                 return output;
             }

@@ -2,7 +2,7 @@
 // GooglePurchase, GoogleSkuInfo), Etcetera (EtceteraAndroid alerts) and Prime31.Utils. Billing answers
 // on the next frame and answers unpaid: a purchase fails unless a test has set GoogleIAB.TestPays; the
 // store offers only the SKUs a test put in GoogleIAB.TestSkus (none by default). Alerts show nothing
-// and are never answered unless a test raises the button event.
+// and are never answered.
 // Not the plug-in's code; written from what the game calls.
 using System;
 using System.Collections;
@@ -187,14 +187,8 @@ public static class EtceteraAndroid
 
 public class EtceteraAndroidManager : MonoBehaviour
 {
-    public static event Action<string> alertButtonClickedEvent;
-
-    /// <summary>Test hook: the user taps the alert button with that text.</summary>
-    public static void FireAlertButtonClicked(string positiveButton)
-    {
-        var h = alertButtonClickedEvent;
-        if (h != null) h(positiveButton);
-    }
+    /// <summary>Never raised: no alert is answered, so a handler is not kept.</summary>
+    public static event Action<string> alertButtonClickedEvent { add { } remove { } }
 }
 
 namespace Prime31

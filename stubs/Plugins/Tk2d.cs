@@ -200,15 +200,6 @@ public class tk2dButton : MonoBehaviour
 {
     public GameObject targetObject;
     public string messageName = "";
-
-    /// <summary>Test hook: a tap, which sends messageName to targetObject while the button is enabled.</summary>
-    public void Press()
-    {
-        if (enabled && gameObject.activeInHierarchy && targetObject != null && !string.IsNullOrEmpty(messageName))
-        {
-            targetObject.SendMessage(messageName, SendMessageOptions.DontRequireReceiver);
-        }
-    }
 }
 
 [RequireComponent(typeof(Camera))]

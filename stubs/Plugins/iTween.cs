@@ -65,7 +65,7 @@ public class iTween : MonoBehaviour
             return;
         }
         object value = ApplyEnd();
-        Send("onupdatetarget", "onupdate", _kind == Kind.ValueTo ? value : _args["onupdateparams"]);
+        Send("onupdatetarget", "onupdate", value);
 
         if (_args.ContainsKey("looptype") && !"none".Equals(_args["looptype"] as string, StringComparison.OrdinalIgnoreCase))
         {
