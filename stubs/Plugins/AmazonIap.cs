@@ -117,7 +117,7 @@ namespace com.amazon.device.iap.cpt
                 {
                     response.UnavailableSkus.Add(sku);
                 }
-                PluginCallbacks.Later(() => { foreach (var d in _productData.ToArray()) d(response); });
+                UnityEngine.Engine.NextFrame(() => { foreach (var d in _productData.ToArray()) d(response); });
                 return output;
             }
 
@@ -125,7 +125,7 @@ namespace com.amazon.device.iap.cpt
             {
                 var output = NewRequest();
                 var response = new PurchaseResponse { RequestId = output.RequestId, Status = "FAILED" };
-                PluginCallbacks.Later(() => { foreach (var d in _purchase.ToArray()) d(response); });
+                UnityEngine.Engine.NextFrame(() => { foreach (var d in _purchase.ToArray()) d(response); });
                 return output;
             }
 

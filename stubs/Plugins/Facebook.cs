@@ -16,7 +16,7 @@ public sealed class FB
     {
         if (onInitComplete != null)
         {
-            PluginCallbacks.Later(() => onInitComplete());
+            UnityEngine.Engine.NextFrame(() => onInitComplete());
         }
     }
 }

@@ -63,7 +63,7 @@ public static class GoogleIAB
 
     public static void init(string publicKey)
     {
-        PluginCallbacks.Later(GoogleIABManager.RaiseBillingSupported);
+        Engine.NextFrame(GoogleIABManager.RaiseBillingSupported);
     }
 
     public static void unbindService()
@@ -75,14 +75,14 @@ public static class GoogleIAB
         var wanted = new List<string>(skus ?? new string[0]);
         var found = TestSkus.FindAll(s => wanted.Contains(s.productId));
         var owned = new List<GooglePurchase>(s_owned);
-        PluginCallbacks.Later(() => GoogleIABManager.RaiseQueryInventorySucceeded(owned, found));
+        Engine.NextFrame(() => GoogleIABManager.RaiseQueryInventorySucceeded(owned, found));
     }
 
     public static void purchaseProduct(string sku)
     {
         if (!TestPays || !TestSkus.Exists(s => s.productId == sku))
         {
-            PluginCallbacks.Later(() => GoogleIABManager.RaisePurchaseFailed(
+            Engine.NextFrame(() => GoogleIABManager.RaisePurchaseFailed(
                 "Purchase not completed: the billing stand-in is not set to pay"));
             return;
         }
@@ -91,7 +91,7 @@ public static class GoogleIAB
             "\",\"purchaseState\":0,\"purchaseToken\":\"stand-in-token-" + s_orders + "\"}";
         var purchase = new GooglePurchase(sku, json, StandInSignature);
         s_owned.Add(purchase);
-        PluginCallbacks.Later(() =>
+        Engine.NextFrame(() =>
         {
             GoogleIABManager.RaisePurchaseCompleteAwaitingVerification(purchase.originalJson, purchase.signature);
             GoogleIABManager.RaisePurchaseSucceeded(purchase);
@@ -103,11 +103,11 @@ public static class GoogleIAB
         GooglePurchase purchase = s_owned.Find(p => p.productId == sku);
         if (purchase == null)
         {
-            PluginCallbacks.Later(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku));
+            Engine.NextFrame(() => GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku));
             return;
         }
         s_owned.Remove(purchase);
-        PluginCallbacks.Later(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase));
+        Engine.NextFrame(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase));
     }
 
     public static void consumeProducts(string[] skus)
