@@ -185,11 +185,11 @@ namespace UnityEngine
     /// <summary>Finds and sends the component messages by reflection.</summary>
     internal static class Lifecycle
     {
-        private static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name, params Type[] args)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + "/" + args.Length;
+            var key = (type, name, args.Length);
             MethodInfo m;
             lock (cache)
             {
