@@ -120,17 +120,10 @@ namespace UnityEngine
         internal static void TrackRequest(Task t) { lock (pendingRequests) { pendingRequests.RemoveAll(p => p.IsCompleted); pendingRequests.Add(t); } }
         internal static void SceneLoaded() { levelLoaded = true; }
 
-        internal static List<MonoBehaviour> LiveBehaviours()
-        {
-            behaviours.RemoveAll(b => b.destroyed);
-            return behaviours.ToList();
-        }
+        // Only ProcessDestroys destroys, and it drops the destroyed from both lists: what they hold is live.
+        internal static List<MonoBehaviour> LiveBehaviours() { return behaviours.ToList(); }
 
-        internal static List<GameObject> LiveGameObjects()
-        {
-            gameObjects.RemoveAll(g => g.destroyed);
-            return gameObjects.ToList();
-        }
+        internal static List<GameObject> LiveGameObjects() { return gameObjects.ToList(); }
 
         internal static List<Object> FindLive(Type type, int max)
         {
@@ -154,6 +147,8 @@ namespace UnityEngine
                 destroyQueue.Clear();
                 foreach (var o in batch) Lifecycle.DestroyNow(o);
             }
+            behaviours.RemoveAll(b => b.destroyed);
+            gameObjects.RemoveAll(g => g.destroyed);
         }
     }
 
