@@ -122,8 +122,6 @@ namespace UnityEngine
                     so.objectName = Path.GetFileName(path);
                     using (var doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
                         Serialized.Fill(so, doc.RootElement);
-                    var receiver = so as ISerializationCallbackReceiver;
-                    if (receiver != null) receiver.OnAfterDeserialize();
                     ScriptableObject.Loaded(so);
                     result = so;
                 }
@@ -177,7 +175,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Fills serialized fields (public, or [SerializeField]) from JSON, by field name.</summary>
+    /// <summary>Fills serialized fields (public, or [SerializeField]) from JSON, by field name, then
+    /// calls OnAfterDeserialize on a receiver.</summary>
     internal static class Serialized
     {
         internal static void Fill(object target, JsonElement json)
@@ -194,6 +193,8 @@ namespace UnityEngine
                     if (Convert(value, f.FieldType, out converted)) f.SetValue(target, converted);
                 }
             }
+            var receiver = target as ISerializationCallbackReceiver;
+            if (receiver != null) receiver.OnAfterDeserialize();
         }
 
         private static bool Convert(JsonElement v, Type type, out object result)
@@ -236,8 +237,6 @@ namespace UnityEngine
                 {
                     var o = Activator.CreateInstance(type);
                     Fill(o, v);
-                    var receiver = o as ISerializationCallbackReceiver;
-                    if (receiver != null) receiver.OnAfterDeserialize();
                     result = o;
                     return true;
                 }
