@@ -40,15 +40,7 @@ namespace UnityEngine
 
         public byte[] bytes { get { return doneValue ? data : new byte[0]; } }
 
-        public string text
-        {
-            get
-            {
-                if (!doneValue) return string.Empty;
-                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(data, skip, data.Length - skip);
-            }
-        }
+        public string text { get { return doneValue ? TextAsset.Decode(data) : string.Empty; } }
 
         /// <summary>The downloaded file read as a bundle (see AssetBundle), the same one each time; null
         /// before it is done or on an error.</summary>
