@@ -88,7 +88,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in gameObjects.ToArray())
-                if (!Object.IsNull(go) && go.transform.parentValue == null) { go.destroyRequested = true; QueueDestroy(go); }
+                if (!Object.IsNull(go) && go.transform.parentValue == null) Object.Destroy(go);
             ProcessDestroys();
             gameObjects.Clear();
             behaviours.Clear();
