@@ -15,8 +15,8 @@ public class CampaignTests
 		popup.alertIconOn = "reserve_on";
 		popup.alertIconOff = "reserve_off";
 		RewardsTurnAboutPanel rewards = MissionScreen.Get<RewardsTurnAboutPanel>(popup, "rewardSpinner");
-		MissionScreen.Set(rewards, "Template", MissionScreen.Build<GridCard>().transform);
-		MissionScreen.Set(rewards, "numElements", 3);
+		BootScene.Set(rewards, "Template", MissionScreen.Build<GridCard>().transform);
+		BootScene.Set(rewards, "numElements", 3);
 		Engine.Step(0.05f);
 		popup.OpenPopup(Managers.Mission.GetCampaignByID(GameServer.Server.CampaignId));
 		return popup;

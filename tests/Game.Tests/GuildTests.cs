@@ -466,10 +466,7 @@ class GuildScreen
 		guild.recruitsList = Members(screen.Tab("recruitsPanel").transform, prefabs, guild, false);
 		guild.RecruitSearchSlot = BootScene.Label(screen.Tab("recruitsPanel").transform, "Search");
 		GuildBox guildBox = BootScene.Add<GuildBox>(prefabs, "GuildBox");
-		foreach (string label in new[] { "nameLabel", "ratingLabel", "leaderNameLabel", "numMembersLabel" })
-		{
-			BootScene.Set(guildBox, label, BootScene.Label(guildBox.transform, label));
-		}
+		BootScene.Labels(guildBox, "nameLabel", "ratingLabel", "leaderNameLabel", "numMembersLabel");
 		BootScene.Set(guildBox, "guildController", guild);
 		guild.topGuildsList = Guilds(screen.Tab("topGuildList").transform, guildBox);
 		guild.recruitingGuildsList = Guilds(screen.Tab("noGuildList").transform, guildBox);

@@ -201,11 +201,6 @@ static class MissionScreen
 		return (TField)Field(owner.GetType(), name).GetValue(owner);
 	}
 
-	public static void Set(object owner, string name, object value)
-	{
-		Field(owner.GetType(), name).SetValue(owner, value);
-	}
-
 	static FieldInfo Field(Type type, string name)
 	{
 		for (; type != null; type = type.BaseType)

@@ -481,10 +481,7 @@ class StoreScreen
 		{
 			BootScene.Set(tile, sprite, BootScene.Add<tk2dSprite>(tile.transform, sprite));
 		}
-		foreach (string label in new[] { "titleLabel", "costLabel", "bundleCostLabel", "discountLabel", "timeLeftLabel" })
-		{
-			BootScene.Set(tile, label, BootScene.Label(tile.transform, label));
-		}
+		BootScene.Labels(tile, "titleLabel", "costLabel", "bundleCostLabel", "discountLabel", "timeLeftLabel");
 		tile.cardDetails = BootScene.Card<InventoryCard>(tile.transform, "Card");
 		tile.storeController = store;
 		tile.refreshInterval = 1f;
