@@ -175,6 +175,7 @@ public class AudioManager : GameManager
 		}
 		else
 		{
+			_inactiveMusicSource.volume = 1f;
 			FadeComplete();
 		}
 	}

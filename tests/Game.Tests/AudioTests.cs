@@ -32,6 +32,10 @@ public class AudioTests
 			Engine.Step(0.05f);
 			audio.StopMusic();
 			Assert.False(audio.musicSource.isPlaying || audio.musicSource2.isPlaying);
+			audio.PlayMusic(home);
+			AudioSource playing = audio.musicSource.isPlaying ? audio.musicSource : audio.musicSource2;
+			Assert.Same(home, playing.clip);
+			Assert.Equal(1f, playing.volume);
 		});
 	}
 
