@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Announces a special event; ScreenManager opens it on SPECIAL_EVENT_AVAILABLE. It shows the
 /// picture of the first of the last init reply's event popups and keeps that event, as the
-/// same popup is opened again later (the news button), after the init reply's events were
-/// cleared. Without an event to show it stays closed.
+/// same popup is opened again later on that screen (the news button), after the init reply's
+/// events were cleared; the copy goes with its scene. Without an event to show it is hidden, as
+/// the copy that ScreenManager makes is active.
 /// </summary>
 [AddComponentMenu("Tyrant/UI/Event Popup")]
 public class EventPopup : Popup
@@ -25,6 +26,10 @@ public class EventPopup : Popup
 		if (_event != null)
 		{
 			base.OpenPopup();
+		}
+		else
+		{
+			Hide();
 		}
 	}
 }

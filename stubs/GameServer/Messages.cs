@@ -71,7 +71,7 @@ namespace GameServer
 				reply["new_password"] = player.Password;
 			}
 			call.Player = player;
-			reply["tutorial_file"] = "tutorial1.xml";
+			reply["tutorial_file"] = TutorialFile(player);
 			reply["mission_file"] = "missions.xml";
 			reply["cards_file"] = "cards.xml";
 			reply["user_cards"] = player.UserCards();
@@ -122,7 +122,7 @@ namespace GameServer
 				["wb_fortress_repair_cost"] = FortressRepairCost,
 				["store_packs"] = StorePacks(),
 				["store_promos"] = StorePromos(player),
-				["tutorial_file"] = "tutorial1.xml",
+				["tutorial_file"] = TutorialFile(player),
 				["mission_file"] = "missions.xml",
 				["asset_bundles"] = AssetBundles(),
 				["bundle_index"] = BundleIndex(),
@@ -130,6 +130,15 @@ namespace GameServer
 				["current_campaigns"] = CurrentCampaigns(player),
 				["abilities"] = Abilities()
 			})), true);
+		}
+
+		/// <summary>
+		/// The tutorial file for the player's progress: tutorial1.xml until the player finished its
+		/// tutorial (the client sets the flag tutorial_home), then tutorial2.xml, without tutorials.
+		/// </summary>
+		static string TutorialFile(Player player)
+		{
+			return player.Flags.ContainsKey("tutorial_home") ? "tutorial2.xml" : "tutorial1.xml";
 		}
 
 		/// <summary>

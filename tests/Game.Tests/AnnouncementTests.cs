@@ -21,6 +21,7 @@ public class AnnouncementTests
 			GameServer.Player player = GameBoot.BootHome(server);
 			Messenger.Broadcast("SPECIAL_EVENT_AVAILABLE");
 			Assert.False(Managers.ScreenMgr.IsPopupOpen);
+			Assert.True(Object.FindObjectOfType(typeof(EventPopup)) == null);
 
 			server.SpecialEvents.Add("event_brawl");
 			player.Gifts.Add(new GameServer.Gift { Gold = 50, CardId = 4 });

@@ -245,7 +245,7 @@ public class PlatformTests
 			GameBoot.BootHome(server);
 			ScreenManager screens = Managers.ScreenMgr;
 			Assert.True(Shows(TScreen.Home));
-			Managers.Tutorial.SendEvent("nav", "home");
+			Managers.Tutorial.SendEvent("nav", "deck");
 			screens.NavigateTo(TScreen.Mission);
 			Assert.True(Shows(TScreen.Mission));
 			screens.Say("Title", "Some text");
