@@ -12,6 +12,7 @@ public class CampaignTests
 	{
 		MissionScreen.Open();
 		MissionCampaignPopup popup = MissionScreen.Build<MissionCampaignPopup>();
+		MissionScreen.HidePopups(popup);
 		popup.alertIconOn = "reserve_on";
 		popup.alertIconOff = "reserve_off";
 		RewardsTurnAboutPanel rewards = MissionScreen.Get<RewardsTurnAboutPanel>(popup, "rewardSpinner");

@@ -24,6 +24,7 @@ public class MissionTests
 			Managers.Initialization.ForceRefresh();
 			Assert.True(Engine.RunUntil(() => Managers.Player.HasCompletedMission(1), 10f));
 			MissionDetailPopup popup = MissionScreen.Build<MissionDetailPopup>();
+			MissionScreen.HidePopups(popup);
 
 			Messenger<Mission>.Broadcast("MISSION_SELECTED", Managers.Mission.MissionByID(1));
 			Assert.True(popup.gameObject.activeSelf);
@@ -60,6 +61,8 @@ public class MissionTests
 			MissionScreen.Open();
 			MissionSpeechPopup speech = MissionScreen.Build<MissionSpeechPopup>();
 			MissionDetailPopup details = MissionScreen.Build<MissionDetailPopup>();
+			MissionScreen.HidePopups(speech);
+			MissionScreen.HidePopups(details);
 			Mission ended = null;
 			Messenger<Mission>.AddListener("MISSION_SPEECH_ENDED", m => ended = m);
 			Mission mission = Managers.Mission.MissionByID(1);
@@ -119,6 +122,7 @@ public class MissionTests
 			Managers.Initialization.ForceRefresh();
 			Assert.True(Engine.RunUntil(() => Managers.Player.Energy == 1, 10f));
 			MissionDetailPopup popup = MissionScreen.Build<MissionDetailPopup>();
+			MissionScreen.HidePopups(popup);
 			Messenger<Mission>.Broadcast("MISSION_SELECTED", Managers.Mission.MissionByID(2));
 
 			popup.BattleButtonTapped();
@@ -176,14 +180,15 @@ static class MissionScreen
 	}
 
 	/// <summary>
-	/// The battle screen, once its scene is reached, with the battle speed at 4x, after its first
-	/// frame, whose Start starts the battle.
+	/// The battle screen, once its scene is reached, with the battle speed at 4x and its popups
+	/// hidden, after its first frame, whose Start starts the battle.
 	/// </summary>
 	public static BattleUIController BattleScreen()
 	{
 		Assert.True(Reaches("BattleScreen"));
 		Managers.Player.CombatSpeedSetting = 4;
 		BattleUIController battle = Build<BattleUIController>();
+		HidePopups(battle);
 		Engine.Step(0.05f);
 		return battle;
 	}
