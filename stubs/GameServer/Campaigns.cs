@@ -186,7 +186,7 @@ namespace GameServer
 				return Refused("The campaign has not started");
 			}
 			Battle battle = NewBattle(call, run.Commander, Copies(run.Deck), 1001, CampaignEnemyDeck);
-			List<Fighter> fighters = battle.Player.Deck.ToList();
+			List<Fighter> fighters = battle.Player.Hand.Concat(battle.Player.Deck).ToList();
 			FightWhole(battle);
 			foreach (Fighter dead in fighters.Where(f => f.Health <= 0))
 			{

@@ -100,6 +100,9 @@ public class CampaignTests
 			Assert.Equal("1000", battle.GoldLabel.text);
 			Assert.Equal(1, player.Campaigns[1].Progress);
 			Assert.Equal(1, Managers.Mission.GetCampaignByID(1).Progress);
+			ServiceCardData killed = Assert.Single(Managers.Mission.GetCampaignByID(1).Killed);
+			Assert.Equal(1, killed.CardID);
+			Assert.Equal(2, killed.Quantity);
 		});
 	}
 }
