@@ -10,7 +10,7 @@ using UnityEngine;
 /// the player's side has positive ids, the opponent's negative ones), then turn by turn the cards
 /// drawn and played, the skills' actions and the statuses, at the player's battle speed. Between
 /// turns the player plays a card of the hand or an ability; once the battle has a winner the
-/// outcome shows, with the player's gold once the results are in.
+/// outcome shows, with the player's gold and the cards won once the results are in.
 /// </summary>
 [AddComponentMenu("Tyrant/Combat/Battle UI Controller")]
 public class BattleUIController : MonoBehaviour
@@ -22,6 +22,7 @@ public class BattleUIController : MonoBehaviour
 	public GameObject OutcomePanel;
 	public tk2dTextMesh OutcomeLabel;
 	public tk2dTextMesh GoldLabel;
+	public CardRewardPopup RewardPopup;
 
 	/// <summary>
 	/// Seconds a play or an action takes at battle speed 1; speed 2 halves it.
@@ -227,7 +228,7 @@ public class BattleUIController : MonoBehaviour
 
 	/// <summary>
 	/// A battle fought live has its results (the rewards) fetched once it is over; the outcome
-	/// shows again when they are in.
+	/// shows again when they are in, with the cards won in the reward popup.
 	/// </summary>
 	private void ShowOutcome()
 	{
@@ -238,6 +239,11 @@ public class BattleUIController : MonoBehaviour
 		if (Managers.Combat.HasResults)
 		{
 			GoldLabel.text = Managers.Player.Gold.ToString();
+			List<ServiceCardData> cards = Managers.Mission.newCards;
+			if (cards != null && cards.Count > 0)
+			{
+				RewardPopup.OpenPopupWithCards(cards, null);
+			}
 		}
 		else
 		{

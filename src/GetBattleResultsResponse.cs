@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using DorvaDex.Data;
 
-public class GetBattleResultsResponse : GameServiceResponse {
+/// <summary>
+/// Reply to a battle's results and to a battle fought whole. As an APIResponse it hands the cards
+/// owned (user_cards), the new cards, the campaigns and the guild quests to the managers.
+/// </summary>
+public class GetBattleResultsResponse : APIResponse {
   public ServiceUserData UserData { get; set; }
 	public ServiceCombatData BattleData { get; set; }
-  public List<ServiceGuildQuestData> guildQuestData { get; private set; }
-	public List<ServiceCampaignData> Campaigns { get; private set; }
-  public List<ServiceCardData> newCards { get; private set; }
 	/// <summary>
 	/// False when the reply had no user_data.
 	/// </summary>
@@ -27,41 +28,6 @@ public class GetBattleResultsResponse : GameServiceResponse {
     else {
       // BattleData is never null: a missing battle_data gives an empty ServiceCombatData.
       BattleData = new ServiceCombatData();
-    }
-
-		if (json.HasField ("faction_quests")) {
-			guildQuestData = json.ToJSONList<ServiceGuildQuestData> ("faction_quests");
-      // The guild manager gets this same list instance. guildQuestData stays null without
-      // faction_quests.
-      Managers.Guild.guildQuestData = guildQuestData;
-		}
-
-		Campaigns = new List<ServiceCampaignData>();
-		if (json.HasField("current_campaigns")) {
-			JSONObject campaignsJson = json.GetField("current_campaigns");
-			foreach (JSONObject item in campaignsJson.list) {
-				if (item.IsNotNull()) {
-					Campaigns.Add(new ServiceCampaignData(item));
-				}
-			}
-
-      Managers.Mission.UpdateCampaigns(Campaigns);
-		}
-
-    // handle victory new cards
-    newCards = new List<ServiceCardData>();
-    // Each ID becomes one new card of quantity 1. The mission manager's newCards is replaced only
-    // when new_cards is present; otherwise its earlier list is left in place.
-    List<int> newcards = JSONUtils.ToJSONIntList(json, "new_cards");
-    if (newcards != null) {
-      foreach (int cardid in newcards) {
-        newCards.Add(new ServiceCardData {
-          CardID = cardid,
-          Quantity = 1,
-          IsNew = true
-        });
-      }
-      Managers.Mission.newCards = newCards;
     }
   }
 }

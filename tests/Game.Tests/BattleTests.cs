@@ -58,6 +58,10 @@ public class BattleTests
 
 			Assert.Equal(1020, player.Gold);
 			Assert.Equal("1020", battle.GoldLabel.text);
+			Engine.Step(0.05f);
+			Assert.True(battle.RewardPopup.gameObject.activeSelf);
+			Assert.Equal(new[] { 4 }, MissionScreen.Rewards(battle));
+			Assert.Equal(2, Managers.Deck.GetInventoryForCard(4).Quantity);
 			Assert.Equal(1, Managers.Player.GetMissionCompletion(1).Star1);
 			Assert.True(Managers.Player.HasCompletedMission(1));
 

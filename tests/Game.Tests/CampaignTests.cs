@@ -74,7 +74,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void CampaignSquadIsEditedAndItsBattleFoughtWhole()
+	public void CampaignSquadIsEditedAndItsBattlesFoughtWholeToTheRewardCard()
 	{
 		GameBoot.WithServer(server =>
 		{
@@ -103,6 +103,17 @@ public class CampaignTests
 			ServiceCardData killed = Assert.Single(Managers.Mission.GetCampaignByID(1).Killed);
 			Assert.Equal(1, killed.CardID);
 			Assert.Equal(2, killed.Quantity);
+
+			player.Campaigns[1].Progress = GameServer.Server.CampaignBattles - 1;
+			battle.OutcomeTapped();
+			Assert.True(MissionScreen.Reaches("MissionScreen"));
+			Managers.ScreenMgr.NavigateTo(TScreen.Battle);
+			battle = MissionScreen.BattleScreen();
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
+			Engine.Step(0.05f);
+			Assert.True(battle.RewardPopup.gameObject.activeSelf);
+			Assert.Equal(new[] { 3 }, MissionScreen.Rewards(battle));
+			Assert.Equal(3, Managers.Deck.GetInventoryForCard(3).Quantity);
 		});
 	}
 }

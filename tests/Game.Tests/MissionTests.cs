@@ -180,14 +180,15 @@ static class MissionScreen
 	}
 
 	/// <summary>
-	/// The battle screen, once its scene is reached, with the battle speed at 4x and its popups
-	/// hidden, after its first frame, whose Start starts the battle.
+	/// The battle screen, once its scene is reached, with the battle speed at 4x, its popups hidden
+	/// and its reward popup showing cards, after its first frame, whose Start starts the battle.
 	/// </summary>
 	public static BattleUIController BattleScreen()
 	{
 		Assert.True(Reaches("BattleScreen"));
 		Managers.Player.CombatSpeedSetting = 4;
 		BattleUIController battle = Build<BattleUIController>();
+		battle.RewardPopup.RewardGrid.ElementTemplate = Build<GridCard>();
 		HidePopups(battle);
 		Engine.Step(0.05f);
 		return battle;
@@ -199,6 +200,14 @@ static class MissionScreen
 	public static CombatCard[] Hand(BattleUIController battle)
 	{
 		return battle.PlayerArea.HandPopup.GetComponentsInChildren<CombatCard>();
+	}
+
+	/// <summary>
+	/// The cards that the battle outcome's reward popup shows.
+	/// </summary>
+	public static int[] Rewards(BattleUIController battle)
+	{
+		return battle.RewardPopup.RewardGrid.GetComponentsInChildren<InventoryCard>().Select(c => c.CardID).ToArray();
 	}
 
 	public static TField Get<TField>(object owner, string name)
