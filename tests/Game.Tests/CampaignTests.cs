@@ -12,6 +12,7 @@ public class CampaignTests
 	{
 		MissionScreen.Open();
 		MissionCampaignPopup popup = MissionScreen.Build<MissionCampaignPopup>();
+		MissionScreen.HidePopups(popup);
 		popup.alertIconOn = "reserve_on";
 		popup.alertIconOff = "reserve_off";
 		RewardsTurnAboutPanel rewards = MissionScreen.Get<RewardsTurnAboutPanel>(popup, "rewardSpinner");
@@ -73,7 +74,7 @@ public class CampaignTests
 	}
 
 	[Fact]
-	public void CampaignSquadIsEditedAndItsBattleFoughtWhole()
+	public void CampaignSquadIsEditedAndItsBattlesFoughtWholeToTheRewardCard()
 	{
 		GameBoot.WithServer(server =>
 		{
@@ -99,6 +100,20 @@ public class CampaignTests
 			Assert.Equal("1000", battle.GoldLabel.text);
 			Assert.Equal(1, player.Campaigns[1].Progress);
 			Assert.Equal(1, Managers.Mission.GetCampaignByID(1).Progress);
+			ServiceCardData killed = Assert.Single(Managers.Mission.GetCampaignByID(1).Killed);
+			Assert.Equal(1, killed.CardID);
+			Assert.Equal(2, killed.Quantity);
+
+			player.Campaigns[1].Progress = GameServer.Server.CampaignBattles - 1;
+			battle.OutcomeTapped();
+			Assert.True(MissionScreen.Reaches("MissionScreen"));
+			Managers.ScreenMgr.NavigateTo(TScreen.Battle);
+			battle = MissionScreen.BattleScreen();
+			Assert.True(Engine.RunUntil(() => battle.OutcomePanel.activeSelf, 60f));
+			Engine.Step(0.05f);
+			Assert.True(battle.RewardPopup.gameObject.activeSelf);
+			Assert.Equal(new[] { 3 }, MissionScreen.Rewards(battle));
+			Assert.Equal(3, Managers.Deck.GetInventoryForCard(3).Quantity);
 		});
 	}
 }
