@@ -402,7 +402,8 @@ static class WarsTab
 	/// <summary>
 	/// The fortress panel under the tab's panel: its views, both boards of three slots (each a
 	/// button, with its card and repair popup, whose War Bond costs read a number before it first
-	/// fills them), and the slot popup, whose grid's cards (100 apart) can be tapped; its popups hidden, as the scene leaves them.
+	/// fills them), and the slot popup, whose grid's cards (100 apart) can be tapped; its popups
+	/// hidden, as the scene leaves them.
 	/// </summary>
 	public static FortressController Fortress(Transform panel, Transform prefabs)
 	{
