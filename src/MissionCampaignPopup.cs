@@ -353,10 +353,10 @@ public class MissionCampaignPopup : Popup {
 			}
 			
 			// Setup the hand alert icons
-            int maxHandSize = _campaign.MaxReserves;
+            int maxHandSize = Mathf.Min(_campaign.MaxReserves, reserveSpots.Length);
             
-            // handSpots is sized by MaxReserves, but only the first reserveSpots.Length entries
-            // get a sprite.
+            // handSpots is sized by the reserves that have a spot on the popup, so every entry
+            // gets a sprite.
             tk2dSprite[] handSpots = new tk2dSprite[maxHandSize];
             
             cardCount = maxHandSize > reserveSpots.Length ? reserveSpots.Length : maxHandSize;

@@ -83,6 +83,11 @@ public class CampaignTests
 			Managers.Mission.StartCampaign(1, 1, 1000, new List<int> { 1, 1, 3, 4, 5 }, new List<int> { 3 });
 			Assert.True(Engine.RunUntil(() => Managers.Mission.GetCampaignByID(1).HasStarted, 10f));
 			MissionCampaignPopup popup = OpenCampaign();
+			tk2dSprite[] spots = MissionScreen.Get<tk2dSprite[]>(popup, "reserveSpots");
+			BootScene.Set(popup, "reserveSpots", new[] { spots[0], spots[1] });
+			popup.Refresh();
+			Assert.Equal("reserve_on", spots[1].CurrentSprite.name);
+			Assert.Equal("reserve_off", spots[0].CurrentSprite.name);
 
 			popup.EditTapped();
 			CampaignSetupPopup setup = MissionScreen.Get<CampaignSetupPopup>(popup, "setupPopup");
