@@ -73,7 +73,7 @@ public abstract class CardPanel : MonoBehaviour
     
     protected GeneralFilterPopup _filterSettings;
     
-    protected int _selectedIndex;
+    protected int _selectedIndex = -1;
     protected bool _slotsCreated = false;
     protected bool _isDragging = false;
     protected int _dragFingerIndex = -1;

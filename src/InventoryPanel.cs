@@ -46,10 +46,10 @@ public class InventoryPanel : PagedCardPanel
 
         RefreshCards();
 
-        if (_filteredCardData != null && _filteredCardData.Count > 0)
+        if (_selectedIndex >= 0 && _filteredCardData != null && _filteredCardData.Count > 0)
         {
-            // The previous selection index is clamped to the new list length. For example, with
-            // index 5 and 3 filtered cards, card 2 is selected.
+            // The previous selection index, if any, is clamped to the new list length. For
+            // example, with index 5 and 3 filtered cards, card 2 is selected.
             SelectCard(_cardVisuals[Mathf.Min(_selectedIndex, _filteredCardData.Count - 1)]);
         }
     }

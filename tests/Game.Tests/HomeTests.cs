@@ -155,6 +155,8 @@ public class HomeTests
 			Assert.Equal(1, home.Deck.DeckID);
 			Assert.Equal("Captain", home.Deck.CommanderCard.NameLabel.text);
 			Assert.Equal(new[] { 1, 1, 3, 4, 5, 1000 }, Shown(home.Deck).OrderBy(id => id).ToArray());
+			Transform cards = home.Deck.CardAnchor;
+			Assert.All(cards.GetComponentsInChildren<UICard>(), c => Assert.Equal(cards.Find("slot " + c.UniqueID).position, c.transform.position));
 			Assert.True(home.newsPopup.gameObject.activeSelf);
 			home.newsPopup.CloseButtonTapped();
 
