@@ -204,6 +204,7 @@ public class HomeTests
 			Assert.Equal(TDeckMode.Edit, home.Deck.Mode);
 			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
 			Assert.Equal("8/100", home.Inventory.cardCountLabel.text);
+			home.Inventory.transform.position = new Vector3(0f, 0f, 20f);
 
 			DragToDeck(home, 1);
 			Assert.Equal(new[] { 3 }, Shown(home.Inventory));

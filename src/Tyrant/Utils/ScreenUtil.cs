@@ -108,7 +108,7 @@ namespace Tyrant.Utils
 			Ray ray = Camera.main.ScreenPointToRay(screenPos);
 			RaycastHit[] hits = Physics.RaycastAll(ray, float.PositiveInfinity);
 			int i = 0;
-			Vector3 closestCardPosition = Vector3.zero;
+			Vector3 closestCardPosition = new Vector3(0f, 0f, float.PositiveInfinity);
 			UICard closedCard = null;
 			bool valid = false;
 			for (; i < hits.Length; i++)
