@@ -185,14 +185,14 @@ public class MissionCampaignPopup : Popup {
 			webLink.gameObject.SetActive(true);
 		}
 
-        // The timer component is added once and reused; later refreshes only call UpdateTime
-        // directly.
+        // The timer component is added once and reused; every refresh starts it again, since
+        // UpdateTime stops it once a campaign's time is up.
         if (_timer == null) {
             _timer = gameObject.AddComponent<LocalTimer>();
             _timer.Interval = refreshInterval;
             _timer.NotifyMethod = "UpdateTime";
-            _timer.StartTimer();
         }
+        _timer.StartTimer();
         UpdateTime();
     }
 
@@ -215,8 +215,7 @@ public class MissionCampaignPopup : Popup {
         {
             mainTime.text = "Time's up!";
             innerTime.text = "Time's up!";
-            // Once the end has passed the timer stops and is not restarted by Refresh, since
-            // _timer stays non-null.
+            // Once the end has passed the timer stops, until the next Refresh starts it again.
             _timer.StopTimer();
         }
     }

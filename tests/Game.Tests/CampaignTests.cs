@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +72,18 @@ public class CampaignTests
 			Assert.True(MissionScreen.Get<GameObject>(popup, "innerView").activeSelf);
 			Assert.True(MissionScreen.Get<tk2dButton>(popup, "battleButton").gameObject.activeSelf);
 			Assert.True(MissionScreen.Get<tk2dSprite[]>(popup, "squadImages")[2].gameObject.activeSelf);
+
+			JsonNode other = server.CurrentCampaigns(player)[0];
+			other["id"] = 2;
+			other["end_time"] = DorvaDex.AbstractManagers.GameTime.seconds - 1;
+			popup.OpenPopup(new ServiceCampaignData(new JSONObject(other.ToJsonString())));
+			tk2dTextMesh time = MissionScreen.Get<tk2dTextMesh>(popup, "mainTime");
+			Assert.Equal("Time's up!", time.text);
+			other["id"] = 3;
+			other["end_time"] = DorvaDex.AbstractManagers.GameTime.seconds + 2;
+			popup.OpenPopup(new ServiceCampaignData(new JSONObject(other.ToJsonString())));
+			Assert.EndsWith(" left", time.text);
+			Assert.True(Engine.RunUntil(() => time.text == "Time's up!", 5f));
 		});
 	}
 
