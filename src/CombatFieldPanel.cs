@@ -57,11 +57,11 @@ public class CombatFieldPanel : MonoBehaviour
 		
 		float px = card.transform.position.x;
 		
-		// Card sits within CARD_MARGIN of the right edge. Example: px 820 gives 860 - 820 - 80 =
-		// -40.
+		// Card sits within CARD_MARGIN of the right edge: the field moves left from where it is by
+		// the shortfall. Example: px 820 with the field at 0 gives 0 + 860 - 820 - 80 = -40.
 		if( px + CARD_MARGIN > FIELD_WIDTH )
 		{//справа меньше пары пикселей, не доскроллили до конца					
-			px = FIELD_WIDTH - px - CARD_MARGIN;
+			px = transform.localPosition.x + FIELD_WIDTH - px - CARD_MARGIN;
 		}
 		else if( px < LEFT_MARGIN )
 		{//левая карта улетела за босса

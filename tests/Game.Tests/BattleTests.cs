@@ -109,6 +109,25 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void FieldScrolledLeftPansACardNearTheRightEdgeIntoView()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			CombatFieldPanel field = MissionScreen.Build<CombatFieldPanel>();
+			CombatCard card = MissionScreen.Build<CombatCard>();
+			card.LoadCard(Managers.Card.GetCardByID(1));
+			card.transform.parent = field.transform;
+			card.transform.localPosition = new Vector3(1200f, 0f, 0f);
+			field.transform.localPosition = new Vector3(-300f, 0f, 0f);
+
+			field.PanTo(card);
+			Engine.Step(0.05f);
+			Assert.Equal(780f, card.transform.position.x);
+		});
+	}
+
+	[Fact]
 	public void CardEffectIsPlacedOnTheCardUntilItsDurationEnds()
 	{
 		GameBoot.WithServer(server =>
