@@ -213,9 +213,10 @@ public class MissionCampaignPopup : Popup {
         }
         else
         {
-            mainTime.text = "Time's up!";
-            innerTime.text = "Time's up!";
-            // Once the end has passed the timer stops, until the next Refresh starts it again.
+            // An EndTime of 0 means no deadline, so no time shows.
+            mainTime.text = _campaign.EndTime > 0 ? "Time's up!" : string.Empty;
+            innerTime.text = mainTime.text;
+            // With no time left to count, the timer stops until the next Refresh starts it again.
             _timer.StopTimer();
         }
     }
