@@ -47,6 +47,7 @@ public class BattleInfoPanel : MonoBehaviour
 		else
 		{
 			RewardsText.text = string.Format("{0} of {1} battles", Managers.Player.BattlesFought, Managers.Player.BattlesRewarded);
+			RewardsBar.gameObject.SetActive(true);
 
 			// Bar length is the remaining share of the full width, e.g. 3 of 10 rewarded with a
 			// 200 width gives 60.
