@@ -53,7 +53,14 @@ public class CombatHealthBar : MonoBehaviour
         // Clamping keeps the gauge between zero and its full height.
         _value = Mathf.Clamp(value, 0f, Capacity);
 
-        DisplayValue(_value);
+        if (Animate)
+        {
+            DoAnimation(oldValue, _value);
+        }
+        else
+        {
+            DisplayValue(_value);
+        }
     }
 
     // === PRIVATE FUNCTIONS ===
