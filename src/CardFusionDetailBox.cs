@@ -37,11 +37,10 @@ public class CardFusionDetailBox : GridElement {
         if (data.Type.StartsWith("Summon")) {
             Messenger<int>.Broadcast("SWITCH_CARD_DETAIL", data.CardID);
         } else {
-            // Ignore taps in battle.
-            if (Managers.ScreenMgr.CurrentScreen == TScreen.Battle) {
+            // Ignore taps in battle, and on a card that is not known.
+            if (Managers.ScreenMgr.CurrentScreen == TScreen.Battle || card == null) {
                 return;
             }
-            // card is dereferenced here, so a null card reaching this branch throws.
             string targetName = card.Name;
             if (card.ID == 43452) {
                 // Special case because this card is not visible in fusion vault.
