@@ -324,10 +324,10 @@ public abstract class CardPanel : MonoBehaviour
             
             if (dataIndex < _filteredCardData.Count)
             {
-                Vector3 cardPos = _cardSlots[i].transform.position;
+                Vector3 cardPos = _cardSlots[i].transform.localPosition;
                 Vector3 pos = Tyrant.Utils.ScreenUtil.ToWholeVector(new Vector3(cardPos.x + xOffset, cardPos.y, cardPos.z));
                 
-                card.transform.position = pos;
+                card.transform.localPosition = pos;
                 
                 card.Quantity = GetInventoryQuantityForCard(_filteredCardData[dataIndex].ID);
                 
@@ -346,7 +346,7 @@ public abstract class CardPanel : MonoBehaviour
 
                 if (i == _selectedIndex)
                 {
-                    card.transform.position = Tyrant.Utils.ScreenUtil.ToWholeVector(new Vector3(cardPos.x, cardPos.y + SelectedOffset.y, SelectedOffset.z));
+                    card.transform.localPosition = Tyrant.Utils.ScreenUtil.ToWholeVector(new Vector3(cardPos.x, cardPos.y + SelectedOffset.y, SelectedOffset.z));
                     xOffset = SelectedOffset.x;
                 }
 
