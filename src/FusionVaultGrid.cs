@@ -150,8 +150,9 @@ public class FusionVaultGrid : SwipeGrid
 	public void onSearchTextCanceled()
 	{
 		searchSlot.text = NONE_MESSAGE;	
-		// This does not call Refresh, so the grid keeps its current results.
+		// The grid shows every recipe again, as the empty search box says.
 		_searchString = string.Empty;
+		Refresh();
 	}
 	
 	// need this for when the player left the grid screen
