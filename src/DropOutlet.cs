@@ -41,16 +41,16 @@ public class DropOutlet : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true even when the item is refused and no message is sent, so callers cannot tell
-    /// delivery from refusal.
+    /// Returns false when the item is refused, and no message is sent then.
     /// </summary>
     public virtual bool DropItem(Draggable item)
     {
         if (WillReceiveItem(item))
         {
             TargetObject.SendMessage(ReceivedItemMessage, item);
+            return true;
         }
 
-        return true;
+        return false;
     }
 }
