@@ -185,14 +185,14 @@ public class MissionCampaignPopup : Popup {
 			webLink.gameObject.SetActive(true);
 		}
 
-        // The timer component is added once and reused; later refreshes only call UpdateTime
-        // directly.
+        // The timer component is added once and reused; every refresh starts it again, since
+        // UpdateTime stops it once a campaign's time is up.
         if (_timer == null) {
             _timer = gameObject.AddComponent<LocalTimer>();
             _timer.Interval = refreshInterval;
             _timer.NotifyMethod = "UpdateTime";
-            _timer.StartTimer();
         }
+        _timer.StartTimer();
         UpdateTime();
     }
 
@@ -213,10 +213,10 @@ public class MissionCampaignPopup : Popup {
         }
         else
         {
-            mainTime.text = "Time's up!";
-            innerTime.text = "Time's up!";
-            // Once the end has passed the timer stops and is not restarted by Refresh, since
-            // _timer stays non-null.
+            // An EndTime of 0 means no deadline, so no time shows.
+            mainTime.text = _campaign.EndTime > 0 ? "Time's up!" : string.Empty;
+            innerTime.text = mainTime.text;
+            // With no time left to count, the timer stops until the next Refresh starts it again.
             _timer.StopTimer();
         }
     }
@@ -353,10 +353,10 @@ public class MissionCampaignPopup : Popup {
 			}
 			
 			// Setup the hand alert icons
-            int maxHandSize = _campaign.MaxReserves;
+            int maxHandSize = Mathf.Min(_campaign.MaxReserves, reserveSpots.Length);
             
-            // handSpots is sized by MaxReserves, but only the first reserveSpots.Length entries
-            // get a sprite.
+            // handSpots is sized by the reserves that have a spot on the popup, so every entry
+            // gets a sprite.
             tk2dSprite[] handSpots = new tk2dSprite[maxHandSize];
             
             cardCount = maxHandSize > reserveSpots.Length ? reserveSpots.Length : maxHandSize;

@@ -155,6 +155,8 @@ public class HomeTests
 			Assert.Equal(1, home.Deck.DeckID);
 			Assert.Equal("Captain", home.Deck.CommanderCard.NameLabel.text);
 			Assert.Equal(new[] { 1, 1, 3, 4, 5, 1000 }, Shown(home.Deck).OrderBy(id => id).ToArray());
+			Transform cards = home.Deck.CardAnchor;
+			Assert.All(cards.GetComponentsInChildren<UICard>(), c => Assert.Equal(cards.Find("slot " + c.UniqueID).position, c.transform.position));
 			Assert.True(home.newsPopup.gameObject.activeSelf);
 			home.newsPopup.CloseButtonTapped();
 
@@ -202,6 +204,7 @@ public class HomeTests
 			Assert.Equal(TDeckMode.Edit, home.Deck.Mode);
 			Assert.Equal(new[] { 1, 3 }, Shown(home.Inventory));
 			Assert.Equal("8/100", home.Inventory.cardCountLabel.text);
+			home.Inventory.transform.position = new Vector3(0f, 0f, 20f);
 
 			DragToDeck(home, 1);
 			Assert.Equal(new[] { 3 }, Shown(home.Inventory));
