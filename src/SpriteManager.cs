@@ -157,10 +157,10 @@ public class SpriteManager : AbstractManager
 	#region Web sprites
 
 	/// <summary>
-	/// Downloads the image and hands back a new active object with a tk2dSprite showing it; the
-	/// sprite's collection is on an object of its own, for the caller to destroy with it. With
-	/// fromImageServer the image is a path under AppInfo.ImageUrl, otherwise a full url. Nothing
-	/// is called back when the download fails.
+	/// Downloads the image and hands back a new active object named after the image, with a
+	/// tk2dSprite showing it; the sprite's collection is on an object of its own, for the caller to
+	/// destroy with it. With fromImageServer the image is a path under AppInfo.ImageUrl, otherwise a
+	/// full url. Nothing is called back when the download fails.
 	/// </summary>
 	public void LoadWebSprite(string image, CallbackSprite callback, bool fromImageServer)
 	{

@@ -72,6 +72,14 @@ public class WebLoadingSprite : MonoBehaviour {
 	}
 
 	void ImageLoaded(GameObject sprite) {
+		// A load for an image no longer asked for, or for a destroyed sprite, is dropped with its
+		// collection; a load that lands replaces the child shown.
+		if(this == null || sprite.name != _webImage) {
+			Destroy(sprite.GetComponent<tk2dSprite>().Collection.gameObject);
+			Destroy(sprite);
+			return;
+		}
+		ClearWebSprite();
 		sprite.transform.parent = transform;
 		sprite.transform.localPosition = Vector3.zero;
 		sprite.transform.localScale = Vector3.one;

@@ -104,6 +104,42 @@ public class AssetBundleTests
 	}
 
 	[Fact]
+	public void WebSpriteShowsTheLastImageAskedForAndDropsTheRest()
+	{
+		GameBoot.WithServer(server =>
+		{
+			GameBoot.BootHome(server);
+			string cache = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
+			System.IO.Directory.CreateDirectory(cache);
+			foreach (string image in new[] { "a.png", "b.png", "c.png", "d.png" })
+				System.IO.File.WriteAllBytes(System.IO.Path.Combine(cache, image), new byte[1]);
+			WebLoadingSprite picture = new GameObject("Picture").AddComponent<WebLoadingSprite>();
+			WebLoadingSprite gone = new GameObject("Gone").AddComponent<WebLoadingSprite>();
+			System.Collections.IEnumerator DestroyWhileLoading()
+			{
+				// Destroyed in the frame that asks for its image, so the image lands after the destroy.
+				yield return null;
+				gone.SetSprite(TSprite.UI, "", "c.png");
+				Object.Destroy(gone.gameObject);
+			}
+			Managers.Sprite.StartCoroutine(DestroyWhileLoading());
+			picture.SetSprite(TSprite.UI, "", "a.png");
+			picture.SetSprite(TSprite.UI, "", "b.png");
+			// The images are read from the sprite cache within the first frames.
+			Engine.RunUntil(() => false, 1f);
+			Assert.Equal(new[] { "Picture", "b.png" }, picture.GetComponentsInChildren<tk2dSprite>().Select(s => s.name));
+
+			picture.SetSprite(TSprite.UI, "blank_pixel", null);
+			picture.SetSprite(TSprite.UI, "", "d.png");
+			picture.SetSprite(TSprite.UI, "blank_pixel", null);
+			picture.SetSprite(TSprite.UI, "", "d.png");
+			Engine.RunUntil(() => false, 1f);
+			Assert.Equal(new[] { "Picture", "d.png" }, picture.GetComponentsInChildren<tk2dSprite>().Select(s => s.name));
+			Assert.Equal(new[] { "d.png collection" }, Object.FindObjectsOfType(typeof(tk2dSpriteCollectionData)).Select(c => c.name).Where(n => n.EndsWith(".png collection")));
+		});
+	}
+
+	[Fact]
 	public void UnknownBundleIsReportedOnTheNextRequestOnly()
 	{
 		GameBoot.WithServer(server =>
