@@ -4,15 +4,18 @@ public class AssetBundleSprite : MonoBehaviour {
 	protected tk2dBaseSprite sprite;
 	protected string spriteName;
 	protected int bundle_id;	
+	// The bundle handleSpriteLoaded counted this sprite in; 0 until a load.
+	protected int counted_bundle_id;
 
 	void Awake(){
 		sprite = gameObject.GetComponent<tk2dBaseSprite>();
 	}
 
 	void OnDestroy(){
-		// Decrements even if handleSpriteLoaded never incremented for this bundle, so counts stay
-		// balanced only when a load happened.
-		Managers.Sprite.decrementReferenceCount(bundle_id);
+		// Only the bundle this sprite was counted in is released, so counts stay balanced.
+		if( counted_bundle_id > 0 ){
+			Managers.Sprite.decrementReferenceCount(counted_bundle_id);
+		}
 	}
 
 	public void updateSprite(string spriteName, int bundle_id){
@@ -25,6 +28,7 @@ public class AssetBundleSprite : MonoBehaviour {
 		if( this.spriteName.StartsWith( spriteName ) && sprite != null ){
 			sprite.SetSprite(collection, collection.GetSpriteIdByName(spriteName));
 			Managers.Sprite.incrementReferenceCount(bundle_id);
+			counted_bundle_id = bundle_id;
 		}
 	}
 }

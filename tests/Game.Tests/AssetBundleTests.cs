@@ -97,6 +97,12 @@ public class AssetBundleTests
 
 			bundleSprite.handleSpriteLoaded("warlord", loaded);
 			Assert.Same(loaded, picture.Collection);
+			AssetBundleSprite pending = new GameObject("Pending").AddComponent<AssetBundleSprite>();
+			pending.updateSprite("warlord", 1);
+			Object.Destroy(pending.gameObject);
+			Engine.Step(0.05f);
+			Assert.True(AbstractManagers.AssetBundles.isBundleLoaded(1));
+			bundleSprite.updateSprite("warlord", 2);
 			Object.Destroy(picture.gameObject);
 			Engine.Step(0.05f);
 			Assert.False(AbstractManagers.AssetBundles.isBundleLoaded(1));
