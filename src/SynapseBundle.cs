@@ -40,7 +40,9 @@ public class SynapseBundle
 	
 	public IEnumerator Coroutine_LoadBundle( bool precache = false )
 	{
-		precaching = precache;
+		// A precache asked for while a normal load runs leaves that load keeping its bundle.
+		if( !loading || !precache )
+			precaching = precache;
 		if( loading )
 			yield break;
 

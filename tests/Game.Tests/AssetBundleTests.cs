@@ -92,6 +92,7 @@ public class AssetBundleTests
 			bundleSprite.updateSprite("warlord", 1);
 			tk2dSpriteCollectionData loaded = null;
 			AbstractManagers.AssetBundles.loadBundle(1);
+			AbstractManagers.AssetBundles.setupBundle(new ServiceAssetBundleData { id = 1, name = "bundle1.unity3d", version = 1, preload = true });
 			AbstractManagers.AssetBundles.LoadAsset<tk2dSpriteCollectionData>("warlord", 1, collection => loaded = collection);
 			Assert.True(Engine.RunUntil(() => loaded != null, 30f));
 
