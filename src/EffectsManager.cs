@@ -106,9 +106,8 @@ public class EffectsManager : GameManager
                 name = "Miasma";
                 break;
             default:
-                // Ability has no name list, so it falls through to an empty name.
-                name = string.Empty;
-                break;
+                // A type without a name list (Ability) has no effect to pick.
+                return null;
         }
         return GetInstance(effectType, name, minQuality);
     }
@@ -180,9 +179,10 @@ public class EffectsManager : GameManager
         }
         catch (System.Exception err) {
             Debug.Log("callback error: " + err);
-			// If the callback throws, the instance is hidden, not destroyed. When effect is null
-			// here this line throws again, outside the catch.
-			effect.gameObject.SetActive(false);
+			// If the callback throws, the instance is hidden, not destroyed; a missing effect has
+			// nothing to hide.
+			if (effect != null)
+				effect.gameObject.SetActive(false);
         }
     }
     
