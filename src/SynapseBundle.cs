@@ -177,7 +177,9 @@ public class SynapseBundle
 			callback( name, obj.transform );
 		} catch( Exception e )
 		{
-			obj.SetActive(false);
+			// The failed instance is destroyed, so its tracker gives its bundle reference back.
+			Debug.LogError( "asset callback error: " + e );
+			UnityEngine.Object.Destroy( obj );
 		}
 	}
 
