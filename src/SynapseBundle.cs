@@ -40,7 +40,9 @@ public class SynapseBundle
 	
 	public IEnumerator Coroutine_LoadBundle( bool precache = false )
 	{
-		precaching = precache;
+		// A precache asked for while a normal load runs leaves that load keeping its bundle.
+		if( !loading || !precache )
+			precaching = precache;
 		if( loading )
 			yield break;
 
@@ -175,7 +177,9 @@ public class SynapseBundle
 			callback( name, obj.transform );
 		} catch( Exception e )
 		{
-			obj.SetActive(false);
+			// The failed instance is destroyed, so its tracker gives its bundle reference back.
+			Debug.LogError( "asset callback error: " + e );
+			UnityEngine.Object.Destroy( obj );
 		}
 	}
 
