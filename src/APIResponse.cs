@@ -128,7 +128,10 @@ public class APIResponse : GameServiceResponse
 		this.allAbilities = json.ToJSONList<ServiceAbilityData>("abilities");
 		this.myGuildData = this.mapField<ServiceGuildData>(json, "faction");
 		this.profileData = this.mapField<ServiceProfileData>(json, "player_info");
-		this.recruitsList = json.ToJSONList<ServiceGuildMemberData>("user_lfg");
+		if (json.HasField("user_lfg"))
+		{
+			this.recruitsList = json.ToJSONList<ServiceGuildMemberData>("user_lfg");
+		}
 		// Only one guild list is kept; factions wins, then war, raid and conquest previous
 		// leaderboards in that order.
 		if (json.HasField("factions"))

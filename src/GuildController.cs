@@ -536,7 +536,7 @@ public class GuildController : MonoBehaviour
 
     public void onRecruitsUpdated()
     {
-        if (Managers.Guild.recruitsList != null && Managers.Guild.recruitsList.Count > 0)
+        if (Managers.Guild.recruitsList != null)
         {
             recruitsList.setData(Managers.Guild.recruitsList);
         }

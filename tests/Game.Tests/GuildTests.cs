@@ -230,6 +230,14 @@ public class GuildTests
 			Confirm(screen, "Invite Tarn to your guild?");
 			Assert.True(Engine.RunUntil(() => Said("Invitation sent to Tarn"), 10f));
 			Assert.Contains("906", wolves.Invites);
+			Engine.Step(0.05f);
+			Assert.Single(screen.Recruits());
+
+			guild.onSearchTextTapped();
+			TouchScreenKeyboard.Last.text = "nobody";
+			Engine.Step(0.05f);
+			guild.onSearchButtonTapped();
+			Assert.True(Engine.RunUntil(() => screen.Recruits().Length == 0, 10f));
 		});
 	}
 
