@@ -204,11 +204,11 @@ public class WarsController : MonoBehaviour
         
         // Display active war?
         ServiceGuildWarData warData = Managers.Guild.guildWarData;
-        // A war whose end time is set and already passed counts as no war. A warEndTime of 0 means
+        // A war whose end time is set and already reached counts as no war. A warEndTime of 0 means
         // no end time yet, so that war is still shown.
         if (warData == null || 
             (warData.warEndTime > 0L && 
-            warData.warEndTime < Managers.GameTime.seconds))
+            warData.warEndTime <= Managers.GameTime.seconds))
         {
             _activeWar = false;
             noneLabel.gameObject.SetActive(true);

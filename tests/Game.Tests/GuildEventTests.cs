@@ -240,6 +240,11 @@ public class GuildEventTests
 			Assert.Equal(new[] { "Kira" }, wars.enemyMembersList.GetComponentsInChildren<WarMemberBox>().Select(m => m.nameLabel.text).ToArray());
 			Assert.True(Engine.RunUntil(() => Board(screen.Fortress, "enemySlots")[1].SlotID == 2, 10f));
 			Assert.False(Active(Board(screen.Fortress, "enemySlots")[1], "repairButton"));
+
+			wolves.War.End = GameServer.Server.Now + 1;
+			Managers.Guild.updateWars();
+			Assert.True(Engine.RunUntil(() => wars.noneLabel.gameObject.activeSelf, 10f));
+			Assert.Equal("Start War", wars.buttonLabel.text);
 		});
 	}
 
