@@ -213,6 +213,9 @@ public class WarsController : MonoBehaviour
             _activeWar = false;
             noneLabel.gameObject.SetActive(true);
             UpdateButton();
+            _pollCount = -1;
+            if (_poller != null)
+                _poller.StopTimer();
             return;
         }
 
