@@ -59,6 +59,8 @@ public class FortressRepairPopup : Popup {
 			itemIcon.gameObject.SetActive(false);
 			itemCount.gameObject.SetActive(false);
 		} else {
+			itemIcon.gameObject.SetActive(true);
+			itemCount.gameObject.SetActive(true);
 			itemIcon.SetSprite(TSprite.UI, item.picture, item.webPicture, true);
 			itemCount.text = _numItems.ToString();
 		}
