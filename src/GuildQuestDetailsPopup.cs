@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows per-member quest contributions. The "none" label stays visible until the loaded event
-/// arrives.
+/// arrives, and after it when no member has contributed.
 /// </summary>
 public class GuildQuestDetailsPopup : Popup
 {
@@ -32,8 +32,8 @@ public class GuildQuestDetailsPopup : Popup
 
 	private void OnContributionsLoaded(List<ServiceGuildQuestMemberData> contributions)
 	{
-		noneLabel.gameObject.SetActive(false);
-		contributionList.gameObject.SetActive(true);
+		noneLabel.gameObject.SetActive(contributions.Count == 0);
+		contributionList.gameObject.SetActive(contributions.Count > 0);
 		contributionList.RefreshData(DataObject.convertDataList(contributions));
 	}
 }
