@@ -461,11 +461,13 @@ public class StoreController : MonoBehaviour  {
     }
 
     /// <summary>
-    /// The promo is stored as the last transaction before any check, so Buy Again repeats it. When
-    /// confirm is true, this only opens an info or gacha popup.
+    /// A promo no longer in the store (null) is ignored. Otherwise it is stored as the last
+    /// transaction before any check, so Buy Again repeats it. When confirm is true, this only opens
+    /// an info or gacha popup.
     /// </summary>
     public void BuyPromoItem(ServicePromoItemData item, bool confirm)
     {
+        if (item == null) return;
         _lastPromoItem = item;
         _lastTrans = TStoreTransaction.PromoItem;
         if (confirm) {

@@ -117,6 +117,8 @@ public class StoreTests
 		{
 			GameServer.Player player = GameBoot.BootHome(server);
 			StoreScreen store = StoreScreen.Open();
+			store.Controller.BuyPromoItem(999);
+			Assert.False(store.InfoPopup.gameObject.activeSelf);
 			store.Tiles()[4].OnTapped();
 			Assert.True(store.InfoPopup.CardSlot.gameObject.activeSelf);
 			Assert.Equal(6, store.InfoPopup.CardSlot.CardID);
