@@ -308,10 +308,10 @@ public class StoreController : MonoBehaviour  {
         List<Card> NewCardObjects = Managers.Card.BuildFromCardData(NewCards, true);
 
 		// Get the picture of the pack that was bought...
-		string anim = _lastTrans == TStoreTransaction.PackTokens || _lastPromoItem == null ? "tyrantpack" : _lastPromoItem.Picture;
+		string anim = _lastTrans != TStoreTransaction.PromoItem || _lastPromoItem == null ? "tyrantpack" : _lastPromoItem.Picture;
 
 		// "tyrantpack" is the fallback when the promo has no picture or no promo was bought, as
-		// well as for token packs.
+		// well as for gold and token packs.
 		if(string.IsNullOrEmpty(anim)){ anim = "tyrantpack"; }
 
         if (NewCardObjects.Count > 4 || NewItems != null) {
