@@ -79,6 +79,7 @@ public class StoreGridBox : SwipeElement
             wbData = (WarBondData)data;
             isWarBondPackage = true;
             wbIcon.gameObject.SetActive(true);
+            bundleCostLabel.gameObject.SetActive(false);
             titleLabel.text = string.Empty + wbData.WarBondAmount;
             // A web picture of "0" counts as having none.
             if (!string.IsNullOrEmpty(wbData.WebPicture) && wbData.WebPicture != "0"){

@@ -35,6 +35,8 @@ public class StoreTests
 				Assert.Equal(6, tiles[4].cardDetails.CardID);
 				Assert.True(tiles[7].timeLeftRibbon.gameObject.activeSelf);
 				Assert.True(Engine.RunUntil(() => tiles[7].bundleCostLabel.text == "$4.99", 10f));
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WarBondIcon = "graphic_wb_1" });
+				Assert.False(tiles[7].bundleCostLabel.gameObject.activeSelf);
 				Assert.False(store.Banner.gameObject.activeSelf);
 				Assert.Equal("Cards:\n8/100", store.CardCount.text);
 				Assert.Equal("50", store.WarBondCount.text);
