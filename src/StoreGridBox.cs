@@ -39,6 +39,7 @@ public class StoreGridBox : SwipeElement
     private StoreData storeData;
     private bool isWarBondPackage;
     private WarBondData wbData;
+    private string _webImage;
 
     public void Awake()
     {
@@ -58,6 +59,7 @@ public class StoreGridBox : SwipeElement
 
         Managers.Sprite.SwapSprite(this.GetComponent<tk2dSprite>(), TSprite.UI, "button_tile_store_item");
         image.scale = Vector3.one;
+        _webImage = null;
 
         string discountString;
         string iconSprite;
@@ -84,6 +86,7 @@ public class StoreGridBox : SwipeElement
             // A web picture of "0" counts as having none.
             if (!string.IsNullOrEmpty(wbData.WebPicture) && wbData.WebPicture != "0"){
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "blank_pixel");
+                _webImage = wbData.WebPicture;
                 Managers.Sprite.LoadCachedSprite(wbData.WebPicture, ImageLoaded, true);
             }else{
                 image.gameObject.SetActive(true);
@@ -178,6 +181,7 @@ public class StoreGridBox : SwipeElement
             else if (!string.IsNullOrEmpty(storeData.WebImage))
             {
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "blank_pixel");
+                _webImage = storeData.WebImage;
                 Managers.Sprite.LoadCachedSprite(storeData.WebImage, ImageLoaded, true);
             }
             else
@@ -241,9 +245,15 @@ public class StoreGridBox : SwipeElement
 
     /// <summary>
     /// Runs when the web sprite has finished loading. It uses the same size limits as the sprite
-    /// images do.
+    /// images do. A sprite of an image that the tile no longer shows is destroyed with its
+    /// collection.
     /// </summary>
     private void ImageLoaded(GameObject sprite) {
+        if (sprite.name != _webImage) {
+            Destroy(sprite.GetComponent<tk2dSprite>().Collection.gameObject);
+            Destroy(sprite);
+            return;
+        }
         sprite.transform.parent = image.transform;
         sprite.transform.localPosition = Vector3.zero;
         tk2dSprite spriteData = sprite.GetComponent<tk2dSprite>();

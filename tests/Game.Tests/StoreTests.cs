@@ -35,8 +35,16 @@ public class StoreTests
 				Assert.Equal(6, tiles[4].cardDetails.CardID);
 				Assert.True(tiles[7].timeLeftRibbon.gameObject.activeSelf);
 				Assert.True(Engine.RunUntil(() => tiles[7].bundleCostLabel.text == "$4.99", 10f));
-				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WarBondIcon = "graphic_wb_1" });
+				string sprites = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
+				System.IO.Directory.CreateDirectory(sprites);
+				System.IO.File.WriteAllBytes(System.IO.Path.Combine(sprites, "wb_art"), new byte[0]);
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WebPicture = "wb_art" });
 				Assert.False(tiles[7].bundleCostLabel.gameObject.activeSelf);
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 550, WarBondCost = "$4.99", WarBondIcon = "graphic_wb_3" });
+				Engine.RunUntil(() => false, 0.5f);
+				Assert.Null(tiles[7].image.transform.Find("wb_art"));
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WebPicture = "wb_art" });
+				Assert.True(Engine.RunUntil(() => tiles[7].image.transform.Find("wb_art") != null, 10f));
 				Assert.False(store.Banner.gameObject.activeSelf);
 				Assert.Equal("Cards:\n8/100", store.CardCount.text);
 				Assert.Equal("50", store.WarBondCount.text);
