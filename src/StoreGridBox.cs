@@ -83,6 +83,7 @@ public class StoreGridBox : SwipeElement
             wbIcon.gameObject.SetActive(true);
             bundleCostLabel.gameObject.SetActive(false);
             titleLabel.text = string.Empty + wbData.WarBondAmount;
+            titleLabel.transform.localScale = new Vector3(_titleScale,_titleScale,_titleScale);
             // A web picture of "0" counts as having none.
             if (!string.IsNullOrEmpty(wbData.WebPicture) && wbData.WebPicture != "0"){
                 Managers.Sprite.SwapSprite(image, TSprite.UI, "blank_pixel");
@@ -113,6 +114,10 @@ public class StoreGridBox : SwipeElement
                 tut.OverrideMessagePosition = true;
                 tut.MessagePosition = tk2dBaseSprite.Anchor.LowerCenter;
                 tut.MessageOffset.y = 170f;
+            }
+            else
+            {
+                gameObject.GetComponent<TutorialElement>().ElementID = string.Empty;
             }
 
             if (storeData.CostIcon.Length > 0)
