@@ -35,6 +35,16 @@ public class StoreTests
 				Assert.Equal(6, tiles[4].cardDetails.CardID);
 				Assert.True(tiles[7].timeLeftRibbon.gameObject.activeSelf);
 				Assert.True(Engine.RunUntil(() => tiles[7].bundleCostLabel.text == "$4.99", 10f));
+				string sprites = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
+				System.IO.Directory.CreateDirectory(sprites);
+				System.IO.File.WriteAllBytes(System.IO.Path.Combine(sprites, "wb_art"), new byte[0]);
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WebPicture = "wb_art" });
+				Assert.False(tiles[7].bundleCostLabel.gameObject.activeSelf);
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 550, WarBondCost = "$4.99", WarBondIcon = "graphic_wb_3" });
+				Engine.RunUntil(() => false, 0.5f);
+				Assert.Null(tiles[7].image.transform.Find("wb_art"));
+				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WebPicture = "wb_art" });
+				Assert.True(Engine.RunUntil(() => tiles[7].image.transform.Find("wb_art") != null, 10f));
 				Assert.False(store.Banner.gameObject.activeSelf);
 				Assert.Equal("Cards:\n8/100", store.CardCount.text);
 				Assert.Equal("50", store.WarBondCount.text);
@@ -117,6 +127,8 @@ public class StoreTests
 		{
 			GameServer.Player player = GameBoot.BootHome(server);
 			StoreScreen store = StoreScreen.Open();
+			store.Controller.BuyPromoItem(999);
+			Assert.False(store.InfoPopup.gameObject.activeSelf);
 			store.Tiles()[4].OnTapped();
 			Assert.True(store.InfoPopup.CardSlot.gameObject.activeSelf);
 			Assert.Equal(6, store.InfoPopup.CardSlot.CardID);
