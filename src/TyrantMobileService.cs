@@ -1225,6 +1225,9 @@ public class TyrantMobileService : IGameService {
 		
 		WWW www = _server.CallAPI("fightCampaignBattle", args, true);
 		yield return www;
+		if (!IsResponseValid(www)) {
+			yield break;
+		}
 		
 		GetBattleResultsResponse response = new GetBattleResultsResponse(new JSONObject(www.text));
 		callback(response);		
@@ -1302,6 +1305,9 @@ public class TyrantMobileService : IGameService {
 
 	WWW www = _server.CallAPI("fightConquestBattle", args, true);
 	yield return www;
+        if (!IsResponseValid(www)) {
+            yield break;
+        }
    
         GetBattleResultsResponse param = new GetBattleResultsResponse(new JSONObject(www.text));
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -9,13 +11,13 @@ using Xunit;
 /// </summary>
 public class ServiceFailureTests
 {
-	static string Run(string url, string eventName)
+	static string Run(string url, string eventName, Func<TyrantMobileService, Action, IEnumerator> call = null)
 	{
 		string heard = null;
 		bool called = false;
 		Messenger<string>.AddListener(eventName, m => heard = m ?? "");
 		TyrantMobileService service = new TyrantMobileService(url, "1", "pw");
-		new GameObject("Runner").AddComponent<LocalTimer>().StartCoroutine(service.InitGame(r => called = true));
+		new GameObject("Runner").AddComponent<LocalTimer>().StartCoroutine(call != null ? call(service, () => called = true) : service.InitGame(r => called = true));
 		Assert.True(Engine.RunUntil(() => heard != null, 10f));
 		Assert.False(called);
 		return heard;
@@ -30,6 +32,8 @@ public class ServiceFailureTests
 		int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		Assert.NotEmpty(Run("http://127.0.0.1:" + closedPort + "/", "CONNECTION_WWW_ERROR"));
+		Assert.NotEmpty(Run("http://127.0.0.1:" + closedPort + "/", "CONNECTION_WWW_ERROR", (s, done) => s.FightCampaignBattle(1, r => done())));
+		Assert.NotEmpty(Run("http://127.0.0.1:" + closedPort + "/", "CONNECTION_WWW_ERROR", (s, done) => s.startConquestBattle("1", r => done())));
 	}
 
 	[Fact]
@@ -38,6 +42,8 @@ public class ServiceFailureTests
 		using (Loopback server = ManagerReplyTests.Start())
 		{
 			Assert.Equal("", Run(server.Url, "CONNECTION_BAD_RESPONSE"));
+			Assert.Equal("", Run(server.Url, "CONNECTION_BAD_RESPONSE", (s, done) => s.FightCampaignBattle(1, r => done())));
+			Assert.Equal("", Run(server.Url, "CONNECTION_BAD_RESPONSE", (s, done) => s.startConquestBattle("1", r => done())));
 		}
 	}
 }
