@@ -45,8 +45,8 @@ public class BuyUpgradeResponse : GameServiceResponse {
     if (json.HasField("store_upgrades")) {
       JSONObject UpgradesJson = json.GetField("store_upgrades");
       // The deck slot offers sit under key "2" of store_upgrades, with separate "wb" and "gold"
-      // entries.
-      JSONObject DeckslotUpgradesJSON = UpgradesJson.GetField("2");
+      // entries; without that key the node is empty and both upgrades stay empty.
+      UpgradesJson.TryGetField("2", out JSONObject DeckslotUpgradesJSON);
       if (DeckslotUpgradesJSON.HasField("wb")) {
         JSONObject wbJSON = DeckslotUpgradesJSON.GetField("wb");
         DeckSlotWBUpgrade = new ServiceUpgradeData(wbJSON);

@@ -134,9 +134,9 @@ public class InitResponse : APIResponse {
         this.DeckSlotGoldUpgrade = new ServiceUpgradeData();
         if (json.HasField("store_upgrades")) {
             JSONObject storeUpgradesObj = json.GetField("store_upgrades");
-            // Only the entry under key "2" is read. If store_upgrades exists without it, the
-            // HasField calls below run on whatever GetField returns for a missing key.
-            JSONObject deckSlotUpgradesObj = storeUpgradesObj.GetField("2");
+            // Only the entry under key "2" is read. If store_upgrades exists without it, the node
+            // is empty and both upgrades stay empty.
+            storeUpgradesObj.TryGetField("2", out JSONObject deckSlotUpgradesObj);
             if (deckSlotUpgradesObj.HasField("wb")) {
                 this.DeckSlotWBUpgrade = new ServiceUpgradeData(deckSlotUpgradesObj.GetField("wb"));
             }

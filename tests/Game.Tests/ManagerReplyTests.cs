@@ -27,13 +27,14 @@ public class ManagerReplyTests
 		{
 			int heard = 0;
 			Messenger.AddListener("PLAYER_DATA_UPDATED", () => heard++);
-			new InitResponse(new JSONObject(Loopback.Reply("init", "\"arena_battle_info\":{\"battles_fought\":2}")));
+			new InitResponse(new JSONObject(Loopback.Reply("init", "\"arena_battle_info\":{\"battles_fought\":2},\"store_upgrades\":{}")));
 			Assert.Equal("Ace", Managers.Player.PlayerName);
 			Assert.Equal(150, Managers.Player.Gold);
 			Assert.Equal(7, Managers.Player.WarBonds);
 			Assert.Equal(30, Managers.Player.SalvagePoints);
 			Assert.True(heard > 0);
 			Assert.Equal(5000, DorvaDex.AbstractManagers.GameTime.seconds);
+			Assert.NotNull(new BuyUpgradeResponse(new JSONObject(Loopback.Reply("buyUpgrade", "\"store_upgrades\":{}"))).DeckSlotWBUpgrade);
 		}
 	}
 
