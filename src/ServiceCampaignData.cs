@@ -154,15 +154,15 @@ public class ServiceCampaignData : ServiceData {
 		}
 
 		// Rewards has one slot for each change level. Keys must be 1 to 3, because key k fills
-		// slot k-1.
+		// slot k-1. A missing rewards, card, pack or mini_pack field reads as an empty node.
 		Rewards = new List<ServiceEventRewardData>[3];
-		JSONObject rwds = json.GetField("rewards");
+		json.TryGetField("rewards", out JSONObject rwds);
 		foreach(JSONObject jsonRewards in rwds.list) {
 			var lst = new List<ServiceEventRewardData>();
 			var changeLevel = Convert.ToInt32(jsonRewards.Key);
 			Rewards[changeLevel-1] = lst;
 
-			JSONObject jsonCards = jsonRewards.GetField("card");
+			jsonRewards.TryGetField("card", out JSONObject jsonCards);
 			foreach(JSONObject jsonCard in jsonCards.list) {
 				var reward = new ServiceEventRewardData();
 				// The last argument tags the reward kind: 1 for card, 2 for pack, 3 for mini pack.
@@ -170,14 +170,14 @@ public class ServiceCampaignData : ServiceData {
 				lst.Add(reward);
 			}
 		
-			JSONObject jsonPacks = jsonRewards.GetField("pack");
+			jsonRewards.TryGetField("pack", out JSONObject jsonPacks);
 			foreach(JSONObject jsonPack in jsonPacks.list) {
 				var reward = new ServiceEventRewardData();
 				reward.MapCampaignReward(jsonPack, changeLevel, 2);
 				lst.Add(reward);
 			}
 			
-			JSONObject jsonMiniPacks = jsonRewards.GetField("mini_pack");
+			jsonRewards.TryGetField("mini_pack", out JSONObject jsonMiniPacks);
 			foreach(JSONObject jsonMiniPack in jsonMiniPacks.list) {
 				var reward = new ServiceEventRewardData();
 				reward.MapCampaignReward(jsonMiniPack, changeLevel, 3);

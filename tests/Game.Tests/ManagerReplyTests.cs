@@ -112,6 +112,19 @@ public class ManagerReplyTests
 	}
 
 	[Fact]
+	public void CampaignsWithoutSomeRewardsAreKept()
+	{
+		using (Start())
+		{
+			new APIResponse(new JSONObject(Loopback.Reply("init",
+				"\"current_campaigns\":[{\"id\":1},{\"id\":2,\"rewards\":{\"1\":{\"card\":{\"6\":{\"amount\":1}}},\"2\":{\"mini_pack\":{\"3\":{\"amount\":1}}}}}]")));
+			Assert.Null(Managers.Mission.GetCampaignByID(1).Rewards[0]);
+			Assert.Equal(6, Managers.Mission.GetCampaignByID(2).Rewards[0][0].card);
+			Assert.Equal(3, Managers.Mission.GetCampaignByID(2).Rewards[1][0].miniPackID);
+		}
+	}
+
+	[Fact]
 	public void ArenaStartBroadcastsItsReply()
 	{
 		using (Loopback server = Start())
