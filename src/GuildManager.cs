@@ -322,11 +322,10 @@ public class GuildManager : GameManager
 
 	public int getNumCardUsed(int card_id)
 	{
-		if (myGuildData == null || myGuildData.factionCards == null)
+		if (myGuildData == null || myGuildData.factionCards == null || fortressSlots == null)
 		return 0;
 
 		int canBeUsed = 0;
-		// Throws if fortressSlots has not been loaded yet, even when faction cards exist.
 		foreach(var slot in fortressSlots)
 		{
 			if (slot.cardID == card_id) canBeUsed++;

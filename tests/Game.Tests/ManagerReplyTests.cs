@@ -125,6 +125,17 @@ public class ManagerReplyTests
 	}
 
 	[Fact]
+	public void GuildCardsAreCountedBeforeTheFortressArrives()
+	{
+		using (Start())
+		{
+			Managers.Guild.onGuildUpdated(new APIResponse(new JSONObject(Loopback.Reply("updateFaction",
+				"\"faction\":{\"faction_cards\":{\"70001\":{\"num_owned\":2}}}"))));
+			Assert.Equal(2, Managers.Guild.getNumCardOwned(70001));
+		}
+	}
+
+	[Fact]
 	public void ArenaStartBroadcastsItsReply()
 	{
 		using (Loopback server = Start())
