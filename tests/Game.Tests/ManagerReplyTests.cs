@@ -58,7 +58,7 @@ public class ManagerReplyTests
 		using (Loopback server = Start())
 		{
 			server.Replies["getStoreData"] = Loopback.Reply("getStoreData", "\"store_packs\":[{\"id\":4,\"name\":\"Pack\",\"gold_cost\":100,\"wb_cost\":0}]");
-			server.Replies["buyPackGold"] = Loopback.Reply("buyPackGold", "\"new_cards\":[1]," + Cards);
+			server.Replies["buyPackGold"] = Loopback.Reply("buyPackGold", "\"new_cards\":[1],\"wb_energy_cost\":10," + Cards);
 			bool refreshed = false;
 			BuyResponse bought = null;
 			Messenger.AddListener("STORE_ITEMS_UPDATED", () => refreshed = true);
@@ -72,6 +72,7 @@ public class ManagerReplyTests
 			Assert.True(Engine.RunUntil(() => bought != null, 10f));
 			Assert.True(server.Received("buyPackGold"));
 			Assert.Equal(150, Managers.Player.Gold);
+			Assert.Equal(10, bought.WBEnergyCost);
 		}
 	}
 
