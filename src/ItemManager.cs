@@ -164,8 +164,8 @@ public class ItemManager : GameManager
 	
 	private static int CompareID(Tyrant.Data.Blueprint a, Tyrant.Data.Blueprint b)
 	{
-		// Sorts blueprints in ascending ID order.
-		return (a.ID > b.ID) ? 1 : -1;
+		// Sorts blueprints in ascending ID order; equal IDs compare as equal.
+		return a.ID.CompareTo(b.ID);
 	}
 	
 	private void OnDataLoaded()

@@ -1,9 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The card and level data go the way the program loads them: DataManager downloads the files,
-/// CardManager parses them and reaches Started.
+/// The card, level and item data go the way the program loads them: DataManager downloads the
+/// files, CardManager and ItemManager parse them and reach Started.
 /// </summary>
 public class CardLoadTests
 {
@@ -35,6 +36,26 @@ public class CardLoadTests
 			Assert.Equal(8, Managers.Card.GetCardLevel(upgraded).Salvage);
 			Assert.Equal("Armor", Managers.Card.GetSkillTypeByID("armor").Name);
 			Assert.Equal("Imperial", Managers.Card.GetUnitTypeByID(1).Name);
+		}
+	}
+
+	[Fact]
+	public void BlueprintsLoadInTheOrderOfTheirIDs()
+	{
+		using (Loopback server = new Loopback())
+		{
+			int[] ids = new[] { 17 }.Concat(Enumerable.Range(1, 16)).ToArray();
+			server.Replies["assets/items.xml"] = "<root>" + string.Concat(ids.Select(id => "<blueprint><id>" + id + "</id><card>6</card></blueprint>")) + "</root>";
+			server.Replies["init"] = Loopback.Reply("init", "\"arena_battle_info\":{},\"client_version\":1");
+			GameBoot.Boot(server.Url).StopAllCoroutines();
+
+			Managers.Initialization.Startup();
+			Assert.True(Engine.RunUntil(() => Managers.Initialization.Status == TManagerStatus.Started, 10f));
+			Managers.Data.Startup();
+			Assert.True(Engine.RunUntil(() => Managers.Data.Status == TManagerStatus.Started, 10f));
+			Managers.Item.Startup();
+			Assert.True(Engine.RunUntil(() => Managers.Item.Status == TManagerStatus.Started, 10f));
+			Assert.Equal(Enumerable.Range(1, 17), Managers.Item.GetAllBlueprints().Select(b => b.ID));
 		}
 	}
 }
