@@ -76,8 +76,7 @@ public class ServiceMultiGachaData : ServiceData
 			JSONObject groupBoxJson = (JSONObject)cardsField.list[i];
 			JSONObject rowJson = groupBoxJson.GetField("card");
 
-			// Rows with no cards add nothing, so later row indexes shift down by one per skipped
-			// row.
+			// A row with no cards adds an empty list, so each row keeps the server's row index.
 			if (rowJson != null && rowJson.list.Count > 0) // next rows don't have a group box
 			{
 				// Actual cards in subbox
@@ -100,6 +99,10 @@ public class ServiceMultiGachaData : ServiceData
 				}
 				
 				ExpandedCards.Add (cardList);
+			}
+			else
+			{
+				ExpandedCards.Add (new List<DataObject>());
 			}
 		}
 
@@ -157,7 +160,8 @@ public class ServiceMultiGachaData : ServiceData
 		}
 
 		// With no complete row this is 0; after rows 0 and 1 it is 2, which can equal the row
-		// count once all are done.
+		// count once all are done. A row with no cards has nothing to draw and is passed over.
 		activeRow = lastCompleteRow + 1; // should be the next incomplete row
+		while (activeRow < ExpandedCards.Count && ExpandedCards[activeRow].Count == 0) activeRow++;
 	}
 }

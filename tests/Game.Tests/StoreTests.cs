@@ -159,6 +159,12 @@ public class StoreTests
 			Engine.Step(0.05f);
 			Assert.Equal("1/1 left", store.MultiGachaPopup.LeftLabel.text);
 			Assert.Equal("Warden", store.MultiGachaPopup.GetComponentInChildren<InventoryCard>().NameLabel.text);
+
+			// A row with no cards before the row being drawn: the draws counted are that row's.
+			store.MultiGachaPopup.OpenPopup(store.Controller, GameServer.Server.VeteranBoxes, new ServiceMultiGachaData(new JSONObject(
+				"{\"subbox\":[{\"card\":[{\"id\":1,\"count\":1}]},{\"card\":[]},{\"card\":[{\"id\":6,\"count\":2}]}]," +
+				"\"cards_received\":{\"1\":{\"1\":\"1\"},\"2\":{},\"3\":{\"6\":\"1\"}}}")));
+			Assert.Equal("1/2 left", store.MultiGachaPopup.LeftLabel.text);
 		});
 	}
 
