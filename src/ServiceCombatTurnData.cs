@@ -267,11 +267,11 @@ public class ServiceCombatTurnData : ServiceData
 	}
 
 	/// <summary>
-	/// Calls Equals on a, so the left operand must not be null; comparing a null turn with ==
-	/// throws instead of returning true or false.
+	/// Two null turns are equal and a null turn equals no other; otherwise Equals decides.
 	/// </summary>
 	public static bool operator ==(ServiceCombatTurnData a, ServiceCombatTurnData b)
 	{
+		if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return ReferenceEquals(a, b);
 		return a.Equals(b);
 	}
 
