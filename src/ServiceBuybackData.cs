@@ -32,7 +32,8 @@ public class ServiceBuybackData : ServiceData {
 	/// <summary>
 	/// Sort key built from weighted bands: rarity*40,000,000 + fusion*6,000,000 + faction*1,000,000
 	/// + CardID. Rarity 3, fusion 1, faction 2, card 1234 gives 128,001,234. CardID must stay below
-	/// 1,000,000 so it does not spill into the faction band.
+	/// 1,000,000 so it does not spill into the faction band. A card the card manager does not know
+	/// sorts by its CardID alone.
 	/// </summary>
 	public int SortField
 	{
@@ -40,9 +41,9 @@ public class ServiceBuybackData : ServiceData {
 		{
             var card = Managers.Card.GetCardByID (CardID);
             
-			int orderBy = card.Rarity * 40000000 +
+			int orderBy = (card == null ? 0 : card.Rarity * 40000000 +
 				card.FusionLevel * 6000000 +
-					card.FactionToSortID() * 1000000 +
+					card.FactionToSortID() * 1000000) +
 					CardID;
          // An active discount adds 200,000,000, so discounted cards rank above the rest while the
          // other bands sum below that.
