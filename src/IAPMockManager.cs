@@ -49,9 +49,8 @@ public class IAPMockManager : IAPManager, IPurchaseManager
 
         if (item == null)
         {
-            // Broadcast without an argument here, unlike the string overload used elsewhere for
-            // IAP_PURCHASE_FAILED.
-            Messenger.Broadcast(GameEvent.IAP_PURCHASE_FAILED);
+            // Sent with an empty message because the identifier is not in the loaded list.
+            Messenger<string>.Broadcast(GameEvent.IAP_PURCHASE_FAILED, string.Empty);
             return;
         } 
 
