@@ -27,13 +27,14 @@ public class ManagerReplyTests
 		{
 			int heard = 0;
 			Messenger.AddListener("PLAYER_DATA_UPDATED", () => heard++);
-			new InitResponse(new JSONObject(Loopback.Reply("init", "\"arena_battle_info\":{\"battles_fought\":2}")));
+			new InitResponse(new JSONObject(Loopback.Reply("init", "\"arena_battle_info\":{\"battles_fought\":2},\"store_upgrades\":{}")));
 			Assert.Equal("Ace", Managers.Player.PlayerName);
 			Assert.Equal(150, Managers.Player.Gold);
 			Assert.Equal(7, Managers.Player.WarBonds);
 			Assert.Equal(30, Managers.Player.SalvagePoints);
 			Assert.True(heard > 0);
 			Assert.Equal(5000, DorvaDex.AbstractManagers.GameTime.seconds);
+			Assert.NotNull(new BuyUpgradeResponse(new JSONObject(Loopback.Reply("buyUpgrade", "\"store_upgrades\":{}"))).DeckSlotWBUpgrade);
 		}
 	}
 
@@ -57,7 +58,7 @@ public class ManagerReplyTests
 		using (Loopback server = Start())
 		{
 			server.Replies["getStoreData"] = Loopback.Reply("getStoreData", "\"store_packs\":[{\"id\":4,\"name\":\"Pack\",\"gold_cost\":100,\"wb_cost\":0}]");
-			server.Replies["buyPackGold"] = Loopback.Reply("buyPackGold", "\"new_cards\":[1]," + Cards);
+			server.Replies["buyPackGold"] = Loopback.Reply("buyPackGold", "\"new_cards\":[1],\"wb_energy_cost\":10," + Cards);
 			bool refreshed = false;
 			BuyResponse bought = null;
 			Messenger.AddListener("STORE_ITEMS_UPDATED", () => refreshed = true);
@@ -71,6 +72,7 @@ public class ManagerReplyTests
 			Assert.True(Engine.RunUntil(() => bought != null, 10f));
 			Assert.True(server.Received("buyPackGold"));
 			Assert.Equal(150, Managers.Player.Gold);
+			Assert.Equal(10, bought.WBEnergyCost);
 		}
 	}
 
@@ -107,6 +109,30 @@ public class ManagerReplyTests
 			Assert.True(Managers.Achievement.HasCompleted);
 			Managers.Achievement.BroadcastCompleted();
 			Assert.False(Managers.Achievement.HasCompleted);
+		}
+	}
+
+	[Fact]
+	public void CampaignsWithoutSomeRewardsAreKept()
+	{
+		using (Start())
+		{
+			new APIResponse(new JSONObject(Loopback.Reply("init",
+				"\"current_campaigns\":[{\"id\":1},{\"id\":2,\"rewards\":{\"1\":{\"card\":{\"6\":{\"amount\":1}}},\"2\":{\"mini_pack\":{\"3\":{\"amount\":1}}}}}]")));
+			Assert.Null(Managers.Mission.GetCampaignByID(1).Rewards[0]);
+			Assert.Equal(6, Managers.Mission.GetCampaignByID(2).Rewards[0][0].card);
+			Assert.Equal(3, Managers.Mission.GetCampaignByID(2).Rewards[1][0].miniPackID);
+		}
+	}
+
+	[Fact]
+	public void GuildCardsAreCountedBeforeTheFortressArrives()
+	{
+		using (Start())
+		{
+			Managers.Guild.onGuildUpdated(new APIResponse(new JSONObject(Loopback.Reply("updateFaction",
+				"\"faction\":{\"faction_cards\":{\"70001\":{\"num_owned\":2}}}"))));
+			Assert.Equal(2, Managers.Guild.getNumCardOwned(70001));
 		}
 	}
 
