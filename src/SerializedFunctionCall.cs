@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Reflection;
 using System;
+using System.Linq;
 
 using Object = UnityEngine.Object;
 
@@ -110,8 +111,8 @@ public class SerializedFunctionCall
 				};
 		if(IsStatic)
 		{
-			// Looked up only in this class's assembly; a missing name gives a null target.
-			target = GetType().Assembly.GetType(classNameForStatic);
+			// Looked up in every loaded assembly; a missing name gives a null target.
+			target = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(classNameForStatic)).FirstOrDefault(t => t != null);
 		}
 		bool found = false;
 		// Call only once per component of GameObject when trying to use
@@ -128,9 +129,10 @@ public class SerializedFunctionCall
 		}
 		else if(IsStatic)
 		{
-			// A failed static type lookup leaves target null and GetMethod throws here.
-			found |= get_method(null, (Type)target, 
-				BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic); // find in these guys
+			// A failed static type lookup leaves target null, so nothing is found.
+			if(target != null)
+				found |= get_method(null, (Type)target, 
+					BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic); // find in these guys
 		}
 		else
 		{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Inspector-editable parameter whose value lives in rawValue as text and is parsed into typed
@@ -38,7 +39,7 @@ public class SerializedParameter : ISerializationCallbackReceiver
     	return typemap[typeEnumIndex];
     }
     /// <summary>
-    /// Float, enum and object kinds return null here; float is only reachable through Float.
+    /// Enum and object kinds return null here.
     /// </summary>
     public object Value
     {
@@ -50,6 +51,8 @@ public class SerializedParameter : ISerializationCallbackReceiver
                     return _bool;
                 case type.int_:
                     return _int;
+                case type.float_:
+                    return _float;
                 case type.string_:
                     return rawValue;
             }
@@ -74,16 +77,17 @@ public class SerializedParameter : ISerializationCallbackReceiver
     	switch(_type)
         {
             case type.bool_:
-                // Parse throws on an empty or malformed rawValue, which fails deserialization.
-                _bool = bool.Parse(rawValue);
+                // An empty or malformed rawValue, as left when the kind is switched, reads as the
+                // default.
+                bool.TryParse(rawValue, out _bool);
                 break;
             case type.int_:
-                _int = int.Parse(rawValue);
+                int.TryParse(rawValue, out _int);
                 break;
             case type.float_:
-                // float.Parse and ToString follow the current culture, so a stored value can fail
-                // to parse under a different decimal separator.
-                _float = float.Parse(rawValue);
+                // The invariant culture, as in OnBeforeSerialize, so a stored value reads the same
+                // under any decimal separator.
+                float.TryParse(rawValue, NumberStyles.Float, CultureInfo.InvariantCulture, out _float);
                 break;
             case type.string_:
                 break;
@@ -100,7 +104,7 @@ public class SerializedParameter : ISerializationCallbackReceiver
                 rawValue = _int.ToString();
                 break;
             case type.float_:
-                rawValue = _float.ToString();
+                rawValue = _float.ToString(CultureInfo.InvariantCulture);
                 break;
             case type.string_:
                 break;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
@@ -121,6 +122,31 @@ public class ManagerReplyTests
 			Managers.Combat.StartArena();
 			Assert.True(Engine.RunUntil(() => started != null, 10f));
 			Assert.Equal(TCombatType.Arena, Managers.Combat.CombatType);
+		}
+	}
+
+	[Fact]
+	public void DataListenerRunsItsCallsWhenAFieldGrows()
+	{
+		using (Start())
+		{
+			JsonUtility.FromJsonOverwrite("{\"useJSONDataBlob\":true}", Managers.Data);
+			GameObject go = new GameObject("Listener");
+			go.SetActive(false);
+			GaugeBar gauge = go.AddComponent<GaugeBar>();
+			gauge.Fill = go.AddComponent<tk2dSlicedSprite>();
+			APIResponseListener listener = go.AddComponent<APIResponseListener>();
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			JsonUtility.FromJsonOverwrite("{\"field\":\"user_data\",\"triggerConditions\":[],\"condition\":{\"type\":1,\"field\":\"gold\"}," +
+				"\"onChange\":[],\"onDecrease\":[],\"onNoChange\":[],\"onIncrease\":[{\"name\":\"SetValue\",\"parameters\":[{\"_type\":2,\"rawValue\":\"0.25\"}]}," +
+				"{\"classNameForStatic\":\"UnityEngine.PlayerPrefs\",\"name\":\"SetInt\",\"parameters\":[{\"_type\":3,\"rawValue\":\"seen\"},{\"_type\":1,\"rawValue\":\"\"}]}]}", listener);
+			CultureInfo.CurrentCulture = culture;
+			go.SetActive(true);
+
+			new APIResponse(new JSONObject(Loopback.Reply("update", "")));
+			Assert.Equal(25f, gauge.Fill.dimensions.x);
+			Assert.Equal(0, PlayerPrefs.GetInt("seen", 7));
 		}
 	}
 }
