@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
+using DorvaDex.Data;
 
 namespace DorvaDex
 {
@@ -23,9 +24,9 @@ namespace DorvaDex
 			public string stringData;
 			public override string ToString ()
 			{
-				// Braces are doubled to escape string.Format; stringData is inserted without
-				// escaping, so quotes or backslashes in it yield invalid JSON.
-				return string.Format("{{\"code\":{0},\"intData\":{1},\"stringData\":\"{2}\"}}", code, intData, stringData);
+				// Braces are doubled to escape string.Format; stringData is written as an escaped
+				// JSON string.
+				return string.Format("{{\"code\":{0},\"intData\":{1},\"stringData\":{2}}}", code, intData, new JSONObject(JSONObject.Type.STRING) { str = stringData });
 			}
 		}
 		public static void ReportError(int code, int intData, string stringData)

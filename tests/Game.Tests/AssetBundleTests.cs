@@ -110,11 +110,12 @@ public class AssetBundleTests
 		{
 			GameBoot.BootHome(server);
 			AbstractManagers.AssetBundles.loadBundle(99);
+			ErrorReporting.ReportError(ErrorReporting.Code.NETWORK_ERROR, 0, "no \"reply\" from C:\\data\n");
 			Managers.Analytics.logCortexEvent("first", "0", "0");
 			Managers.Analytics.logCortexEvent("second", "0", "0");
 			Assert.True(Engine.RunUntil(() => server.Events.Any(e => e["category"] == "second"), 30f));
 
-			Assert.Equal("[{\"code\":1,\"intData\":99,\"stringData\":\"\"}]", server.Events.Single(e => e["category"] == "first")["client_errors"]);
+			Assert.Equal("[{\"code\":1,\"intData\":99,\"stringData\":\"\"},{\"code\":2,\"intData\":0,\"stringData\":\"no \\\"reply\\\" from C:\\\\data\\n\"}]", server.Events.Single(e => e["category"] == "first")["client_errors"]);
 			Assert.Equal("", server.Events.Single(e => e["category"] == "second")["client_errors"]);
 		});
 	}
