@@ -33,8 +33,7 @@ namespace DorvaDex
 		/* Source isn't needed because Unity already outputs the site of the Debug call. */
 		public static void WriteLog(LogLevel level, Func<string> message, UnityEngine.Object context)
 		{
-			// In the editor or web player, Exception and Off levels match no case and print
-			// nothing.
+			// In the editor or web player, the Off level matches no case and prints nothing.
 			if(Application.isEditor || Application.isWebPlayer)
 			{
 				// Message is a Func so the text is only formatted when a case actually writes it.
@@ -52,6 +51,7 @@ namespace DorvaDex
 						UnityEngine.Debug.LogWarning(message(), context);
 						break;
 
+					case LogLevel.Exception:
 					case LogLevel.Error:
 						UnityEngine.Debug.LogError(message(), context);
 						break;
@@ -71,6 +71,7 @@ namespace DorvaDex
 					case LogLevel.Warn:
 						Console.WriteLine(message());
 						break;
+					case LogLevel.Exception:
 					case LogLevel.Error:
 						// Errors still go through Unity so they reach its log handlers on device.
 						UnityEngine.Debug.LogError(message(), context);
@@ -160,8 +161,6 @@ namespace DorvaDex
 		[Conditional("DEBUG_BUILD"), Conditional("UNITY_EDITOR")]
 		public static void Exception(string msg, Exception ex, UnityEngine.Object context = null)
 		{ 
-			// Exception level reaches no output case in WriteLog, so only the file log can record
-			// it.
 			Log(LogHelper.LogLevel.Exception, string.Format("{0}. Exception {1}: {2}", msg, ex.GetType().Name, ex.ToString()), context); 
 		}
 	}

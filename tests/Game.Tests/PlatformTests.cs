@@ -1,3 +1,4 @@
+#define DEBUG_BUILD
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,8 +141,10 @@ public class PlatformTests
 			{
 				logging.Log(TTier.Default, TChannel.Network, TVerbosity.Error, "server lost");
 				logging.Log(TTier.Default, TChannel.Assets, TVerbosity.Normal, "bundle loaded");
+				SLog.Default.Exception("save failed", new IOException("disk full"));
 			});
 			Assert.Contains("[Error] server lost", output);
+			Assert.Contains("[Error] [Default]save failed. Exception IOException", output);
 			Assert.DoesNotContain("bundle loaded", output);
 		}
 	}
