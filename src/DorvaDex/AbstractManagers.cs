@@ -94,7 +94,15 @@ namespace DorvaDex
 		//call platform specific login
 		private void BeginPlatformLogins()
 		{
+#if UNITY_IOS
+			BeginLogin_iPhone();
+#elif UNITY_WEBPLAYER
+			BeginLogin_Webplayer();
+#elif UNITY_WEBGL
+			BeginLogin_WebGL();
+#else
 			BeginLogin_Android();
+#endif
 		}
 
 		private void OnGameCenterAuthComplete(bool success)
@@ -242,6 +250,8 @@ namespace DorvaDex
 		/// </summary>
 		public static void ForceStartup()
 		{
+			instance.isReady = false;
+			instance.managersStartedCount = 0;
 			instance.StartCoroutine( instance.StartupManagers() );
 		}
 		
