@@ -19,17 +19,16 @@ public class FPSLabel : MonoBehaviour
     // Update is called once per frame
     void Update(){
         // Dividing by deltaTime gives instant FPS; scaling by timeScale makes a paused game read
-        // 0.
-        accum += Time.timeScale/Time.deltaTime;
+        // 0, and a paused frame, whose deltaTime is 0 too, adds 0.
+        accum += Time.deltaTime > 0f ? Time.timeScale/Time.deltaTime : 0f;
         ++frames;
     }
    
     // Update the FPS label
     IEnumerator FPS() {
         while (true) {
-            // With no frames since the last reset this divides by zero, which can happen on the
-            // first pass from Start.
-            float fps = accum / (float)frames;
+            // With no frames since the last reset, as on the first pass from Start, it reads 0.
+            float fps = frames > 0 ? accum / (float)frames : 0f;
             fpsLabel.text = "FPS: " + Mathf.RoundToInt(fps);
             fpsLabel.Commit();
             accum = 0.0f;

@@ -7,12 +7,12 @@ public class InitProgressBar : MonoBehaviour
     void Awake()
     {
         progress.SetValue(0, 100);
-        // Listens from Awake so updates arrive even while the bar starts inactive; the listener is
-        // dropped on disable.
+        // Listens from Awake so updates arrive even while the bar is inactive; the listener is
+        // dropped on destroy.
         Messenger<int>.AddListener("INIT_PROGRESS", onInitUpdate);
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         Messenger<int>.RemoveListener("INIT_PROGRESS", onInitUpdate);
     }

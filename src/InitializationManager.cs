@@ -78,6 +78,7 @@ public class InitializationManager : GameManager
 	{
 		Debug.Log("Force Refresh init data");
 		_lastLocalUpdateTime = Time.realtimeSinceStartup;
+		_startTime = Time.time;
 
 		StartCoroutine(_service.InitGame(new CallbackInitGame(OnInitialDataLoaded)));
 	}
@@ -147,7 +148,7 @@ public class InitializationManager : GameManager
     {
 		Hashtable parms = new Hashtable();
 		parms.Add("closed", "1");
-		// Measured from _startTime, which is reset on each pause and each throttled refresh.
+		// Measured from _startTime, which is reset on each pause and each refresh.
 		parms.Add("session_length", (int)(Time.time - this._startTime));
 
 		Managers.Analytics.logCortexEvent("app_event", parms);

@@ -8,7 +8,7 @@ public class SLog {
 	public class Assets : _Log <Assets> {
 		public const int err_bundle_id_not_in_map = ErrorReporting.Code.ASSET_BUNDLE_ERROR;
 	}
-	public class Build : _Log <Assets> { }
+	public class Build : _Log <Build> { }
 	public class Default : _Log <Default> { }
 	public class Manager : _Log <Manager> { }
 	public class Network : _Log <Network> { }

@@ -181,6 +181,11 @@ public class ScreenManager : GameManager
         HideLoading();
         HideNav();
         UnlockUI();
+        // Startup adds a new snap timer, so this one goes.
+        if (_timerSnapper != null)
+        {
+            Destroy(_timerSnapper);
+        }
         _status = TManagerStatus.Shutdown;
     }
 

@@ -124,9 +124,8 @@ namespace DorvaDex {
 			SynapsePopup popup = obj.GetComponent<SynapsePopup>();
 			if(popup == null) {
 				popup = obj.AddComponent<SynapsePopup>();
-				// Only popups that lacked the component are added to the map.
-				popupMap[name] = popup;
 			}
+			popupMap[name] = popup;
 			popup.init(this);
 			
 			this.OpenPopup(popup);
