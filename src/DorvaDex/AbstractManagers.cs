@@ -418,7 +418,7 @@ namespace DorvaDex
 				
 				if( attr != null )
 				{
-					p.SetValue(this, null, null);
+					p.DeclaringType.GetProperty(p.Name).SetValue(this, null, null);
 				}
 			}
 			

@@ -49,6 +49,20 @@ public class BootTests
 	}
 
 	[Fact]
+	public void DestroyAllManagersClearsThemAndTheirObject()
+	{
+		using (ManagerReplyTests.Start())
+		{
+			Managers managers = (Managers)UnityEngine.Object.FindObjectOfType(typeof(Managers));
+			managers.DestroyAllManagers();
+			Engine.Step(0.05f);
+			Assert.Null(Managers.Popup);
+			Assert.Null(Managers.ScreenMgr);
+			Assert.True(managers == null);
+		}
+	}
+
+	[Fact]
 	public void ChangedVersionLeadsToResetScreen()
 	{
 		GameBoot.WithServer(server =>
