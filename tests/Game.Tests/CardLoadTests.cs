@@ -9,7 +9,7 @@ using Xunit;
 public class CardLoadTests
 {
 	[Fact]
-	public void CardsAndLevelsLoadThroughTheDataManager()
+	public void CardsLevelsAndBlueprintsLoadThroughTheDataManager()
 	{
 		using (Loopback server = new Loopback())
 		{
@@ -20,30 +20,7 @@ public class CardLoadTests
 				"<skillType><id>armor</id><name>Armor</name></skillType><unitType><id>1</id><name>Imperial</name></unitType></root>";
 			server.Replies["assets/levels.xml"] = "<root><card_level><level>2</level><rarity>1</rarity><salvage>8</salvage>" +
 				"<buyback_cost fusion_level=\"0\">30</buyback_cost></card_level></root>";
-			server.Replies["init"] = Loopback.Reply("init", "\"arena_battle_info\":{},\"client_version\":1");
-			GameBoot.Boot(server.Url).StopAllCoroutines();
-
-			Managers.Initialization.Startup();
-			Assert.True(Engine.RunUntil(() => Managers.Initialization.Status == TManagerStatus.Started, 10f));
-			Managers.Data.Startup();
-			Assert.True(Engine.RunUntil(() => Managers.Data.Status == TManagerStatus.Started, 10f));
-			Managers.Card.Startup();
-			Assert.True(Engine.RunUntil(() => Managers.Card.Status == TManagerStatus.Started, 10f));
-
-			Tyrant.Data.Card upgraded = Managers.Card.GetCardByID(2);
-			Assert.Equal(3, upgraded.Attack);
-			Assert.Equal(2, Managers.Card.GetNextCardUpgrade(Managers.Card.GetCardByID(1)).ID);
-			Assert.Equal(8, Managers.Card.GetCardLevel(upgraded).Salvage);
-			Assert.Equal("Armor", Managers.Card.GetSkillTypeByID("armor").Name);
-			Assert.Equal("Imperial", Managers.Card.GetUnitTypeByID(1).Name);
-		}
-	}
-
-	[Fact]
-	public void BlueprintsLoadInTheOrderOfTheirIDs()
-	{
-		using (Loopback server = new Loopback())
-		{
+			// Blueprints listed 17, 1..16 load in the order of their IDs.
 			int[] ids = new[] { 17 }.Concat(Enumerable.Range(1, 16)).ToArray();
 			server.Replies["assets/items.xml"] = "<root>" + string.Concat(ids.Select(id => "<blueprint><id>" + id + "</id><card>6</card></blueprint>")) + "</root>";
 			server.Replies["init"] = Loopback.Reply("init", "\"arena_battle_info\":{},\"client_version\":1");
@@ -53,8 +30,17 @@ public class CardLoadTests
 			Assert.True(Engine.RunUntil(() => Managers.Initialization.Status == TManagerStatus.Started, 10f));
 			Managers.Data.Startup();
 			Assert.True(Engine.RunUntil(() => Managers.Data.Status == TManagerStatus.Started, 10f));
+			Managers.Card.Startup();
+			Assert.True(Engine.RunUntil(() => Managers.Card.Status == TManagerStatus.Started, 10f));
 			Managers.Item.Startup();
 			Assert.True(Engine.RunUntil(() => Managers.Item.Status == TManagerStatus.Started, 10f));
+
+			Tyrant.Data.Card upgraded = Managers.Card.GetCardByID(2);
+			Assert.Equal(3, upgraded.Attack);
+			Assert.Equal(2, Managers.Card.GetNextCardUpgrade(Managers.Card.GetCardByID(1)).ID);
+			Assert.Equal(8, Managers.Card.GetCardLevel(upgraded).Salvage);
+			Assert.Equal("Armor", Managers.Card.GetSkillTypeByID("armor").Name);
+			Assert.Equal("Imperial", Managers.Card.GetUnitTypeByID(1).Name);
 			Assert.Equal(Enumerable.Range(1, 17), Managers.Item.GetAllBlueprints().Select(b => b.ID));
 		}
 	}
