@@ -110,16 +110,25 @@ public class AssetBundleTests
 		});
 	}
 
+	/// <summary>
+	/// Puts each image in the sprite cache that SpriteManager.LoadCachedSprite reads, so that it
+	/// loads without an image server.
+	/// </summary>
+	public static void CacheImages(params string[] images)
+	{
+		string cache = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
+		System.IO.Directory.CreateDirectory(cache);
+		foreach (string image in images)
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(cache, image), new byte[1]);
+	}
+
 	[Fact]
 	public void WebSpriteShowsTheLastImageAskedForAndDropsTheRest()
 	{
 		GameBoot.WithServer(server =>
 		{
 			GameBoot.BootHome(server);
-			string cache = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
-			System.IO.Directory.CreateDirectory(cache);
-			foreach (string image in new[] { "a.png", "b.png", "c.png", "d.png" })
-				System.IO.File.WriteAllBytes(System.IO.Path.Combine(cache, image), new byte[1]);
+			CacheImages("a.png", "b.png", "c.png", "d.png");
 			WebLoadingSprite picture = new GameObject("Picture").AddComponent<WebLoadingSprite>();
 			WebLoadingSprite gone = new GameObject("Gone").AddComponent<WebLoadingSprite>();
 			System.Collections.IEnumerator DestroyWhileLoading()

@@ -35,9 +35,7 @@ public class StoreTests
 				Assert.Equal(6, tiles[4].cardDetails.CardID);
 				Assert.True(tiles[7].timeLeftRibbon.gameObject.activeSelf);
 				Assert.True(Engine.RunUntil(() => tiles[7].bundleCostLabel.text == "$4.99", 10f));
-				string sprites = System.IO.Path.Combine(Application.persistentDataPath, "sprites");
-				System.IO.Directory.CreateDirectory(sprites);
-				System.IO.File.WriteAllBytes(System.IO.Path.Combine(sprites, "wb_art"), new byte[0]);
+				AssetBundleTests.CacheImages("wb_art");
 				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 100, WarBondCost = "$0.99", WebPicture = "wb_art" });
 				Assert.False(tiles[7].bundleCostLabel.gameObject.activeSelf);
 				tiles[7].UpdateElement(7, new WarBondData { WarBondAmount = 550, WarBondCost = "$4.99", WarBondIcon = "graphic_wb_3" });
